@@ -1,0 +1,53 @@
+using System.Collections;
+using JetBrains.Annotations;
+using Polyglot;
+using Tooltips;
+using UnityEngine;
+
+namespace Brimedor.Tutorial
+{
+	public class TutorialTips : Singleton<TutorialTips>
+	{
+		[SerializeField] private TextContent textContent;
+		[SerializeField] private Animator animator;
+
+		public bool IsOpen
+		{
+			get { return textContent.IsActive; }
+		}
+
+		/// <summary>
+		/// Shows the tip with the specified text.
+		/// </summary>
+		/// <param name="text">Text.</param>
+		public void Show(string text)
+		{
+			textContent.Key = text;
+			textContent.SetActive(true);
+
+			animator.SetBool("IsOpen", true);
+		}
+
+		/// <summary>
+		/// Hides this instance.
+		/// </summary>
+		public void Hide()
+		{
+			if(!textContent.IsActive)
+			{
+				return;
+			}
+			// Lets the close animation play before the text is deactivated.
+			StartCoroutine(Close());
+		}
+
+		IEnumerator Close()
+		{
+			animator.SetBool("IsOpen", false);
+			// The tip stays active for 0.5 seconds after Hide is called, so IsOpen still reports
+			// true during that time.
+			yield return new WaitForSeconds(0.5f);
+			textContent.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute with no members.
+/// </summary>
+public class ColorAttribute : PropertyAttribute
+{
+    
+}

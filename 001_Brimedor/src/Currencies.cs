@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using TrollsModel;
+
+public class Currencies : Singleton<Currencies>
+{
+    /// <summary>
+    /// Indexed by currency id minus one: Gold at 0, Supply at 1, Gems at 2, Tickets at 3.
+    /// </summary>
+    private static List<ServerCurrency> Data;
+    private static bool initialized;
+
+    // received from server when currency changes
+    public static Action<Rules.Currency, int> CurrencyChanged;
+
+    /// <summary>
+    /// Zero balances for all four currencies until the first server response replaces them.
+    /// </summary>
+    static Currencies()
+    {
+        Data = new List<ServerCurrency>();
+        Data.Add(new ServerCurrency { _id = Rules.Currency.Gold });
+        Data.Add(new ServerCurrency { _id = Rules.Currency.Supply });
+        Data.Add(new ServerCurrency { _id = Rules.Currency.Gems });
+        Data.Add(new ServerCurrency { _id = Rules.Currency.Tickets });
+    }
+
+    public static void UpdateCurrencies(List<ServerCurrency> response)
+    {
+        // The first response replaces the list outright, with no analytics and no CurrencyChanged
+        // events.
+        if (!initialized)
+        {
+            Data = response;
+            // A three-entry response gets a zero Tickets entry appended so the list stays four
+            // long.
+            if (Data.Count == 3) // hack for old players without gems/tickets in db
+            {
+                Data.Add(new ServerCurrency { _id = Rules.Currency.Tickets });
+            }
+            initialized = true;
+            return;
+        }
+
+        // Later responses are matched by position, so the server must send currencies in the same
+        // order as Data.
+        for (int i = 0; i < response.Count; i++)
+        {
+            ServerCurrency newCurrency = response[i];
+            int newAmount = newCurrency.Amount;
+            ServerCurrency oldCurrency = Data[i];
+            int oldAmount = oldCurrency.Amount;
+            // The currency id comes from the position, id = i + 1, matching GetCurrency.
+            Rules.Currency currency = (Rules.Currency)(i + 1);
+
+            // Log
+            if (newCurrency.Purchased > oldCurrency.Purchased)
+            {
+                AnalyticsService.LogCurrencyPurchased(currency, newCurrency.Purchased - oldCurrency.Purchased);
+            }
+
+            if (newCurrency.Spent > oldCurrency.Spent)
+            {
+                AnalyticsService.LogCurrencySpent(currency, newCurrency.Spent - oldCurrency.Spent);
+            }
+
+            if (newCurrency.Gained > oldCurrency.Gained)
+            {
+                AnalyticsService.LogCurrencyGained(currency, newCurrency.Gained - oldCurrency.Gained);                    
+            }
+
+            // Listeners fire only when the balance changes, with the new amount.
+            if (newAmount != oldAmount && CurrencyChanged != null)
+            {
+                CurrencyChanged(currency, newAmount);
+            }
+
+            Data[i] = newCurrency;
+        }
+    }
+
+    public static int Get(Rules.Currency currency)
+    {
+        ServerCurrency c = GetCurrency(currency);
+        return c != null ? c.Amount : 0;
+    }
+
+    private static ServerCurrency GetCurrency(Rules.Currency currency)
+    {
+        // Has no range check; None or an unknown id indexes out of range.
+        return Data[(int) currency - 1];
+    }
+
+    public static void Remove(Rules.Currency currency, int amount)
+    {
+        // Nothing is changed locally; the balance updates when the server next sends currencies.
+        if (amount == 0) return;
+
+        LoginServer.Execute("Currencies/Spend",
+            new CurrencyRequest { Id = (int)currency, Amount = amount }, null);
+    }
+
+    public static long Gained(Rules.Currency currency)
+    {
+        return GetCurrency(currency).Gained;
+    }
+
+    public static long Gathered(Rules.Currency currency)
+    {
+        return GetCurrency(currency).Gathered;
+    }
+
+    public static long Purchased(Rules.Currency currency)
+    {
+        return GetCurrency(currency).Purchased;
+    }
+
+    public static bool Has(Rules.Currency currency, int amount)
+    {
+        return GetCurrency(currency).Amount >= amount;
+    }
+
+    public static bool Has(CurrencyValue currencyAmount)
+    {
+        return Has(currencyAmount.Type, currencyAmount.Value);
+    }
+}
+
+public struct CurrencyValue
+{
+    public static readonly CurrencyValue None = new CurrencyValue(Rules.Currency.None, 0);
+    public static readonly CurrencyValue SupplyEmpty = new CurrencyValue(Rules.Currency.Supply, 0);
+
+    public Rules.Currency Type;
+    public int Value;
+
+    public CurrencyValue(Rules.Currency type, int value)
+    {
+        Type = type;
+        Value = value;
+    }
+
+    public bool CanAfford()
+    {
+        // An amount of zero is always affordable.
+        return Value <= Currencies.Get(Type);
+    }
+
+    public bool IsValid()
+    {
+        return Type != Rules.Currency.None && Value > 0;
+    }
+
+    public static string Format(Rules.Currency currency, int count = 0)
+    {
+        // Every count except exactly 1, including 0, uses the plural name.
+        bool plural = (count != 1);
+        if(plural)
+        switch (currency)
+        {
+            case Rules.Currency.Gold:
+                return "Gold";
+            case Rules.Currency.Supply:
+                return "Supply";
+            case Rules.Currency.Gems:
+                return "Gems";
+            case Rules.Currency.Tickets:
+                return "Tickets";
+            default:
+                return "None";
+        }
+        else
+            switch (currency)
+        {
+            case Rules.Currency.Gold:
+                return "Gold";
+            case Rules.Currency.Supply:
+                return "Supply";
+            case Rules.Currency.Gems:
+                return "Gem";
+            case Rules.Currency.Tickets:
+                return "Ticket";
+            default:
+                return "None";
+        }
+    }
+
+    public string FormattedType()
+    {
+        return Format(Type,Value);
+    }
+
+    public string ToUpper()
+    {
+        // Tickets fall through to "NONE" here.
+        switch (Type)
+        {
+            case Rules.Currency.Gold:
+                return "GOLD";
+            case Rules.Currency.Supply:
+                return "SUPPLY";
+            case Rules.Currency.Gems:
+                return "GEMS";
+            default:
+                return "NONE";
+        }
+    }
+
+    public override string ToString()
+    {
+        return Value + " " + FormattedType();
+    }
+}

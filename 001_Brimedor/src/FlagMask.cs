@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FlagMask : PropertyAttribute
+{
+  public FlagMask ()
+  {
+    //Empty
+  }
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using Brimedor;
+using UnityEngine;
+
+/// <summary>
+/// Plays each step sound once per cycle, when the normalized time passes its threshold; Reset
+/// re-arms the steps for the next cycle.
+/// </summary>
+[System.Serializable]
+public class FootStep
+{
+    public FootstepDesc Desc;
+    public float[]      StepTimes;
+    
+    private readonly List<bool> stepIndex = new List<bool>();
+
+    /// <summary>
+    /// The played-flag list grows lazily by one entry per call, so indices must be queried in order
+    /// from 0.
+    /// </summary>
+    public bool IsIndexPlayed(int i)
+    {
+        if (i < stepIndex.Count)
+            return stepIndex[i];
+
+        stepIndex.Add(false);
+        return false;
+    }
+
+    public void PlaySound()
+    {
+        var currLevel = Stage.Instance.GeneratedLevel;
+        if (currLevel != null)
+        {
+            var currLevelGround = currLevel.Ground;
+            Sound.Instance.Play(Desc.FindAudioItem(currLevelGround));
+        }
+    }
+
+    public void Reset()
+    {
+        for (var i = 0; i < stepIndex.Count; i++)
+        {
+            stepIndex[i] = false;
+        }
+    }
+    
+    public void Play(float stepNormalizedTime)
+    {
+        for (int i = 0; i < StepTimes.Length; i++)
+        {
+            var stepTime = StepTimes[i];
+
+            // The comparison is strict, so a step at time 0 only fires once the time goes past 0.
+            if (!IsIndexPlayed(i) && stepNormalizedTime > stepTime)
+            {
+                stepIndex[i] = true;
+                PlaySound();
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Effect base; Pulse does nothing unless overridden.
+/// </summary>
+public class Fx : MonoBehaviour
+{
+    public virtual void Pulse()
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using JetBrains.Annotations;
+using UnityEngine;
+using Brimedor.Assets;
+
+public class GameCenterService : Singleton<GameCenterService>
+{
+    /// <summary>
+    /// Does nothing; authentication is a no-op here.
+    /// </summary>
+    public void Authenticate()
+    {}
+}

@@ -1,0 +1,10 @@
+public enum ItemMaterial
+{
+	/// <summary>
+	/// Normal is 0, so it is the default for unset fields.
+	/// </summary>
+	Normal,
+	Wood,
+	Metal,
+	Rock
+}

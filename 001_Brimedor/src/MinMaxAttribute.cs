@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MinMaxAttribute : VectorLabelAttribute
+{
+    public MinMaxAttribute()
+        : base("Min", "Max")
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RequiredFieldAttribute : PropertyAttribute
+{
+    public RequiredFieldAttribute()
+    {
+
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using JetBrains.Annotations;
+using Brimedor.Orders;
+using Brimedor.Service.Game;
+using TrollsModel;
+using TrollsModel.Rules;
+using TrollsSerializer.Collections;
+using TrollsSerializer.Events;
+
+/// <summary>
+/// Base for scripted levels; it keeps only the serialized level name and a view-once flag.
+/// </summary>
+public abstract class ScriptedLevel : PausableBehaviour
+{
+	[SerializeField]
+	private string LevelName;
+	[SerializeField]
+	protected bool viewOnce = false;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Scripted tutorial level; adds nothing to the base class.
+/// </summary>
+public class ScriptedLevelTutorialFallingRock : ScriptedLevel
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Request body with no fields.
+/// </summary>
+public class ServerEmptyRequest
+{
+    
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+using TrollsModel;
+
+/// <summary>
+/// Uses only the base action.
+/// </summary>
+public class SpawnAmbushTileAbility : Ability
+{	protected override void DoAction()
+	{
+		base.DoAction();
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Marks a serialized field as naming a state. Namespace and Field are both optional and stay null
+/// when not passed.
+/// </summary>
+public class StateAttribute : PropertyAttribute
+{
+    public StateAttribute(string ns=null, string p=null)
+    {
+        Namespace = ns;
+        Field = p;
+    }
+
+    public string Namespace {
+        get;
+        set;
+    }
+
+    public string Field {
+        get;
+        set;
+    }
+}

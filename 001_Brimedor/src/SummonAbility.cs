@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+using TrollsModel;
+
+/// <summary>
+/// Uses only the base action.
+/// </summary>
+public class SummonAbility : Ability
+{
+	protected override void DoAction()
+	{
+		base.DoAction();
+	}
+}

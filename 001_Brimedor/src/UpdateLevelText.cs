@@ -1,0 +1,11 @@
+using Brimedor;
+using UnityEngine;
+
+public class UpdateLevelText : MonoBehaviour
+{
+    void Start()
+    {}
+
+    void Update()
+    {}
+}

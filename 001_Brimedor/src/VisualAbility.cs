@@ -1,0 +1,10 @@
+/// <summary>
+/// Adds no behaviour beyond Ability.
+/// </summary>
+public class VisualAbility : Ability
+{
+    protected override void DoAction()
+    {
+        base.DoAction();
+    }
+}

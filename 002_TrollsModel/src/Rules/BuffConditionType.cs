@@ -1,0 +1,12 @@
+namespace TrollsModel.Rules
+{
+	/// <summary>
+	/// HasBuff is 0, the default.
+	/// </summary>
+	public enum BuffConditionType
+	{
+		HasBuff,
+		
+		NotHasBuff
+	}
+}

@@ -1,0 +1,16 @@
+using ProtoBuf;
+
+namespace TrollsModel.Rules
+{
+	/// <summary>
+	/// None is 0, so a missing currency reads as None.
+	/// </summary>
+	public enum Currency
+	{
+		None,
+		Gold,
+		Supply,
+		Gems,
+		Tickets
+	}
+}

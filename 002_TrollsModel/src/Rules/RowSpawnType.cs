@@ -1,0 +1,10 @@
+namespace TrollsModel.Rules
+{
+	/// <summary>
+	/// There is only one value.
+	/// </summary>
+	public enum RowSpawnType
+	{
+		Default
+	}
+}

@@ -1,0 +1,12 @@
+namespace TrollsModel.Rules
+{
+    public enum RuleType
+    {
+        ApplyAttack,
+        ApplyBuff,
+        ApplyHeal,
+        ApplyKnockback,
+        ApplySpawn,
+        Fx
+    }
+}
