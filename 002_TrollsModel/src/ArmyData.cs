@@ -30,8 +30,8 @@ namespace TrollsModel
 		}
 
 		/// <summary>
-		/// Missing rule leaves the army untouched. Default lists are assigned by reference, not
-		/// copied, so filling slots below also mutates the rule's lists.
+		/// Missing rule leaves the army untouched. Default lists are copied, so filling slots below
+		/// leaves the rule's lists as they are.
 		/// </summary>
 		public void Initialize(ArmyRule rule, List<UnitRule> availableUnits, List<SpellRule> availableSpells, List<SpellRule> availableUltimates)
 		{
@@ -41,15 +41,15 @@ namespace TrollsModel
 			}
 			if( rule.DefaultUnits != null )
 			{
-				Units = rule.DefaultUnits;
+				Units = new List<string>(rule.DefaultUnits);
 			}
 			if( rule.DefaultSpells != null )
 			{
-				Spells = rule.DefaultSpells;
+				Spells = new List<string>(rule.DefaultSpells);
 			}
 			if( rule.DefaultUltimates != null )
 			{
-				Ultimates = rule.DefaultUltimates;
+				Ultimates = new List<string>(rule.DefaultUltimates);
 			}
 			// The name lists are fresh copies, so consuming them does not alter the available rule
 			// lists.

@@ -16,7 +16,7 @@ namespace TrollsModel.Rules
 		public int Damage { get; set; }
 		
 		[ProtoBuf.ProtoMember(5)]
-		public global::TrollsModel.AttackType AttackType { get; set; }
+		public global::TrollsModel.Rules.AttackType AttackType { get; set; }
 
 		[ProtoBuf.ProtoMember(6)]
 		public bool TriggerInjured { get; set; }
@@ -46,7 +46,7 @@ namespace TrollsModel.Rules
 		public bool InstaKill { get; set; }
 
 		[ProtoBuf.ProtoMember(16)]
-		public global::TrollsModel.Death Death { get; set; }
+		public global::TrollsModel.Rules.Death Death { get; set; }
 
 		/// <summary>
 		/// Example: 25 damage of a melee type gives "25_Melee". Other fields are not shown.

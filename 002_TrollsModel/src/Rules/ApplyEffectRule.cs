@@ -42,7 +42,7 @@ namespace TrollsModel.Rules
 		public float Chance { get; set; }
 		
 		[ProtoBuf.ProtoMember(14)]
-		public global::TrollsModel.Death OverrideDeath {get;set;}
+		public global::TrollsModel.Rules.Death OverrideDeath {get;set;}
 
 		/// <summary>
 		/// Only non-empty lists are printed, e.g. "{Attacks=[25_Melee, 10_Fire] Heals=[Heal_5] }".
