@@ -185,22 +185,22 @@ public abstract class Ability : PausableCoroutineBehaviour
 
 		switch (condition.Type)
 		{
-			case AbilityConditionType.None:
+			case AbilityConditionType.True:
 				return true;
 
-			case AbilityConditionType.Never:
+			case AbilityConditionType.False:
 				return false;
 
-			case AbilityConditionType.HealthPercentLower:
+			case AbilityConditionType.HealthPercentBelow:
 				// HealthPercent is compared against the rule value with <=, so an exact match
 				// passes.
 				return Unit.HealthPercent <= condition.Value;
 
-			case AbilityConditionType.HasBuff:
+			case AbilityConditionType.Buffed:
 				bool result = Unit.Buffs.HasBuff(condition.BuffName);
 				return result;
 	
-			case AbilityConditionType.DoesNotHasBuff:
+			case AbilityConditionType.NotBuffed:
 				bool result2 = !Unit.Buffs.HasBuff(condition.BuffName);
 				return result2;
 

@@ -177,16 +177,10 @@ public class Achievements : Singleton<Achievements>
             var levelRule = levels[currentLevelIndex];
             switch (achievementRule.Type)
             {
-            case AchievementType.CampaignChapter:
+            case AchievementType.CampaignChapterProgress:
                 progress = CampaignChapterProgress(achievementRule, levelRule);
                 break;
-            case AchievementType.Gems:
-                progress = CurrencyGatheredProgress(achievementRule, levelRule);
-                break;
-            case AchievementType.Gold:
-                progress = CurrencyGatheredProgress(achievementRule, levelRule);
-                break;
-            case AchievementType.Supply:
+            case AchievementType.CurrencyGathered:
                 progress = CurrencyGatheredProgress(achievementRule, levelRule);
                 break;
 

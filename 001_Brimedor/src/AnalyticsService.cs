@@ -1,5 +1,4 @@
 using System;
-using TrollsModel.Log;
 using TrollsModel.Rules;
 using UnityEngine;
 using Brimedor.Analytic;

@@ -9,7 +9,6 @@ using Polyglot;
 
 using TrollsModel.Rules;
 
-using Uniject;
 
 using UnityEngine;
 
@@ -97,7 +96,7 @@ public class AvailableUpgradePanel : StateDialogSingleton<AvailableUpgradePanel>
 
 			var upgrade = Upgrades.Instance.Upgrade(rule.UpgradeName);
 			// Skips entities that are not built yet (level 0 or below) or have no upgrade type.
-			if (upgrade == null || upgrade.Level <= 0 || rule.UpgradeType == UpgradeType.NONE)
+			if (upgrade == null || upgrade.Level <= 0 || rule.UpgradeType == UpgradeType.None)
 			{
 				continue;
 			}
@@ -141,7 +140,7 @@ public class AvailableUpgradePanel : StateDialogSingleton<AvailableUpgradePanel>
 
 	private void CreateAvailableWorkers()
 	{
-		var availableWorkers = Upgrades.Instance.AvailableWorkers(UpgradeType.BUILDING);
+		var availableWorkers = Upgrades.Instance.AvailableWorkers(UpgradeType.Building);
 		// One idle-worker entry per free building worker; zero or fewer adds none.
 		for (int i = 0; i < availableWorkers; ++i)
 		{
@@ -170,7 +169,7 @@ public class AvailableUpgradePanel : StateDialogSingleton<AvailableUpgradePanel>
 		// entity.
 		switch (upgradeRule.Type)
 		{
-			case UpgradeType.BUILDING:
+			case UpgradeType.Building:
 				return BuildingService.SelectAndCollectBuilding(instance, upgrade);
 		}
 
@@ -182,7 +181,7 @@ public class AvailableUpgradePanel : StateDialogSingleton<AvailableUpgradePanel>
 		var upgradeRule = Upgrades.UpgradeRule(upgrade);
 		switch (upgradeRule.Type)
 		{
-			case UpgradeType.BUILDING:
+			case UpgradeType.Building:
 				return BuildingService.SelectBuilding(instance, upgrade);
 		}
 

@@ -28,7 +28,7 @@ public class BarrageEffect : IEffectLogic
 	    }
 	    else
 	    {
-            UnitSideMatcher condition = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Closest, hitUnits: hitUnits);
+            UnitSideMatcher condition = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Left, hitUnits: hitUnits);
             Viking leftmostViking = PausableSingleton<Stage>.Instance.Registry.FindLeftmostViking(condition);
             if (leftmostViking != null)
             {

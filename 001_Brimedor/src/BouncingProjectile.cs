@@ -113,7 +113,7 @@ public class BouncingProjectile : Projectile
             Source,
             bouncRule,
             EnemySide,
-            TargetingSelectionType.Any
+            TargetingSelectionType.One
         );
 
         From = Position;
@@ -140,7 +140,7 @@ public class BouncingProjectile : Projectile
 
         // Only the leftmost unit of the enemy side is chosen as the next target, using the troll
         // search when the enemies are on the left.
-        Unit target = EnemySide == Side.Left ?
+        Unit target = EnemySide == UnitSide.Trolls ?
             Stage.Instance.Registry.FindLeftmostTroll(bounceMatcher) :
             Stage.Instance.Registry.FindLeftmostViking(bounceMatcher);
 

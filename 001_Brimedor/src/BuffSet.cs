@@ -343,7 +343,7 @@ public class BuffSet
             return false;
         }
 
-        if (!HasStatusEffect(StatusEffectMask.Immune))
+        if (!HasStatusEffect(StatusEffectMask.BuffImmune))
             return false;
 
         return buffs.Any(currentBuff => RuleGivesTemporaryImmunityToBuff(currentBuff.Rule, buff.Name));
@@ -351,7 +351,7 @@ public class BuffSet
 
     private static bool RuleGivesTemporaryImmunityToBuff(BuffRule rule, string buffName)
     {
-        return (rule.Status & StatusEffectMask.Immune) > 0 &&
+        return (rule.Status & StatusEffectMask.BuffImmune) > 0 &&
                rule.RemovesBuffs != null &&
                rule.RemovesBuffs.Contains(buffName);
     }
@@ -572,17 +572,17 @@ public class BuffSet
     public bool CanAttack
     {
         // Both Stunned and Frozen block attacking and moving alike.
-        get { return (CurrentStatus & (StatusEffectMask.Stunned | StatusEffectMask.Frozen)) == 0; }
+        get { return (CurrentStatus & (StatusEffectMask.Stun | StatusEffectMask.Freeze)) == 0; }
     }
 
     public bool CanMove
     {
-        get { return (CurrentStatus & (StatusEffectMask.Stunned | StatusEffectMask.Frozen)) == 0; }
+        get { return (CurrentStatus & (StatusEffectMask.Stun | StatusEffectMask.Freeze)) == 0; }
     }
 
     public bool IsDamageImmune
     {
-        get { return HasBuffEffect(BuffEffectType.Invulnerable); }
+        get { return HasBuffEffect(BuffEffectType.DamageImmune); }
     }
 
     public string DebugStatusString

@@ -11,7 +11,7 @@ public class Currencies : Singleton<Currencies>
     private static bool initialized;
 
     // received from server when currency changes
-    public static Action<Rules.Currency, int> CurrencyChanged;
+    public static Action<TrollsModel.Rules.Currency, int> CurrencyChanged;
 
     /// <summary>
     /// Zero balances for all four currencies until the first server response replaces them.
@@ -19,10 +19,10 @@ public class Currencies : Singleton<Currencies>
     static Currencies()
     {
         Data = new List<ServerCurrency>();
-        Data.Add(new ServerCurrency { _id = Rules.Currency.Gold });
-        Data.Add(new ServerCurrency { _id = Rules.Currency.Supply });
-        Data.Add(new ServerCurrency { _id = Rules.Currency.Gems });
-        Data.Add(new ServerCurrency { _id = Rules.Currency.Tickets });
+        Data.Add(new ServerCurrency { _id = TrollsModel.Rules.Currency.Gold });
+        Data.Add(new ServerCurrency { _id = TrollsModel.Rules.Currency.Supply });
+        Data.Add(new ServerCurrency { _id = TrollsModel.Rules.Currency.Gems });
+        Data.Add(new ServerCurrency { _id = TrollsModel.Rules.Currency.Tickets });
     }
 
     public static void UpdateCurrencies(List<ServerCurrency> response)
@@ -36,7 +36,7 @@ public class Currencies : Singleton<Currencies>
             // long.
             if (Data.Count == 3) // hack for old players without gems/tickets in db
             {
-                Data.Add(new ServerCurrency { _id = Rules.Currency.Tickets });
+                Data.Add(new ServerCurrency { _id = TrollsModel.Rules.Currency.Tickets });
             }
             initialized = true;
             return;
@@ -51,7 +51,7 @@ public class Currencies : Singleton<Currencies>
             ServerCurrency oldCurrency = Data[i];
             int oldAmount = oldCurrency.Amount;
             // The currency id comes from the position, id = i + 1, matching GetCurrency.
-            Rules.Currency currency = (Rules.Currency)(i + 1);
+            TrollsModel.Rules.Currency currency = (TrollsModel.Rules.Currency)(i + 1);
 
             // Log
             if (newCurrency.Purchased > oldCurrency.Purchased)
@@ -79,19 +79,19 @@ public class Currencies : Singleton<Currencies>
         }
     }
 
-    public static int Get(Rules.Currency currency)
+    public static int Get(TrollsModel.Rules.Currency currency)
     {
         ServerCurrency c = GetCurrency(currency);
         return c != null ? c.Amount : 0;
     }
 
-    private static ServerCurrency GetCurrency(Rules.Currency currency)
+    private static ServerCurrency GetCurrency(TrollsModel.Rules.Currency currency)
     {
         // Has no range check; None or an unknown id indexes out of range.
         return Data[(int) currency - 1];
     }
 
-    public static void Remove(Rules.Currency currency, int amount)
+    public static void Remove(TrollsModel.Rules.Currency currency, int amount)
     {
         // Nothing is changed locally; the balance updates when the server next sends currencies.
         if (amount == 0) return;
@@ -100,22 +100,22 @@ public class Currencies : Singleton<Currencies>
             new CurrencyRequest { Id = (int)currency, Amount = amount }, null);
     }
 
-    public static long Gained(Rules.Currency currency)
+    public static long Gained(TrollsModel.Rules.Currency currency)
     {
         return GetCurrency(currency).Gained;
     }
 
-    public static long Gathered(Rules.Currency currency)
+    public static long Gathered(TrollsModel.Rules.Currency currency)
     {
         return GetCurrency(currency).Gathered;
     }
 
-    public static long Purchased(Rules.Currency currency)
+    public static long Purchased(TrollsModel.Rules.Currency currency)
     {
         return GetCurrency(currency).Purchased;
     }
 
-    public static bool Has(Rules.Currency currency, int amount)
+    public static bool Has(TrollsModel.Rules.Currency currency, int amount)
     {
         return GetCurrency(currency).Amount >= amount;
     }
@@ -128,13 +128,13 @@ public class Currencies : Singleton<Currencies>
 
 public struct CurrencyValue
 {
-    public static readonly CurrencyValue None = new CurrencyValue(Rules.Currency.None, 0);
-    public static readonly CurrencyValue SupplyEmpty = new CurrencyValue(Rules.Currency.Supply, 0);
+    public static readonly CurrencyValue None = new CurrencyValue(TrollsModel.Rules.Currency.None, 0);
+    public static readonly CurrencyValue SupplyEmpty = new CurrencyValue(TrollsModel.Rules.Currency.Supply, 0);
 
-    public Rules.Currency Type;
+    public TrollsModel.Rules.Currency Type;
     public int Value;
 
-    public CurrencyValue(Rules.Currency type, int value)
+    public CurrencyValue(TrollsModel.Rules.Currency type, int value)
     {
         Type = type;
         Value = value;
@@ -148,23 +148,23 @@ public struct CurrencyValue
 
     public bool IsValid()
     {
-        return Type != Rules.Currency.None && Value > 0;
+        return Type != TrollsModel.Rules.Currency.None && Value > 0;
     }
 
-    public static string Format(Rules.Currency currency, int count = 0)
+    public static string Format(TrollsModel.Rules.Currency currency, int count = 0)
     {
         // Every count except exactly 1, including 0, uses the plural name.
         bool plural = (count != 1);
         if(plural)
         switch (currency)
         {
-            case Rules.Currency.Gold:
+            case TrollsModel.Rules.Currency.Gold:
                 return "Gold";
-            case Rules.Currency.Supply:
+            case TrollsModel.Rules.Currency.Supply:
                 return "Supply";
-            case Rules.Currency.Gems:
+            case TrollsModel.Rules.Currency.Gems:
                 return "Gems";
-            case Rules.Currency.Tickets:
+            case TrollsModel.Rules.Currency.Tickets:
                 return "Tickets";
             default:
                 return "None";
@@ -172,13 +172,13 @@ public struct CurrencyValue
         else
             switch (currency)
         {
-            case Rules.Currency.Gold:
+            case TrollsModel.Rules.Currency.Gold:
                 return "Gold";
-            case Rules.Currency.Supply:
+            case TrollsModel.Rules.Currency.Supply:
                 return "Supply";
-            case Rules.Currency.Gems:
+            case TrollsModel.Rules.Currency.Gems:
                 return "Gem";
-            case Rules.Currency.Tickets:
+            case TrollsModel.Rules.Currency.Tickets:
                 return "Ticket";
             default:
                 return "None";
@@ -195,11 +195,11 @@ public struct CurrencyValue
         // Tickets fall through to "NONE" here.
         switch (Type)
         {
-            case Rules.Currency.Gold:
+            case TrollsModel.Rules.Currency.Gold:
                 return "GOLD";
-            case Rules.Currency.Supply:
+            case TrollsModel.Rules.Currency.Supply:
                 return "SUPPLY";
-            case Rules.Currency.Gems:
+            case TrollsModel.Rules.Currency.Gems:
                 return "GEMS";
             default:
                 return "NONE";

@@ -96,7 +96,7 @@ public class DeathAnimation : PausableCoroutineBehaviour
                     deathRule = d;
                     break;
                 }
-                else if(d.Death == Death.Default)
+                else if(d.Death == Death.Regular)
                 {
                     deathRule = d;
                 }

@@ -13,7 +13,7 @@ public class DeathFade : MonoBehaviour {
     /// once.
     /// </summary>
     public void OnDie(DeathArgs args) {
-        if (args.Death == TrollsModel.Rules.Death.Killed) {
+        if (args.Death == TrollsModel.Rules.Death.Regular) {
             var fdScript = gameObject.AddComponent<FadeInOut>();
             // FadeDelay is copied when the fade component is added, so later edits don't affect
             // it.

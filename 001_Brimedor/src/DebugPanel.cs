@@ -1,9 +1,7 @@
 using System;
 using Brimedor.Debug;
-using Brimedor.Html5;
 using Brimedor.Village;
 using Brimedor.Village.UI;
-using NewResourceSystem;
 using Polyglot;
 using TrollsModel.Rules;
 using UnityEngine;

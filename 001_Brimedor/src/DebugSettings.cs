@@ -390,7 +390,7 @@ public class DebugSettings : ServiceSingleton<DebugSettings>
     public PushType StartPushType
     {
         // Reads through the StartPushData getter, which returns null whenever IsDebug is false.
-        get { return IsDebug && StartPushData != null ? StartPushData.Type : PushType.Dummy; }
+        get { return IsDebug && StartPushData != null ? StartPushData.Type : PushType.None; }
         set
         {
             // The getter returns null while IsDebug is false, so each call here stores a fresh

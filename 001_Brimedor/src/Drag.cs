@@ -111,7 +111,7 @@ public class Drag : Singleton<Drag> {
     }
 
     public void DragEntity(UpgradeRule rule) {
-        if(rule.Type == UpgradeType.Troll) {
+        if(rule.Type == UpgradeType.Unit) {
             DragTroll(rule);
         } else if(rule.Type == UpgradeType.Spell) {
             DragSpell(rule);
@@ -188,7 +188,7 @@ public class Drag : Singleton<Drag> {
             GridHighlights.Instance.SuppressShowing = false;
         }
 
-        if (draggedSpecialAbility != null || (upgradeRule != null && upgradeRule.Type == UpgradeType.Troll)) {
+        if (draggedSpecialAbility != null || (upgradeRule != null && upgradeRule.Type == UpgradeType.Unit)) {
             UpdateDraggedTroll();
         } else if (DraggedSpell != null) {
             UpdateDraggedSpell();
@@ -276,17 +276,17 @@ public class Drag : Singleton<Drag> {
         Vector2 mouseInGrid = Vector2Helper.ToGrid(mouseInWorld);
         Vector3 worldPosition = new Vector3(mouseInWorld.x, mouseInWorld.y, ZSorter.GetFrontLayerZ(mouseInGrid.y));
 
-        if ((flags & TargetingFlag.GridColumn) == TargetingFlag.GridColumn) {
+        if ((flags & TargetingFlag.HighlightColumn) == TargetingFlag.HighlightColumn) {
             worldPosition.x = mouseInGrid.x;
         }
-        if ((flags & TargetingFlag.GridRow) == TargetingFlag.GridRow) {
+        if ((flags & TargetingFlag.HighlightRow) == TargetingFlag.HighlightRow) {
             worldPosition.y = mouseInGrid.y;
         }
-        if ((flags & TargetingFlag.ForceRow) == TargetingFlag.ForceRow) {
+        if ((flags & TargetingFlag.LaneLock) == TargetingFlag.LaneLock) {
             worldPosition.x = 0;
             worldPosition.y = mouseInGrid.y;
         }
-        if ((flags & TargetingFlag.ForceZ) == TargetingFlag.ForceZ) {
+        if ((flags & TargetingFlag.Front) == TargetingFlag.Front) {
             worldPosition.z = ZSorter.GetFrontZ();
         }
         return worldPosition;

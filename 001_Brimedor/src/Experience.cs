@@ -38,19 +38,19 @@ public class Experience : MonoBehaviour
 
     private static void OnAchievementCollected(AchievementLevelRule achievementLevelRule)
     {
-        GainExperience(ExperienceEventType.CollectAchievement);
+        GainExperience(ExperienceEventType.AchievementCollected);
     }
 
     private static void OnUpgradeCollected(Upgrade upgrade)
     {
-        GainExperience(ExperienceEventType.CollectUpgrade);
+        GainExperience(ExperienceEventType.UpgradeCollected);
     }
 
     private static void OnLevelEndedEvent(LevelRule levelDesc, LevelEndType levelEndType)
     {
         if (levelEndType == LevelEndType.Victory)
         {   
-            GainExperience(ExperienceEventType.StageVictory);
+            GainExperience(ExperienceEventType.LevelWon);
         }
     }
 

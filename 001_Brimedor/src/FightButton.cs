@@ -47,7 +47,7 @@ public class FightButton : BehaviourExt {
 	/// action on the start stage.
 	/// </summary>
 	private static void FinishStartStageTutorial() {
-		if ( Tutorials.IsCurrentTutorialActionId( LocationType.StartStage, TutorialRules.ActionId.Play ) ) {
+		if ( Tutorials.IsCurrentTutorialActionId( LocationType.Army, TrollsModel.TutorialRules.ActionId.Start ) ) {
 			Tutorials.FinishCurrentTutorial();
 		}
 	}

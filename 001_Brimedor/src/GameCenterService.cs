@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using UnityEngine;
-using Brimedor.Assets;
 
 public class GameCenterService : Singleton<GameCenterService>
 {

@@ -116,7 +116,7 @@ public class GameEffects : PausableSingleton<GameEffects>
             if (effectRule.Knockbacks != null) ApplyKnockbacks(source, target, effectRule);
             // AI and death overrides change the source unit, not the target.
             if (!string.IsNullOrEmpty(effectRule.AI)) SetAI(source, effectRule.AI);
-            if (effectRule.OverrideDeath != Death.Default) SetUnitDeathOverride(source, effectRule.OverrideDeath);
+            if (effectRule.OverrideDeath != Death.Regular) SetUnitDeathOverride(source, effectRule.OverrideDeath);
         }
     }
 
@@ -325,7 +325,7 @@ public class GameEffects : PausableSingleton<GameEffects>
 
         // BackAndForth fires into the source's row and the rows on each side; rows outside the
         // field are skipped, so an edge row fires two projectiles, not three.
-        if (spawn.Projectile.Type == ProjectileType.BackAndForth)
+        if (spawn.Projectile.Type == ProjectileType.TriLane)
         {
             if(source.Grid.y >= PausableSingleton<Stage>.Instance.TotalField.min.y + 1) {
                 SpawnProjectile(source, target, spawn, spawnPosition, projectileDesc, 1);
@@ -350,17 +350,17 @@ public class GameEffects : PausableSingleton<GameEffects>
         Vector2 spawnPosition;
         switch (spawn.Column)
         {
-            case ColumnSpawnType.Left:
+            case ColumnSpawnType.OffScreenLeft:
                 // Starts at x = -4, to the left of the field, in the source's row.
                 spawnPosition = new Vector2(-4, source.Grid.y);
                 break;
 
-            case ColumnSpawnType.Right:
+            case ColumnSpawnType.OffScreenRight:
                 // One column past the right edge of the field.
                 spawnPosition = new Vector2(PausableSingleton<Stage>.Instance.TotalField.max.x + 1, source.Grid.y);
                 break;
 
-            case ColumnSpawnType.Source:
+            case ColumnSpawnType.Default:
                 if (source.Unit != null)
                 {
                     // Uses the x of the unit's projectile point with the unit's own y, so the
@@ -590,10 +590,10 @@ public class GameEffects : PausableSingleton<GameEffects>
         {
             switch(condition.Type)
             {
-                case BuffConditionType.Has: 
+                case BuffConditionType.HasBuff: 
                     conditionApplies = target.Buffs.HasBuff(buff) ? true : conditionApplies;
                     break;
-                case BuffConditionType.DoesNotHave: 
+                case BuffConditionType.NotHasBuff: 
                     conditionApplies = target.Buffs.HasBuff(buff) ? conditionApplies : true;
                     break;
             }
@@ -689,21 +689,21 @@ public class GameEffects : PausableSingleton<GameEffects>
         // class, or the cast gives null.
         switch (rule.Type)
         {
-            case RuleType.Attack:
+            case RuleType.ApplyAttack:
                 // With no previous targets, a delayed attack can hit units that earlier attacks in
                 // the same rule already hit.
                 ApplyAttack(source, target, null, rule as ApplyAttackRule);
                 break;
-            case RuleType.Buff:
+            case RuleType.ApplyBuff:
                 ApplyBuff(source, target, rule as ApplyBuffRule);
                 break;
-            case RuleType.Heal:
+            case RuleType.ApplyHeal:
                 ApplyHeal(source, target, rule as ApplyHealRule);
                 break;
-            case RuleType.Knockback:
+            case RuleType.ApplyKnockback:
                 ApplyKnockback(source, target, rule as ApplyKnockbackRule);
                 break;
-            case RuleType.Spawn:
+            case RuleType.ApplySpawn:
                 ApplySpawn(source, target, rule as ApplySpawnRule);
                 break;
             case RuleType.Fx:

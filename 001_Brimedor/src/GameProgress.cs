@@ -624,7 +624,7 @@ public class GameProgress : DatabaseStoredSettings<GameProgress, GameProgressDat
         }
 
         //Since all campaigns share the same local map, we need to save both thing seperately.
-        if (location == LocationType.CampaignMap &&
+        if (location == LocationType.Campaign &&
             !string.IsNullOrEmpty(campaign) &&
             !Data.CampaignsViewed.Contains(campaign))
         {
@@ -636,7 +636,7 @@ public class GameProgress : DatabaseStoredSettings<GameProgress, GameProgressDat
     public bool IsLocationViewed(LocationType location, string campaign)
     {
         //Since all campaigns share the same local map, we need to save both thing seperately.
-        if (location == LocationType.CampaignMap)
+        if (location == LocationType.Campaign)
         {
             // "Forest" is read from the shared map flag, so it counts as viewed once the campaign
             // map has been viewed at all; other campaigns need their own entry.

@@ -174,14 +174,14 @@ public class GameState {
 	/// </summary>
 	private static int GetRechargeTime(UpgradeRule rule) {
 		switch (rule.Type) {
-			case UpgradeType.TroopChance:
+			case UpgradeType.Unit:
 				return Brimedor.UnitService.GetRechargeTime(rule.Name);
 
-			case UpgradeType.SpellChance:
+			case UpgradeType.Spell:
 				return Brimedor.SpellService.GetRechargeTime(rule.Name);
 
 				// These use the spell service..
-			case UpgradeType.UltimateLevel:
+			case UpgradeType.Ultimate:
 				return Brimedor.SpellService.GetRechargeTime(rule.Name);
 
 			default:
@@ -197,7 +197,7 @@ public class GameState {
 		RechargeTimes.Clear();
 
 		var upgradeRulesWithRechargeTimes = from rule in Rules.Upgrades.Values
-			where (rule.Type & (UpgradeType.TroopChance | UpgradeType.SpellChance | UpgradeType.UltimateLevel)) > 0
+			where (rule.Type & (UpgradeType.Unit | UpgradeType.Spell | UpgradeType.Ultimate)) > 0
 			select rule;
 		foreach (UpgradeRule rule in upgradeRulesWithRechargeTimes) {
 			RechargeTimes.Add(new RechargeTimer(rule));
@@ -269,13 +269,13 @@ public class GameState {
 		public RechargeTimer(UpgradeRule rule) {
 			EntityName = rule.UpgradedEntityName;
 			switch (rule.Type) {
-				case UpgradeType.TroopChance:
+				case UpgradeType.Unit:
 					RechargeTimeLeft = Brimedor.UnitService.GetInitialRechargeTime(rule.UpgradedEntityName);
 					break;
-				case UpgradeType.SpellChance:
+				case UpgradeType.Spell:
 					RechargeTimeLeft = Brimedor.SpellService.GetInitialRechargeTime(rule.UpgradedEntityName);
 					break;
-				case UpgradeType.UltimateLevel:
+				case UpgradeType.Ultimate:
 					RechargeTimeLeft = Brimedor.SpellService.GetInitialRechargeTime(rule.UpgradedEntityName);
 					break;
 			}

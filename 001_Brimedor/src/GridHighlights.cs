@@ -32,8 +32,8 @@ public class GridHighlights : Singleton<GridHighlights> {
 	}
 
 	public void UpdateHighlights( float gridX, float gridY, TargetingFlag targetingFlag) {
-		UpdateHighlight( gridColumnHighlight, gridX, gridY, targetingFlag, TargetingFlag.GridColumn );
-		UpdateHighlight( gridRowHighlight, gridX, gridY, targetingFlag, TargetingFlag.GridRow );
+		UpdateHighlight( gridColumnHighlight, gridX, gridY, targetingFlag, TargetingFlag.HighlightColumn );
+		UpdateHighlight( gridRowHighlight, gridX, gridY, targetingFlag, TargetingFlag.HighlightRow );
 	}
 
 	private static void UpdateHighlight( GridHighlight highlight, float gridX, float gridY, TargetingFlag targetingFlag, TargetingFlag barFlag ) {

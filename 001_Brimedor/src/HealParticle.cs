@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Brimedor;
-using TrollsModel.Services;
 using UnityEngine;
 
 /// <summary>

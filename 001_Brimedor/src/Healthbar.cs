@@ -44,7 +44,7 @@ public class Healthbar : BehaviourExt
             {
                 return;
             }
-            this.health.color = this.Unit.Side == Side.Friendly ? this.friendlyColor : this.enemyColor;
+            this.health.color = this.Unit.Side == UnitSide.Trolls ? this.friendlyColor : this.enemyColor;
 
             // Resetting both to full makes a reused bar start full instead of animating down from
             // the previous unit's value.

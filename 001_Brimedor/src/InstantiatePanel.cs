@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Brimedor;
 using UnityEngine;
-using TrollsModel.Services;
 
 public class InstantiatePanel : MonoBehaviour {
 	[SerializeField]

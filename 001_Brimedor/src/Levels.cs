@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Flaps;
 using Polyglot;
 using TrollsModel;
 using TrollsModel.Rules;
@@ -33,7 +32,7 @@ public class Levels : Singleton<Levels>
     {
         // Only upgrades of type Upgrade can satisfy a chapter's building requirement; other
         // upgrade types are ignored.
-        if (upgrade.Type != UpgradeType.Upgrade) return;
+        if (upgrade.Type != UpgradeType.Building) return;
         foreach (CampaignRule c in Rules.Campaigns.Values)
         {
             foreach (var chapter in c.Chapters)
@@ -181,7 +180,7 @@ public class Levels : Singleton<Levels>
             case LevelType.Campaign:
                 CompleteCampaignLevel(level);
                 break;
-            case LevelType.Tutorial:
+            case LevelType.None:
                 CompleteTutorialLevel(level);
                 break;
             case LevelType.League:

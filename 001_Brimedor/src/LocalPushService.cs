@@ -234,10 +234,10 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
     {
         switch (action.Id)
         {
-            case ActionId.NotifyIn:
+            case ActionId.ScheduleOnTime:
                 // NotifyIn reminders always carry the DailyReward type, so that type's push
                 // setting decides whether they are sent.
-                var pushData = new PushData() {Source = PushSource.LocalPush, Type = PushType.DailyReward};
+                var pushData = new PushData() {Source = PushSource.Local, Type = PushType.TimedReminder};
                 // A missing or all-zero delay is logged instead of firing immediately.
                 if (rule.Time == null ||
                     rule.Time.Days == 0 && 
@@ -252,16 +252,16 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
                     Schedule(rule.Time.Time(Clock.UtcNow), rule, pushData, debugImmediate);
                 }
                 break;
-            case ActionId.NotifyWhenCollectable:
+            case ActionId.ScheduleStartedUpgrades:
                 ScheduleCollectableUpgrades(rule, action.UpgradeType, debugImmediate);
                 break;
-            case ActionId.NotifyWhenFull:
+            case ActionId.ScheduleFullMines:
                 ScheduleFullMines(rule, action.Currency, debugImmediate);
                 break;
-            case ActionId.NotifyLeagueTicket:
+            case ActionId.ScheduleLeagueTicket:
                 ScheduleLeagueTicket(rule, debugImmediate);
                 break;
-            case ActionId.NotifyLeagueGroupFinished:
+            case ActionId.ScheduleLeagueFinished:
                 ScheduleLeagueFinished(rule, debugImmediate);
                 break;
         }
@@ -275,20 +275,20 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
     /// </summary>
     private void ScheduleFullMines(PushMessageRule rule, Currency currency, bool debugImmediate = false)
     {
-        var pushData = new PushData() {Source = PushSource.LocalPush};
+        var pushData = new PushData() {Source = PushSource.Local};
         switch (currency)
         {
             case Currency.None:
-            case Currency.Tokens:
+            case Currency.Tickets:
                 break;
             case Currency.Gold:
-                pushData.Type = PushType.GoldMineFull;
+                pushData.Type = PushType.HarvestGold;
                 break;
             case Currency.Supply:
-                pushData.Type = PushType.SupplyMineFull;
+                pushData.Type = PushType.HarvestSupply;
                 break;
-            case Currency.Gem:
-                pushData.Type = PushType.GemMineFull;
+            case Currency.Gems:
+                pushData.Type = PushType.HarvestGems;
                 break;
         }
 
@@ -303,7 +303,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
     }
     private void ScheduleCollectableUpgrades(PushMessageRule rule, UpgradeType type, bool debugImmediate = false)
     {
-        var pushData = new PushData() {Source = PushSource.LocalPush, Type = PushType.UpgradeCollectable};
+        var pushData = new PushData() {Source = PushSource.Local, Type = PushType.CollectUpgrade};
         IEnumerable<Upgrade> inProgressUpgrades
             = Upgrades.Instance.InProgressUpgrades
                 .Where(data => data.Started && !data.Completed)
@@ -320,7 +320,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
         // Past finish times are skipped here as well as in Schedule.
         if (group != null && group.FinishAt > DateTime.UtcNow)
         {
-            var pushData = new PushData() {Source = PushSource.LocalPush, Type = PushType.LeagueGroupFinished};
+            var pushData = new PushData() {Source = PushSource.Local, Type = PushType.CollectLeague};
             Schedule(group.FinishAt, rule, pushData, debugImmediate);
         }
     }
@@ -333,7 +333,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
         {
             // Ticket reminders use the LeagueGroupFinished type, so they follow that type's push
             // setting.
-            var pushData = new PushData() { Source = PushSource.LocalPush, Type = PushType.LeagueGroupFinished };
+            var pushData = new PushData() { Source = PushSource.Local, Type = PushType.CollectLeague };
             Schedule(leagueGroup.NextTicketAt, rule, pushData, debugImmediate);
         }
     }

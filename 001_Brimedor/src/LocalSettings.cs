@@ -180,7 +180,7 @@ public class LocalSettings : ProtobufSettings<LocalSettings, LocalSettingsData>
     {
         // Reactivation and Dummy have no toggle of their own: they count as enabled if any type is
         // enabled, and as disabled when none is stored.
-        if (type == PushType.Reactivation || type == PushType.Dummy)
+        if (type == PushType.TimedReminder || type == PushType.None)
         {
             return Data.PushEnabled.Any(pushEnabled => pushEnabled.Value);
         }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Brimedor;
 using Brimedor.Analytic;
-using TrollsSerializer;
 using UpdateLayout;
 
 /// <summary>

@@ -152,7 +152,7 @@ public class MainGuiConnect : PausableSingleton<MainGuiConnect>
     {
         switch (entityType)
         {
-            case UpgradeType.Troll:
+            case UpgradeType.Unit:
                 break;
             case UpgradeType.Spell:
                 break;
@@ -591,7 +591,7 @@ public class MainGuiConnect : PausableSingleton<MainGuiConnect>
     void OnCardPressed(UpgradeRule rule)
     {
         // Every non-troll card, ultimate included, is treated as a spell.
-        var state = rule.Type == UpgradeType.Troll ? placeTroll : targetSpell;
+        var state = rule.Type == UpgradeType.Unit ? placeTroll : targetSpell;
 
         if (state == placeTroll)
         {
@@ -638,7 +638,7 @@ public class MainGuiConnect : PausableSingleton<MainGuiConnect>
             return;
         }
 
-        var state = rule.Type == UpgradeType.Troll ? placeTroll : targetSpell;
+        var state = rule.Type == UpgradeType.Unit ? placeTroll : targetSpell;
 
         // Clicking a card whose state is already active toggles the selection off.
         if (gridFSM.CurrentState == state)

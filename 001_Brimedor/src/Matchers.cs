@@ -179,13 +179,13 @@ public class SquareUnitMatcher : UnitSideMatcher
 /// </summary>
 public static class Matchers
 {
-    public static readonly UnitSideMatcher AllUnitsInGridMatcher = new UnitSideMatcher(UnitSide.None, TargetingSelectionType.ALL, null, null);
-    public static readonly UnitSideMatcher AllVikingsInGridMatcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.ALL, null, null);
-    public static readonly UnitSideMatcher AllTrollsInGridMatcher = new UnitSideMatcher(UnitSide.Trolls, TargetingSelectionType.ALL, null, null);
+    public static readonly UnitSideMatcher AllUnitsInGridMatcher = new UnitSideMatcher(UnitSide.None, TargetingSelectionType.All, null, null);
+    public static readonly UnitSideMatcher AllVikingsInGridMatcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.All, null, null);
+    public static readonly UnitSideMatcher AllTrollsInGridMatcher = new UnitSideMatcher(UnitSide.Trolls, TargetingSelectionType.All, null, null);
 
-    public static readonly UnitSideMatcher LeftmostUnitInGridMatcher = new UnitSideMatcher(UnitSide.None, TargetingSelectionType.NEAREST, null, null);
-    public static readonly UnitSideMatcher LeftmostVikingInGridMatcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.NEAREST, null, null);
-    public static readonly UnitSideMatcher LeftmostTrollInGridMatcher = new UnitSideMatcher(UnitSide.Trolls, TargetingSelectionType.NEAREST, null, null);
+    public static readonly UnitSideMatcher LeftmostUnitInGridMatcher = new UnitSideMatcher(UnitSide.None, TargetingSelectionType.Left, null, null);
+    public static readonly UnitSideMatcher LeftmostVikingInGridMatcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Left, null, null);
+    public static readonly UnitSideMatcher LeftmostTrollInGridMatcher = new UnitSideMatcher(UnitSide.Trolls, TargetingSelectionType.Left, null, null);
 
     /// <summary>
     /// Any selection other than NEAREST falls back to the ALL matchers, and any side other than
@@ -205,7 +205,7 @@ public static class Matchers
                     default:
                         return AllUnitsInGridMatcher;
                 }
-            case TargetingSelectionType.NEAREST:
+            case TargetingSelectionType.Left:
                 switch (side)
                 {
                     case UnitSide.Vikings:

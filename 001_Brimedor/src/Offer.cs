@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TrollsModel.ShopRules;
-using Rules = TrollsModel.Rules.Rules;
 
 /// <summary>
 /// Shop offer joining server data with its local rule; rule-based fields fall back to empty or 0

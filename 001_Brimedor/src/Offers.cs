@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Rules = TrollsModel.Rules.Rules;
 
 public class Offers : Singleton<Offers>
 {
@@ -86,7 +85,7 @@ public class Offers : Singleton<Offers>
 
     public void FindGemOffer(int mimimumGems, Action<List<Offer>> callback)
     {
-        string location = Enum.GetName(typeof(TrollsModel.LocationType), TrollsModel.LocationType.Home);
+        string location = Enum.GetName(typeof(TrollsModel.LocationType), TrollsModel.LocationType.GemShop);
         RestTools.Post(
             "Offers/Find",
             new OfferRequest

@@ -1,6 +1,5 @@
 using System.Collections;
 using JetBrains.Annotations;
-using Brimedor.Assets;
 using Prime31;
 
 public class PlayGamesService : Singleton<PlayGamesService>

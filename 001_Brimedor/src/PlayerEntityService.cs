@@ -3,19 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Brimedor;
 using Brimedor.CSV;
-using Brimedor.Assets;
 using Brimedor.Storage;
 using Brimedor.UI;
-using Brimedor.Citadel;
 using TrollsModel;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Brimedor.TV;
-using Brimedor.Debugging;
 using Prime31;
 using TrollsModel.Rules;
-using Brimedor.Troopedia;
-using Brimedor.Troopedia.UI;
 
 // Service that provides easy access to the player villages upgrades
 public static class PlayerEntityService
@@ -67,7 +61,7 @@ public static class PlayerEntityService
         // the default.
         switch (rule.Type)
         {
-            case UpgradeType.Troop:
+            case UpgradeType.Unit:
                 return UnitService.Instance.Exists(rule.UpgradedEntityName);
             case UpgradeType.Ultimate:
                 return UltimateService.Instance.Exists(rule.UpgradedEntityName);
@@ -84,7 +78,7 @@ public static class PlayerEntityService
     {
         switch (upgradeRule.Type)
         {
-            case UpgradeType.Troop:
+            case UpgradeType.Unit:
                 return UnitService.Instance.IsSelectable(upgradeRule);
             case UpgradeType.Spell:
                 return SpellService.Instance.IsSelectable(upgradeRule);
@@ -115,14 +109,14 @@ public static class PlayerEntityService
     {
         switch (type)
         {
-            case UpgradeType.Troop:
-                return LocationType.ShowPlayerTroopUpgrade;
+            case UpgradeType.Unit:
+                return LocationType.Barracks;
             case UpgradeType.Spell:
-                return LocationType.ShowPlayerSpellUpgrade;
+                return LocationType.WizardTower;
             case UpgradeType.Building:
-                return LocationType.ShowPlayerBuildingUpgrade;
+                return LocationType.Upgrade;
             case UpgradeType.Ultimate:
-                return LocationType.ShowPlayerSpellUpgrade;
+                return LocationType.WizardTower;
             default:
                 return LocationType.Village;
         }
@@ -135,7 +129,7 @@ public static class PlayerEntityService
     public static Upgrade RandomUpgradableEntityOfType(UpgradeType upgradeType)
     {
         List<Upgrade> listToReturn = new List<Upgrade>();
-        if ((upgradeType & UpgradeType.Troop) != 0 || upgradeType == 0)
+        if ((upgradeType & UpgradeType.Unit) != 0 || upgradeType == 0)
         {
             listToReturn.AddRange(UnitService.Instance.UpgradeableUpgrades);
         }
@@ -170,7 +164,7 @@ public static class PlayerEntityService
     {
         switch (upgradeRule.Type)
         {
-            case UpgradeType.Troop:
+            case UpgradeType.Unit:
                 return UnitService.GetRule(upgradeRule);
             case UpgradeType.Spell:
                 return SpellService.GetRule(upgradeRule);
@@ -221,7 +215,7 @@ public static class PlayerEntityService
     {
         switch (rule.Type)
         {
-            case UpgradeType.Troop:
+            case UpgradeType.Unit:
                 return UnitService.GetCost(rule);
             case UpgradeType.Spell:
                 return SpellService.GetCost(rule);
@@ -239,7 +233,7 @@ public static class PlayerEntityService
     {
         switch (upgrade.Type)
         {
-            case UpgradeType.Troop:
+            case UpgradeType.Unit:
                 return UnitService.LevelRule(upgrade, level);
             case UpgradeType.Spell:
                 return SpellService.LevelRule(upgrade, level);
@@ -259,7 +253,7 @@ public static class PlayerEntityService
     {
         switch (upgrade.Type)
         {
-            case UpgradeType.Troop:
+            case UpgradeType.Unit:
                 return UnitService.GetIconName(upgrade);
             case UpgradeType.Spell:
                 return SpellService.GetIconName(upgrade);
@@ -279,7 +273,7 @@ public static class PlayerEntityService
 	{
 		switch (upgrade.Type)
 		{
-			case UpgradeType.Troop:
+			case UpgradeType.Unit:
 				return UnitService.GetOfferIconName(upgrade);
 			case UpgradeType.Spell:
 				return SpellService.GetOfferIconName(upgrade);

@@ -1,9 +1,9 @@
 using System;
 using JetBrains.Annotations;
 using Brimedor;
-using Brimedor.DialogPopup;
+using static Brimedor.DialogPopup;
 using Brimedor.StateMachine;
-using Brimedor.SystemPopup;
+using static Brimedor.SystemPopup;
 using TrollsModel.Rules;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,7 +19,7 @@ public class PopupService : ServiceSingleton<PopupService>
     [UsedImplicitly] [SerializeField] private SceneState dialogScene;
     [UsedImplicitly] [SerializeField] private SceneState systemPopupScene;
     [UsedImplicitly] [SerializeField] private SceneState bannerScene;
-    [UsedImplicitly] [SerializeField] private StateMachine.StateDesc offState;
+    [UsedImplicitly] [SerializeField] private StateDesc offState;
 
     #endregion
 
@@ -91,7 +91,7 @@ public class PopupService : ServiceSingleton<PopupService>
             case Currency.Supply:
                 ShowCantAffordSupplyPopup(cost, finishSuccess);
                 break;
-            case Currency.Gem:
+            case Currency.Gems:
                 ShowCantAffordGemsPopup(cost);
                 break;
         }

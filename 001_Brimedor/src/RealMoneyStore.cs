@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using ClientModel;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Purchasing;

@@ -134,11 +134,11 @@ public class Registry
     {
         switch (matcher.Selection)
         {
-            case TargetingSelectionType.RandomOne:
+            case TargetingSelectionType.Random:
                 return this.FindOneRandomTroll(matcher);
-            case TargetingSelectionType.Leftmost:
+            case TargetingSelectionType.Left:
                 return this.FindLeftmostTroll(matcher);
-            case TargetingSelectionType.Rightmost:
+            case TargetingSelectionType.Right:
                 return this.FindRightmostTroll(matcher);
             default:
                 return this.FindOneTroll(matcher);
@@ -149,11 +149,11 @@ public class Registry
     {
         switch (matcher.Selection)
         {
-            case TargetingSelectionType.RandomOne:
+            case TargetingSelectionType.Random:
                 return this.FindOneRandomViking(matcher);
-            case TargetingSelectionType.Leftmost:
+            case TargetingSelectionType.Left:
                 return this.FindLeftmostViking(matcher);
-            case TargetingSelectionType.Rightmost:
+            case TargetingSelectionType.Right:
                 return this.FindRightmostViking(matcher);
             default:
                 return this.FindOneViking(matcher);
@@ -168,7 +168,7 @@ public class Registry
     {
         switch (matcher.Selection)
         {
-            case TargetingSelectionType.AllMatching:
+            case TargetingSelectionType.All:
                 var trollList = new List<Troll>(this.trolls.Count);
                 var trollEnumerator = this.trolls.GetEnumerator();
                 Troll troll = null;
@@ -179,15 +179,15 @@ public class Registry
                         trollList.Add(troll);
                 }
                 return trollList;
-            case TargetingSelectionType.RandomOne:
+            case TargetingSelectionType.Random:
                 var randomTroll = this.FindOneRandomTroll(matcher);
                 // The shared empty list is handed out as-is, so a caller that casts it back and
                 // adds to it changes every later empty result.
                 return randomTroll == null ? EmptyTrollList : new List<Troll> {randomTroll};
-            case TargetingSelectionType.Leftmost:
+            case TargetingSelectionType.Left:
                 var leftmostTroll = this.FindLeftmostTroll(matcher);
                 return leftmostTroll == null ? EmptyTrollList : new List<Troll> { leftmostTroll };
-            case TargetingSelectionType.Rightmost:
+            case TargetingSelectionType.Right:
                 var rightmostTroll = this.FindRightmostTroll(matcher);
                 return rightmostTroll == null ? EmptyTrollList : new List<Troll> { rightmostTroll };
             default:
@@ -204,7 +204,7 @@ public class Registry
     {
         switch (matcher.Selection)
         {
-            case TargetingSelectionType.AllMatching:
+            case TargetingSelectionType.All:
                 var enumerator = this.vikings.GetEnumerator();
                 Viking viking = null;
                 while (enumerator.MoveNext())
@@ -216,18 +216,18 @@ public class Registry
                     yield return viking;
                 }
                 break;
-            case TargetingSelectionType.RandomOne:
+            case TargetingSelectionType.Random:
                 var unit = this.FindOneRandomViking(matcher);
                 // Unity's implicit bool check, so a destroyed Viking counts as absent.
                 if (unit)
                     yield return unit;
                 break;
-            case TargetingSelectionType.Leftmost:
+            case TargetingSelectionType.Left:
                 var leftmost = this.FindLeftmostViking(matcher);
                 if (leftmost)
                     yield return leftmost;
                 break;
-            case TargetingSelectionType.Rightmost:
+            case TargetingSelectionType.Right:
                 var rightmost = this.FindRightmostViking(matcher);
                 if (rightmost)
                     yield return rightmost;

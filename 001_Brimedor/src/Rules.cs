@@ -1,13 +1,10 @@
 using System;
 using Brimedor;
-using Brimedor.Debugging;
 using Brimedor.Storage;
 using UnityEngine;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics;
-using Brimedor.Assets;
 using Brimedor.CSV;
-using Brimedor.Shiny;
 using TrollsModel;
 using TrollsModel.Rules;
 using TrollsModel.ShopRules;

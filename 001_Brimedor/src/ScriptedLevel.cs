@@ -1,11 +1,7 @@
 using UnityEngine;
 using JetBrains.Annotations;
-using Brimedor.Orders;
-using Brimedor.Service.Game;
 using TrollsModel;
 using TrollsModel.Rules;
-using TrollsSerializer.Collections;
-using TrollsSerializer.Events;
 
 /// <summary>
 /// Base for scripted levels; it keeps only the serialized level name and a view-once flag.

@@ -1,4 +1,5 @@
 using System;
+using TrollsModel;
 using TrollsModel.Rules;
 using UnityEngine;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TrollsModel;
-using TrollsSerializer;
 using UpdateLayout;
 
 public class ServerResponse
@@ -67,7 +66,7 @@ public class DbOfferUpgrade
 
 public class DbOfferContent
 {
-	public Rules.Currency Currency { get; set; }
+	public TrollsModel.Rules.Currency Currency { get; set; }
 
 	public int Amount { get; set; }
 
@@ -107,7 +106,7 @@ public class DbOffer
 	
 	public string Name { get; set; }
 	
-	public Rules.Currency Currency { get; set; }
+	public TrollsModel.Rules.Currency Currency { get; set; }
 	
 	public int Amount { get; set; }
 

@@ -88,8 +88,8 @@ public class SettingsPanel : UGUIComponentPanel<SettingsPanel>, ILocalize
                   (c) => Callback(TrollsModel.Push.PushType.HarvestGems, c),
                   LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.HarvestGems));
         AddToggle("SETTINGS_PUSH_LEAGUE",
-                  (c) => Callback(TrollsModel.Push.PushType.League, c),
-                  LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.League));
+                  (c) => Callback(TrollsModel.Push.PushType.CollectLeague, c),
+                  LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.CollectLeague));
 
         AddSeparator();
 

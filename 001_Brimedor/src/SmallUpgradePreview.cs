@@ -142,7 +142,7 @@ public class SmallUpgradePreview
                 villageEntity.SetDecolor(decolorAmount);
                 villageEntity.UpdateBuilding(prefabLevel);
                 break;
-            case UpgradeType.Null:
+            case UpgradeType.None:
                 break;
         }
     }

@@ -177,12 +177,12 @@ public class Stage : PausableSingleton<Stage> {
         for (var i = 0; i < count; i++) {
             var unitSetup = GeneratedLevel.Units[i];
             switch (unitSetup.UnitRule.Side) {
-                case UnitSide.Good:
+                case TrollsModel.Rules.UnitSide.Player:
                     var troll = CreateUnit<TrollAI, Troll>(unitSetup.UnitRule, unitSetup.Grid, Facing.Right, unitSetup.Level);
                     troll.HealthPercent = unitSetup.HealthPercent;
                     registry.Reserve(unitSetup.Grid, troll);
                     break;
-                case UnitSide.Bad:
+                case TrollsModel.Rules.UnitSide.Enemy:
                     // XOffset shifts only the spawn position. The reserved cell stays the
                     // unshifted grid cell.
                     var viking = CreateUnit<VikingAI, Viking>(unitSetup.UnitRule, unitSetup.Grid + new Vector2(unitSetup.XOffset, 0f), Facing.Left, unitSetup.Level);
@@ -193,7 +193,7 @@ public class Stage : PausableSingleton<Stage> {
                         registry.Reserve(unitSetup.Grid, viking);
                     }
                     break;
-                case UnitSide.None:
+                case TrollsModel.Rules.UnitSide.None:
                     var unit = CreateUnit<AI, Unit>(unitSetup.UnitRule, unitSetup.Grid, Facing.Right, unitSetup.Level);
                     unit.HealthPercent = unitSetup.HealthPercent;
                     if (unitSetup.UnitRule.Tile != null && unitSetup.UnitRule.Tile.ReserveGrid) {
@@ -284,7 +284,7 @@ public class Stage : PausableSingleton<Stage> {
         // Gems are only removed for a cost above zero and when the cast is not free. The analytics
         // event still receives the cost.
         if (!free && cost > 0) {
-            Currencies.Remove(Currency.Gem, cost);
+            Currencies.Remove(Currency.Gems, cost);
         }
 
         var targeting = spellLevelRule.Targeting;
@@ -293,7 +293,7 @@ public class Stage : PausableSingleton<Stage> {
         // Lane-locked spells snap to the lane that Targeting picks. Other targeted spells are
         // clamped to the grid and optionally snapped per axis. Untargeted spells use the raw
         // position.
-        if (targeting != null && targeting.Mode == TargetingType.LockToLane) {
+        if (targeting != null && targeting.Mode == TargetingType.SpellLane) {
             var laneTarget = Targeting.FindSpellLane(position, targeting);
             targetPosition = laneTarget.Position;
         } else {
@@ -880,7 +880,7 @@ public class Stage : PausableSingleton<Stage> {
 
     public bool CanAffordSpell(UpgradeRule rule) {
         var value = SpellService.GetCost(rule);
-        var availableGem = Currencies.Get(Currency.Gem);
+        var availableGem = Currencies.Get(Currency.Gems);
         // A spell with zero cost is always affordable, whatever the gem balance.
         return value == 0 || value <= availableGem;
     }
@@ -909,7 +909,7 @@ public class Stage : PausableSingleton<Stage> {
         for (var index = 0; index < allVikings.Count; index++) {
             var viking = allVikings[index];
             if (viking != null) {
-                viking.Kill(Death.Default, null);
+                viking.Kill(Death.Regular, null);
             }
         }
     }

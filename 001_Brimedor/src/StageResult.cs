@@ -22,7 +22,7 @@ public class StageResult
         set;
     }
 
-    [UnityNewtonsoft.Json.JsonIgnore]
+    [Newtonsoft.Json.JsonIgnore]
     public int TotalStars
     {
         get
@@ -50,7 +50,7 @@ public class StageResult
         set;
     }
 
-    [UnityNewtonsoft.Json.JsonIgnore]
+    [Newtonsoft.Json.JsonIgnore]
     public int Total
     {
         get

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Brimedor;
 
-using Resources = TrollsModel.World.Resources;
 using System;
 using TrollsModel.Rules;
 

@@ -18,7 +18,7 @@ public class SwapLaneAbility : Ability
 			return false;
 		
 		var rule = Rule.SwapLaneParameters;
-		if (rule != null && rule.Mode == TrollsModel.Rules.AbilityParametersSwapLaneRule.AbilityParametersSwapLaneMode.ToChosenTarget)
+		if (rule != null && rule.Mode == TrollsModel.Rules.AbilityParametersSwapLaneRule.AbilityParametersSwapLaneMode.EnemyLane)
 		{
 			// In target mode, the target found here is kept for the lane choice in Action.
 			target = FindTarget();
@@ -43,14 +43,14 @@ public class SwapLaneAbility : Ability
 		
 		switch (rule != null ? rule.Mode : TrollsModel.Rules.AbilityParametersSwapLaneRule.AbilityParametersSwapLaneMode.Default)
 		{
-			case TrollsModel.Rules.AbilityParametersSwapLaneRule.AbilityParametersSwapLaneMode.AnyLane:
+			case TrollsModel.Rules.AbilityParametersSwapLaneRule.AbilityParametersSwapLaneMode.LaneRange:
 				var minLane = rule != null ? rule.MinLane : (int)PausableSingleton<Stage>.Instance.TotalField.yMin;
 				var maxLane = rule != null ? rule.MaxLane : (int)PausableSingleton<Stage>.Instance.TotalField.yMax;
 				// Range with int arguments excludes the upper bound, so adding 1 makes MaxLane
 				// reachable.
 				toLane = UnityEngine.Random.Range(minLane, maxLane + 1);
 				break;
-			case TrollsModel.Rules.AbilityParametersSwapLaneRule.AbilityParametersSwapLaneMode.ToChosenTarget:
+			case TrollsModel.Rules.AbilityParametersSwapLaneRule.AbilityParametersSwapLaneMode.EnemyLane:
 				toLane = Mathf.FloorToInt(target.Unit.Grid.y);
 				break;
 			default:

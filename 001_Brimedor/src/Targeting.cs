@@ -30,15 +30,15 @@ public static class Targeting
 
         switch (targeting.Mode)
         {
-            case TargetingType.AOE:
+            case TargetingType.Area:
                 return FindArea(source, target, targeting, ignoreUnits);
             case TargetingType.All:
                 return FindAll(source, targeting);
-            case TargetingType.Trilane:
+            case TargetingType.TriLane:
                 return FindTriLane(source, targeting, ignoreUnits);
             case TargetingType.Range:
                 return FindInRange(source, targeting, ignoreUnits);
-            case TargetingType.Random:
+            case TargetingType.RandomOffset:
                 return FindRandomOffset(source, target, targeting);
             case TargetingType.Grid:
                 return FindInGrid(source, target, targeting);
@@ -46,7 +46,7 @@ public static class Targeting
                 return FindSelf(source, target);
             case TargetingType.SpellLane:
                 return FindSpellLane(target.Position, targeting);          
-            case TargetingType.Target:
+            case TargetingType.Default:
                 return target;
         }
 
@@ -70,7 +70,7 @@ public static class Targeting
     /// </summary>
     private static UnitSide FindTargetingSide(IEffectSource source, TargetingRule targeting)
     {
-        return targeting.Side == UnitSideTargeting.Self ? source.Side : source.EnemySide;
+        return targeting.Side == UnitSideTargeting.Friendly ? source.Side : source.EnemySide;
     }
 
     /// <summary>
@@ -79,14 +79,14 @@ public static class Targeting
     /// </summary>
     private static TargetingSelectionType FindTargetingSelection(IEffectSource source, TargetingRule targeting)
     {
-        if (targeting.Selection != TargetingSelectionType.Relative)
+        if (targeting.Selection != TargetingSelectionType.First)
         {
             return targeting.Selection;
         }
 
         return source.Unit.Facing == Facing.Right
-            ? TargetingSelectionType.Closest
-            : TargetingSelectionType.Farthest;
+            ? TargetingSelectionType.Left
+            : TargetingSelectionType.Right;
     }
 
     /// <summary>
@@ -121,7 +121,7 @@ public static class Targeting
         // target-centred area keeps the original target.
         if (!effectTarget.HasTarget)
         {
-            if (targeting.CenterAt == RelativeTargetingType.Self)
+            if (targeting.CenterAt == RelativeTargetingType.Source)
             {
                 effectTarget = new PositionEffectTarget(source.Position);
             }

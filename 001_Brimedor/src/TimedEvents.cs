@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ClientModel;
 using TrollsModel.Rules;
 
 public class TimedEvents : Singleton<TimedEvents>

@@ -15,6 +15,7 @@ using TrollsModel.Rules;
 using TrollsModel.TutorialRules;
 using UnityEngine;
 using EntityUpgradePanel = Brimedor.Village.EntityUpgradePanel;
+using ActionId = TrollsModel.TutorialRules.ActionId;
 
 /// <summary>
 /// Singleton that picks, plays and finishes tutorials; CurrentTutorial is static, so at most one
@@ -47,7 +48,7 @@ public class Tutorials : Singleton<Tutorials>
 		Instance.FinishTutorial(CurrentTutorial);
 	}
 
-	// use Tutorials.FinishCloseTutorial(LocationType.UpgradePanel); if the close button has the tutorial arrow
+	// use Tutorials.FinishCloseTutorial(LocationType.Upgrade); if the close button has the tutorial arrow
 	public static void FinishCloseTutorial(LocationType location) {
 		if (IsCurrentTutorialActionId(location, ActionId.Close)) {
 			FinishCurrentTutorial();
@@ -68,7 +69,7 @@ public class Tutorials : Singleton<Tutorials>
 	/// </summary>
 	private static bool IsCurrentTutorialGuide(LocationType type) {
 		if (IsCurrentTutorial(type)) {
-			if (IsCurrentActionId(ActionId.OpenGuide)) {
+			if (IsCurrentActionId(ActionId.Guide)) {
 				return true;
 			}
 
@@ -144,7 +145,7 @@ public class Tutorials : Singleton<Tutorials>
 		TutorialController.EndForcing();
 		// A tutorial whose own action opened a guide leaves that guide open; every other tutorial
 		// closes any guide still showing.
-		if (tutorial.Action == null || tutorial.Action.Id != ActionId.OpenGuide) {
+		if (tutorial.Action == null || tutorial.Action.Id != ActionId.Guide) {
 			CloseGuide();
 		}
 
@@ -196,7 +197,7 @@ public class Tutorials : Singleton<Tutorials>
 		{
 		// Finish is logged at once because playing the stage leaves this screen and no later
 		// finish call happens here.
-		case ActionId.PlayLevel:
+		case ActionId.PlayStage:
 			PlayStage(tutorial.Action.Entity);
 			LogFinishTutorialEvent(tutorial);
 			return;
@@ -205,22 +206,22 @@ public class Tutorials : Singleton<Tutorials>
 			LogFinishTutorialEvent(tutorial);
 			return;
 
-		case ActionId.OpenGuide:
-			LoadGuide(tutorial, location, GuidePosition.Default);
+		case ActionId.Guide:
+			LoadGuide(tutorial, location, GuidePosition.BottomLeft);
 			LogFinishTutorialEvent(tutorial);
 			return;
 
-		case ActionId.LoadPush:
+		case ActionId.AskForPush:
 			LoadPush(tutorial, tutorial.Action.PushType);
 			LogFinishTutorialEvent(tutorial);
 			return;
 		// These two finish the tutorial right away, since no button press is awaited.
-		case ActionId.PurchaseForcePush:
+		case ActionId.CollectLocalPushDataUpgrade:
 			AvailableUpgradePanel.SelectAndCollect(this, LocalPushService.LocalPushDataUpgrade);
 			LogFinishTutorialEvent(tutorial);
 			FinishCurrentTutorial();
 			return;
-		case ActionId.SelectForcePush:
+		case ActionId.SelectLocalPushDataUpgrade:
 			AvailableUpgradePanel.Select(this, LocalPushService.LocalPushDataUpgrade);
 			LogFinishTutorialEvent(tutorial);
 			FinishCurrentTutorial();
@@ -233,23 +234,23 @@ public class Tutorials : Singleton<Tutorials>
 				VillageController.DoAction(tutorial, tutorial.Action);
 				break;
 
-			case LocationType.UpgradePanel:
+			case LocationType.Upgrade:
 				EntityUpgradePanel.Instance.DoAction(tutorial, tutorial.Action);
 				break;
 
-			case LocationType.UnlockPanel:
+			case LocationType.Unlock:
 				UnlockPanel.Instance.DoAction(tutorial, tutorial.Action);
 				break;
 
-			case LocationType.WorkerMenu:
+			case LocationType.WorkerBusy:
 				UpgradePanel.Instance.DoAction(tutorial, tutorial.Action);
 				break;
 
-			case LocationType.ArmySelection:
+			case LocationType.Army:
 				ArmySelection.Instance.DoAction(tutorial, tutorial.Action);
 				break;
 
-			case LocationType.Achievement:
+			case LocationType.Achievements:
 				AchievementPanel.Instance.DoAction(tutorial, tutorial.Action);
 				break;
 
@@ -406,34 +407,34 @@ public class Tutorials : Singleton<Tutorials>
 		}
 
 		switch (condition.Type) {
-		case TutorialConditionType.CompletedLevel:
+		case TutorialConditionType.HasPlayedStage:
 			return Levels.IsCompleted(condition.Stage);
 
-		case TutorialConditionType.NotCompletedLevel:
+		case TutorialConditionType.NotHasPlayedStage:
 			return !Levels.IsCompleted(condition.Stage);
 
-		case TutorialConditionType.UpgradeLevelOver:
+		case TutorialConditionType.HasUpgrade:
 			return Upgrades.Instance.UpgradeLevel(condition.Upgrade) >= condition.UpgradeLevel;
 
-		case TutorialConditionType.UpgradeLevelUnder:
+		case TutorialConditionType.NotHasUpgrade:
 			return Upgrades.Instance.UpgradeLevel(condition.Upgrade) < condition.UpgradeLevel;
 
-		case TutorialConditionType.UpgradeStarted:
+		case TutorialConditionType.IsUpgrading:
 			return IsUpgradeStarted(condition.Upgrade);
 
-		case TutorialConditionType.UpgradeNotStarted:
+		case TutorialConditionType.NotIsUpgrading:
 			return !IsUpgradeStarted(condition.Upgrade);
 
-		case TutorialConditionType.UpgradeCollectable:
+		case TutorialConditionType.IsUpgradeCollectable:
 			return Upgrades.Instance.IsCollectable(condition.Upgrade);
 
-		case TutorialConditionType.UpgradeNotCollectable:
+		case TutorialConditionType.NotIsUpgradeCollectable:
 			return !Upgrades.Instance.IsCollectable(condition.Upgrade);
 
-		case TutorialConditionType.Passed:
+		case TutorialConditionType.HasPlayedMovie:
 			return true;
 
-		case TutorialConditionType.NotPassed:
+		case TutorialConditionType.NotHasPlayedMovie:
 			return false;
 
 		case TutorialConditionType.AchievementCollectable:
@@ -442,54 +443,54 @@ public class Tutorials : Singleton<Tutorials>
 		case TutorialConditionType.AchievementCollected:
 			return Achievements.IsCollected(condition.Achievement, condition.AchievementLevel);
 
-		case TutorialConditionType.MineFillMoreThan:
+		case TutorialConditionType.IsMineFillMoreThan:
 			return IsMineFillMoreThan(condition.Upgrade, condition.Currency, condition.Factor);
 
-		case TutorialConditionType.StorageFillLessThan:
+		case TutorialConditionType.IsStorageFillLessThan:
 			return IsStorageFillLessThan(condition.Currency, condition.Factor);
 
-		case TutorialConditionType.StorageFillMoreThan:
+		case TutorialConditionType.IsStorageFillMoreThan:
 			return IsStorageFillMoreThan(condition.Currency, condition.Factor);
 
-		case TutorialConditionType.UpgradeAvailableAny:
+		case TutorialConditionType.AnyUpgradeAvailable:
 			return Upgrades.Instance.AnyAvailableUpgrades;
 
-		case TutorialConditionType.UpgradeStartedAny:
+		case TutorialConditionType.AnyUpgradeStarted:
 			return Upgrades.Instance.AnyStartedUpgrades;
 
-		case TutorialConditionType.UpgradeCollectableAny:
+		case TutorialConditionType.AnyUpgradeCollectable:
 			return Upgrades.CurrentUpgrades.Any(data => data.Completed);
 
-		case TutorialConditionType.UpgradeSelected:
+		case TutorialConditionType.IsUpgradeSelected:
 			return IsUpgradeSelected(condition.Upgrade);
 
-		case TutorialConditionType.NotSelectedUpgrade:
+		case TutorialConditionType.NotIsUpgradeSelected:
 			return !IsUpgradeSelected(condition.Upgrade);
 
-		case TutorialConditionType.CampaignSelected:
+		case TutorialConditionType.IsCampaignSelected:
 			return IsCampaignSelected(condition.Campaign);
 
-		case TutorialConditionType.NotSelectedCampaign:
+		case TutorialConditionType.NotIsCampaignSelected:
 			return !IsCampaignSelected(condition.Campaign);
 
-		case TutorialConditionType.StageSelected:
+		case TutorialConditionType.IsStageSelected:
 			return IsStageSelected(condition.Stage);
 
-		case TutorialConditionType.NotSelectedStage:
+		case TutorialConditionType.NotIsStageSelected:
 			return !IsStageSelected(condition.Stage);
 
-		case TutorialConditionType.EnoughCurrencyAmount:
+		case TutorialConditionType.HasCurrency:
 			return Currencies.Has(condition.Currency, condition.Amount);
 
-		case TutorialConditionType.NotEnoughCurrencyAmount:
+		case TutorialConditionType.NotHasCurrency:
 			return !Currencies.Has(condition.Currency, condition.Amount);
 
-		case TutorialConditionType.IsFirstEnter:
+		case TutorialConditionType.ViewedLocation:
 			// IsFirstEnter returns true once the location has been viewed, the reverse of what the
 			// name suggests; rules depend on this meaning as it stands.
 			return GameProgress.Instance.IsLocationViewed(condition.Location, condition.Campaign);
 
-		case TutorialConditionType.IsNotFirstEnter:
+		case TutorialConditionType.NotViewedLocation:
 			return !GameProgress.Instance.IsLocationViewed(condition.Location, condition.Campaign);
 
 		case TutorialConditionType.HasAccountName:
@@ -498,10 +499,10 @@ public class Tutorials : Singleton<Tutorials>
 		case TutorialConditionType.NotHasAccountName:
 			return !HasAccountName();
 
-		case TutorialConditionType.HasWonLeagueStage:
+		case TutorialConditionType.HasPlayedLeague:
 			return HasWonLeagueStage();
 
-		case TutorialConditionType.NotHasWonLeagueStage:
+		case TutorialConditionType.NotHasPlayedLeague:
 			return !HasWonLeagueStage();
 
 		case TutorialConditionType.HasAvailableWorkers:
@@ -510,17 +511,17 @@ public class Tutorials : Singleton<Tutorials>
 		case TutorialConditionType.NotHasAvailableWorkers:
 			return !HasAvailableWorkers(condition.UpgradeType, condition.Amount);
 
-		case TutorialConditionType.IsAllowedPushType:
+		case TutorialConditionType.IsPushEnabled:
 			return LocalSettings.Instance.IsPushEnabled(condition.PushType);
 
-		case TutorialConditionType.IsNotAllowedPushType:
+		case TutorialConditionType.NotIsPushEnabled:
 			return !LocalSettings.Instance.IsPushEnabled(condition.PushType);
 
-		case TutorialConditionType.LessThanPushAskCount:
+		case TutorialConditionType.HasAskedForPushCountLessThan:
 			// Both bounds are inclusive, so a count equal to Amount satisfies both conditions.
 			return GameProgress.PushAskCount(condition.PushType) <= condition.Amount;
 
-		case TutorialConditionType.ReachedPushAskCount:
+		case TutorialConditionType.HasAskedForPushCountMoreThan:
 			return GameProgress.PushAskCount(condition.PushType) >= condition.Amount;
 
 		case TutorialConditionType.HasLocalPushData:
@@ -650,7 +651,7 @@ public class Tutorials : Singleton<Tutorials>
 			return false;
 		}
 		// 특정 Upgrade를 타겟팅해야 할 때 VillageEntity.UpgradeRule 로는 부족하다. 같은 VillageEntity를 공유하는 Upgrade가 여럿 있을 수 있어서.
-		if (upgradeRule.Type != UpgradeType.TopUpgrade) {
+		if (upgradeRule.Type != UpgradeType.Building) {
 			return EntityUpgradePanel.SelectedUpgrade == upgradeRule;
 		}
 		else {

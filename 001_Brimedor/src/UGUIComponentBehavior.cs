@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BackEnd;
 using JetBrains.Annotations;
 using Polyglot;
 using UnityEngine;

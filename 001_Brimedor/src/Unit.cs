@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Brimedor;
+using TrollsModel;
 using TrollsModel.Rules;
 
 /// <summary>
@@ -22,7 +23,7 @@ public class Unit : Entity
     public bool IsPreSpawned;
     public bool KnockedBack;
     public bool AutomaticDamageFace = true;
-    public Death OverrideDeath = Death.Burst;
+    public Death OverrideDeath = Death.None;
     private int lockCount;
 
 
@@ -76,9 +77,9 @@ public class Unit : Entity
 
     public bool Dead { get { return dead; } }
 
-    public bool Stunned { get { return buffs.HasStatusEffect(StatusEffectMask.Stunned); } }
-    public bool Frozen { get { return buffs.HasStatusEffect(StatusEffectMask.Frozen); } }
-    public bool LightningStroke { get { return buffs.HasStatusEffect(StatusEffectMask.Lightning); } }
+    public bool Stunned { get { return buffs.HasStatusEffect(StatusEffectMask.Stun); } }
+    public bool Frozen { get { return buffs.HasStatusEffect(StatusEffectMask.Freeze); } }
+    public bool LightningStroke { get { return buffs.HasStatusEffect(StatusEffectMask.LightningStroke); } }
     public bool Hidden { get; set; }
 
     public virtual bool ReservesGrid { get { return UnitRule.Tile != null && UnitRule.Tile.ReserveGrid == true; } }
@@ -180,7 +181,7 @@ public class Unit : Entity
 
         // Create triggers run last, after health is set, so effects they apply act on a fully
         // initialised unit.
-        ApplyTriggers(Source, Target, UnitEffectTriggerType.Create, null);
+        ApplyTriggers(Source, Target, UnitEffectTriggerType.Spawn, null);
     }
 
     public void RemoveUnitFromStage()
@@ -253,7 +254,7 @@ public class Unit : Entity
     {
         switch (attachmentPoint)
         {
-            case AttachmentPoint.Root: return Transform;
+            case AttachmentPoint.None: return Transform;
             case AttachmentPoint.DamageNumber: return DamageNumberPoint;
             case AttachmentPoint.Healthbar: return HealthbarPoint;
             case AttachmentPoint.Projectile: return ProjectilePoint;
@@ -285,10 +286,10 @@ public class Unit : Entity
             OnStatusEffectApplied(statusEffect);
         }
 
-        if ((statusEffectMask & StatusEffectMask.Frozen) > 0)
+        if ((statusEffectMask & StatusEffectMask.Freeze) > 0)
             FreezeScripts();
 
-        if ((statusEffectMask & StatusEffectMask.Hidden) > 0)
+        if ((statusEffectMask & StatusEffectMask.Invisible) > 0)
             RenderUtils.ToggleRenderers(gameObject, false);
     }
 
@@ -304,10 +305,10 @@ public class Unit : Entity
             OnStatusEffectRemoved(statusEffects[i]);
         }
 
-        if ((statusEffectMask & StatusEffectMask.Frozen) > 0)
+        if ((statusEffectMask & StatusEffectMask.Freeze) > 0)
             UnFreezeScripts();
 
-        if ((statusEffectMask & StatusEffectMask.Hidden) > 0)
+        if ((statusEffectMask & StatusEffectMask.Invisible) > 0)
             RenderUtils.ToggleRenderers(gameObject, true);
     }
 
@@ -354,7 +355,7 @@ public class Unit : Entity
             damage = Mathf.RoundToInt(damage * damageMultiplier);
         }
 
-        if (buffs.HasStatusEffect(StatusEffectMask.Shielded))
+        if (buffs.HasStatusEffect(StatusEffectMask.Shield))
         {
             // HitShield returns the part the shield did not absorb, so the shield number shows
             // only what it took.
@@ -378,7 +379,7 @@ public class Unit : Entity
 
         LeechHealth(hitArgs, damage);
 
-        if (hitArgs.StatusEffect == StatusEffectMask.Stunned)
+        if (hitArgs.StatusEffect == StatusEffectMask.Stun)
             OnStun(hitArgs.StatusEffectTickCount);
 
         GameOverlay.Instance.CreateDamageNumber(hitArgs.Source, this, damage);
@@ -474,7 +475,7 @@ public class Unit : Entity
         DropItem();
         buffs.ExpireAllBuffs();
 
-        ApplyTriggers(Source, Target, UnitEffectTriggerType.Die, null);
+        ApplyTriggers(Source, Target, UnitEffectTriggerType.Death, null);
 
         var args = new DeathArgs { Death = death, Grid = Grid, Unit = this, Suicide = suicide };
         OnDie(args);
@@ -489,7 +490,7 @@ public class Unit : Entity
             Stage.Instance.AddMojo(Rule.Enemy.MojoReward, this);
     }
 
-    public UnitClass Class { get { return UnitRule != null ? UnitRule.Class : UnitClass.Unit; } }
+    public UnitClass Class { get { return UnitRule != null ? UnitRule.Class : UnitClass.Normal; } }
 
     /// <summary>
     /// Damage-immune or knocked-back units ignore the hit entirely, including its effects.
@@ -505,7 +506,7 @@ public class Unit : Entity
         var ability = args.Ability;
 
         // A one-shot kills only regular units; every other class takes the hit as normal damage.
-        if (args.OneShot && Class == UnitClass.Unit)
+        if (args.OneShot && Class == UnitClass.Normal)
         {
             Settings.OnHit(args);
             Kill(args.Death, args.Attacker != null ? args.Attacker.UnitRule : null);
@@ -548,7 +549,7 @@ public class Unit : Entity
     void ReflectMeleeDamage(HitArgs args)
     {
         if (Rule.ReflectMeleeDamage > 0 && args.Attacker != null && args.AttackType == AttackType.Melee)
-            args.Attacker.Hit(new HitArgs { Attacker = this, AttackType = AttackType.Reflect, Damage = Rule.ReflectMeleeDamage });
+            args.Attacker.Hit(new HitArgs { Attacker = this, AttackType = AttackType.Reactive, Damage = Rule.ReflectMeleeDamage });
     }
 
     public void HealPercent(float percent)
@@ -602,7 +603,7 @@ public class Unit : Entity
         // A lifetime of zero or less means the unit never expires; once it is past its lifetime
         // the unit kills itself as a suicide.
         if (Lifetime > Mathf.Epsilon && Stage.Instance.Time > createTime + Lifetime)
-            Kill(Death.Normal, UnitRule, null, true);
+            Kill(Death.Regular, UnitRule, null, true);
 
         if (Stage.Instance.Time > LastCoverTime + coverPeriod)
             Covered = false;
@@ -744,8 +745,8 @@ public class Unit : Entity
 
         switch (statusEffect)
         {
-            case StatusEffectMask.Lightning:
-                if (Class == UnitClass.Unit)
+            case StatusEffectMask.LightningStroke:
+                if (Class == UnitClass.Normal)
                 {
                     PauseScripts();
                     zappedSelection = (GameObject)PoolService.Instantiate(Constants.Instance.ZappedSkeletonPrefab);
@@ -760,7 +761,7 @@ public class Unit : Entity
                 }
                 break;
 
-            case StatusEffectMask.Frozen:
+            case StatusEffectMask.Freeze:
                 iceBlock = (GameObject)PoolService.Instantiate(Constants.Instance.IceBlockPrefab);
 
                 if (iceBlock)
@@ -773,7 +774,7 @@ public class Unit : Entity
                     TransformHelper.SetZ(iceBlock.transform, iceBlock.transform.position.z - Constants.Instance.UnitThickness * 0.5f);
                 }
                 break;
-            case StatusEffectMask.Stunned:
+            case StatusEffectMask.Stun:
                 if (AI)
                     AI.InterruptAbility();
 
@@ -798,19 +799,19 @@ public class Unit : Entity
     {
         switch (statusEffect)
         {
-            case StatusEffectMask.Lightning:
-                if (Class == UnitClass.Unit)
+            case StatusEffectMask.LightningStroke:
+                if (Class == UnitClass.Normal)
                 {
                     ResumeScripts();
                     PoolService.Destroy(zappedSelection);
                     Show();
                 }
                 break;
-            case StatusEffectMask.Frozen:
+            case StatusEffectMask.Freeze:
                 PoolService.Destroy(iceBlock);
                 PoolService.Instantiate(Constants.Instance.IcingEndEffect, new Vector3(Position.x, Position.y, ZSorter.GetFrontLayerZ(Grid.y)), Quaternion.identity);
                 break;
-            case StatusEffectMask.Stunned:
+            case StatusEffectMask.Stun:
                 if (Settings && Settings.PausableAnimation)
                     Settings.PausableAnimation.Stunned = false;
                 break;
@@ -844,10 +845,10 @@ public class Unit : Entity
     /// </summary>
     protected virtual void OnDie(DeathArgs args)
     {
-        if (buffs.HasStatusEffect(StatusEffectMask.Frozen))
+        if (buffs.HasStatusEffect(StatusEffectMask.Freeze))
             UnFreezeScripts();
 
-        if (buffs.HasStatusEffect(StatusEffectMask.Hidden))
+        if (buffs.HasStatusEffect(StatusEffectMask.Invisible))
             RenderUtils.ToggleRenderers(gameObject, true);
 
         if (detachedItem)
@@ -858,7 +859,7 @@ public class Unit : Entity
 
         // A living rider dies with its carrier.
         if (AttachedUnit && !AttachedUnit.dead)
-            AttachedUnit.Kill(Death.Normal);
+            AttachedUnit.Kill(Death.Regular);
 
         UpdateTexture();
         Show();

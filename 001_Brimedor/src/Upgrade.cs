@@ -1,7 +1,6 @@
 using System;
 using Brimedor;
 using TrollsModel;
-using TrollsModel.Db;
 using TrollsModel.Rules;
 using UnityEngine;
 

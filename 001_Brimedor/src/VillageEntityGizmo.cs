@@ -1,7 +1,6 @@
 using System;
 using JetBrains.Annotations;
 using Brimedor;
-using Brimedor.StateMachine.Animations;
 using Brimedor.Village;
 using Brimedor.Village.UI;
 using Polyglot;
@@ -160,8 +159,8 @@ public class VillageEntityGizmo : BehaviourExt {
 
 		UpgradeType upgradeType = VillageEntity.UpgradeType;
 		bool upgradeStarted = upgrade.Level > 0;
-		barracksButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Barracks);
-		wizardTowerButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Wizardtower);
+		barracksButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Unit);
+		wizardTowerButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Spell);
 		infoButton.SetActive(!started && upgradeStarted);
 
 		upgradeButton.SetActive(!started && EntityPanel<UpgradePanel>.CanOpen(VillageEntity));
@@ -170,8 +169,8 @@ public class VillageEntityGizmo : BehaviourExt {
 		progress.UpdateUpgrade(VillageEntity.Upgrade);
 
 		// The shop buttons appear only on buildings that store that currency.
-		goldShopButton.SetActive(villageEntity.IsBuilding && Harvest.Instance.IsCurrencyStorage(upgrade, Currency.RubberDuckies));
-		supplyShopButton.SetActive(villageEntity.IsBuilding && Harvest.Instance.IsCurrencyStorage(upgrade, Currency.Cheese));
+		goldShopButton.SetActive(villageEntity.IsBuilding && Harvest.Instance.IsCurrencyStorage(upgrade, Currency.Gold));
+		supplyShopButton.SetActive(villageEntity.IsBuilding && Harvest.Instance.IsCurrencyStorage(upgrade, Currency.Supply));
 	}
 
 	public void OnEnable() {
@@ -254,7 +253,7 @@ public class VillageEntityGizmo : BehaviourExt {
 		}
 		// The tutorial step is finished before speed-up runs, whether or not the player can afford
 		// it.
-		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.SPEEDUP_WIZARD_BUTTON)) {
+		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.HurryUpgrade)) {
 			Tutorials.FinishCurrentTutorial();
 		}
 		// The collect panel opens only through this callback, after a speed-up that went through.
@@ -264,7 +263,7 @@ public class VillageEntityGizmo : BehaviourExt {
 	private void OnInfo() {
 		CommonButtonFunctionality();
 
-		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OPEN_FIRST_BUILDING_INFO)) {
+		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OpenInfo)) {
 			Tutorials.FinishCurrentTutorial();
 		}
 		SceneService.LoadInfo(this, VillageEntity.UpgradeRule, VillageEntity.Upgrade.Level);
@@ -273,7 +272,7 @@ public class VillageEntityGizmo : BehaviourExt {
 	private void OnUpgrade() {
 		CommonButtonFunctionality();
 
-		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.UPGRADE_FIRST_BUTTON)) {
+		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.StartUpgrade)) {
 			Tutorials.FinishCurrentTutorial();
 		}
 		int level = VillageEntity.Upgrade.Level;
@@ -293,10 +292,10 @@ public class VillageEntityGizmo : BehaviourExt {
 	private void OnEntityUpgrade() {
 		CommonButtonFunctionality();
 
-		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.UPGRADE_BARRACKS_BUTTON)) {
+		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OpenUnits)) {
 			Tutorials.FinishCurrentTutorial();
 		}
-		else if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.UPGRADE_WIZARD_BUTTON)) {
+		else if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OpenSpells)) {
 			Tutorials.FinishCurrentTutorial();
 		}
 		SceneService.LoadEntityUpgrade(false, this, VillageOverlay.Instance.VillageCamera,
@@ -310,7 +309,7 @@ public class VillageEntityGizmo : BehaviourExt {
 
 	private void OnGoldShop() {
 		CommonButtonFunctionality();
-		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OPEN_QB_GOLD_SHOP)) {
+		if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OpenShop)) {
 			Tutorials.FinishCurrentTutorial();
 		}
 		SceneService.LoadGoldShop(this, VillageOverlay.Instance.VillageCamera);

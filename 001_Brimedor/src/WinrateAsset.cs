@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using UnityNewtonsoft.Json;
+using Newtonsoft.Json;
 using UnityEngine;
 
 [System.Serializable]

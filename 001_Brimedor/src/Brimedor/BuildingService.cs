@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DarkTonic.MasterAudio;
 using JetBrains.Annotations;
-using Brimedor.Deco;
 using Brimedor.Village;
-using Brimedor.Village.Placement;
 using Brimedor.Village.UI;
 using TrollsModel;
 using TrollsModel.Rules;
@@ -366,7 +363,7 @@ namespace Brimedor
     {
       get
       {
-        var townHall = UnlockedUpgrades.FirstOrDefault(rule => rule.Id == UpgradeId.MainBuilding);
+        var townHall = UnlockedUpgrades.FirstOrDefault(rule => rule.Id == UpgradeId.TownHall);
         return townHall != null ? townHall.Level : 0;
       }
     }

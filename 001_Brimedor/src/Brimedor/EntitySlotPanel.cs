@@ -123,7 +123,7 @@ public class EntitySlotPanel : BehaviourExt {
         }
 
         if (!button.CanAffordCard) {
-			if ( button.UpgradeType == UpgradeType.Gem ) {
+			if ( button.UpgradeType == UpgradeType.Spell ) {
 				SceneService.LoadGemShop( this, PlayerEntityService.GetCost(button.Rule) );
 			}
             return;

@@ -3,7 +3,6 @@ using Brimedor.Army;
 using TrollsModel.Rules;
 using UnityEngine;
 using UnityEngine.UI;
-using TrollsSerializer.Rules;
 using Polyglot;
 using System;
 
@@ -188,7 +187,7 @@ namespace Brimedor
 					"Forest",
 					"League"
 				},
-				Type = LevelType.Quest
+				Type = LevelType.League
 			};
 			// Same seed and power level give the same level, so the preview matches what is
 			// played.

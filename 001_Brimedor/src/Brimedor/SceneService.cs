@@ -15,7 +15,6 @@ using TrollsModel;
 using TrollsModel.Push;
 using TrollsModel.Rules;
 using UnityEngine.SceneManagement;
-using Achievements;
 
 
 
@@ -287,7 +286,7 @@ namespace Brimedor
 			}));
 		}
 
-		public static Coroutine LoadGuide(MonoBehaviour behaviour, LocationType locationType, TutorialRules.GuideRule rule, Action closeAction, Action pre = null, Action done = null)
+		public static Coroutine LoadGuide(MonoBehaviour behaviour, LocationType locationType, TrollsModel.TutorialRules.GuideRule rule, Action closeAction, Action pre = null, Action done = null)
 		{
 			// Static contexts like this one are assigned before the load starts, so the screen can
 			// read them while it initialises; calling a second time before the first load finishes
@@ -487,7 +486,7 @@ namespace Brimedor
 			CurrencyValue currencyValue = context.CurrencyValue;
 			switch (currencyValue.Type)
 			{
-				case Currency.supplies:
+				case Currency.Supply:
 					return behaviour.StartCoroutine(supplyHarvest.LoadAsync(behaviour, context, pre, done));
 				// Every currency other than supplies, not only gold, goes to the gold screens.
 				default:
@@ -500,7 +499,7 @@ namespace Brimedor
 			CurrencyValue currencyValue = context.CurrencyValue;
 			switch (currencyValue.Type)
 			{
-				case Currency.supplies:
+				case Currency.Supply:
 					return behaviour.StartCoroutine(supplyOffer.LoadAsync(behaviour, context, pre, done));
 				default:
 					return behaviour.StartCoroutine(goldOffer.LoadAsync(behaviour, context, pre, done));
@@ -513,7 +512,7 @@ namespace Brimedor
 			return behaviour.StartCoroutine(tutorial.LoadAsync(behaviour, null, pre, done));
 		}
 
-		public static Coroutine LoadAchievementCollect(MonoBehaviour behaviour, Achievement achievement, Action pre = null, Action done = null)
+		public static Coroutine LoadAchievementCollect(MonoBehaviour behaviour, Achievements.Achievement achievement, Action pre = null, Action done = null)
 		{
 			return behaviour.StartCoroutine(achievementCollect.LoadAsync(behaviour, achievement, pre, done));
 		}
@@ -539,7 +538,7 @@ namespace Brimedor
 			return behaviour.StartCoroutine(leagueSelection.LoadAsync(behaviour, null, pre, done));
 		}
 
-		public static Coroutine LoadPush(MonoBehaviour behaviour, PushType type, TutorialRules.TutorialRule rule, Action pre = null, Action done = null)
+		public static Coroutine LoadPush(MonoBehaviour behaviour, PushType type, TrollsModel.TutorialRules.TutorialRule rule, Action pre = null, Action done = null)
 		{
 			PushPanel.Context = new PushPanel.PushContext
 			{

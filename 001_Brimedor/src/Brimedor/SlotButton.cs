@@ -274,14 +274,14 @@ namespace Brimedor
             {
                 switch (Rule.Type)
                 {
-                    case UpgradeType.Consumable:
-                    case UpgradeType.Spellbook:
+                    case UpgradeType.Spell:
+                    case UpgradeType.Ultimate:
                         spriteName = SpellService.GetIconName(Rule);
                         break;
-                    case UpgradeType.Entity:
+                    case UpgradeType.Unit:
                         spriteName = UnitService.GetIconName(Rule);
                         break;
-                    case UpgradeType.Equipment:
+                    case UpgradeType.Building:
                         // Equipment has no icon and falls through to the empty placeholder sprite.
                         break;
                     default:
@@ -323,11 +323,11 @@ namespace Brimedor
 
             switch (Rule.Type)
             {
-                case UpgradeType.Consumable:
-                case UpgradeType.Spellbook:
+                case UpgradeType.Spell:
+                case UpgradeType.Ultimate:
                     UpdateCost(SpellService.GetCost(Rule));
                     break;
-                case UpgradeType.Entity:
+                case UpgradeType.Unit:
                     UpdateCost(UnitService.GetCost(Rule));
                     break;
                 default:

@@ -1,4 +1,3 @@
-using Brimedor.Gui;
 using System;
 using System.Collections.Generic;
 using System.Linq;

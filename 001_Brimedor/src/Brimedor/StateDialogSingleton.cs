@@ -55,7 +55,7 @@ public class StateDialogSingleton<TPopup> : AbstractStateSingleton<TPopup>
         }
     }
 
-    protected void ShowTutorialAtCloseButton(TutorialRules.TutorialActionRule action, string textKey)
+    protected void ShowTutorialAtCloseButton(TrollsModel.TutorialRules.TutorialActionRule action, string textKey)
     {
         if (DialogPanel != null)
         {
@@ -63,7 +63,7 @@ public class StateDialogSingleton<TPopup> : AbstractStateSingleton<TPopup>
         }
     }
 
-    protected void ShowTutorialAtBackButton(TutorialRules.TutorialActionRule action, string textKey)
+    protected void ShowTutorialAtBackButton(TrollsModel.TutorialRules.TutorialActionRule action, string textKey)
     {
         if (DialogPanel != null)
         {

@@ -39,7 +39,7 @@ namespace Brimedor
 
         static bool IsSelectableTroll(UnitRule unitRule)
         {
-            return unitRule.Selectable && unitRule.Side == UnitSide.StreetTrolls;
+            return unitRule.Selectable && unitRule.Side == TrollsModel.Rules.UnitSide.Player;
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace Brimedor
             }
 
             int levelIndex = 0;
-            if (unit.Side == UnitSide.StreetTrolls)
+            if (unit.Side == TrollsModel.Rules.UnitSide.Player)
             {
                 levelIndex = Upgrades.Instance.UpgradeLevel(unit.Name) - 1;
             }

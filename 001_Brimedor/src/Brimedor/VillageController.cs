@@ -62,16 +62,16 @@ namespace Brimedor {
 
 		void UpgradesOnUpgradeCompleted(Upgrade upgrade) {
 			UpgradeRule upgradeRule = Upgrades.UpgradeRule(upgrade);
-			if (upgradeRule != null && upgradeRule.Type == UpgradeType.Town_Hall &&
-			    Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.SPEEDUP_WIZARD_BUTTON)) {
+			if (upgradeRule != null && upgradeRule.UpgradeId == UpgradeId.TownHall &&
+			    Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.HurryUpgrade)) {
 				FinishCurrentTutorial();
 			}
 		}
 
 		void UpgradesOnUpgradeCollected(Upgrade upgrade) {
 			UpgradeRule upgradeRule = Upgrades.UpgradeRule(upgrade);
-			if (upgradeRule != null && upgradeRule.Type == UpgradeType.Town_Hall &&
-			    Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.COLLECT_TOWNHALL_BUTTON)) {
+			if (upgradeRule != null && upgradeRule.UpgradeId == UpgradeId.TownHall &&
+			    Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.CollectUpgrade)) {
 				FinishCurrentTutorial();
 			}
 		}
@@ -153,7 +153,7 @@ namespace Brimedor {
 				SceneService.LoadVillageShop(this, offer, null, DisableBlocker);
 			}
 			else {
-				Debug.Log("Cant load village shop as we are not in the village state");
+				UnityEngine.Debug.Log("Cant load village shop as we are not in the village state");
 				DisableBlocker();
 			}
 		}
@@ -179,22 +179,20 @@ namespace Brimedor {
 			switch (action.Id) {
 				case ActionId.DEPLOY_WIZARD:
 				case ActionId.UPGRADE_TOWNHALL_BUTTON:
-				case ActionId.COLLECT_TOWNHALL_BUTTON:
+				case ActionId.CollectUpgrade:
 					VillageEntityPanel.Instance.SelectUpgrade(action.Entity, action.Force);
 					VillageEntityPanel.Instance.ShowSelectedEntity(action, tutorial.TextLocalizationKey);
 					break;
-				case ActionId.SPEEDUP_WIZARD_BUTTON:
+				case ActionId.HurryUpgrade:
 					VillageGizmoManager.Instance.ShowArrowAtSpeedupButton(action, tutorial.TextLocalizationKey);
 					break;
 
-				case ActionId.SELECT_FIRST_CAMPAIGN:
+				case ActionId.SelectCampaign:
 					VillageEntityPanel.Instance.SelectCampaign(action.Entity, action.Force);
 					VillageEntityPanel.Instance.ShowSelectedEntity(action, tutorial.TextLocalizationKey);
 					break;
 
-				case ActionId.SELECT_ARMORY:
-				case ActionId.SELECT_CHEESEMINE:
-				case ActionId.SELECT_MARKET:
+				case ActionId.SelectBuilding:
 					// The step finishes once the camera has scrolled to the selected entity, so
 					// the callback must be set before SelectUpgrade starts the scroll.
 					VillageCameraPanel.Instance.EntityScrolledTo = entity => {
@@ -202,21 +200,21 @@ namespace Brimedor {
 					};
 					VillageEntityPanel.Instance.SelectUpgrade(action.Entity, action.Force);
 					break;
-				case ActionId.UPGRADE_FIRST_BUTTON:
+				case ActionId.StartUpgrade:
 					VillageGizmoManager.Instance.ShowArrowAtUpgradeButton(action, tutorial.TextLocalizationKey);
 					break;
-				case ActionId.UPGRADE_WIZARD_BUTTON:
+				case ActionId.OpenSpells:
 					VillageGizmoManager.Instance.ShowArrowAtWizardTowerButton(action, tutorial.TextLocalizationKey);
 					break;
-				case ActionId.UPGRADE_BARRACKS_BUTTON:
+				case ActionId.OpenUnits:
 					VillageGizmoManager.Instance.ShowArrowAtBarracksButton(action, tutorial.TextLocalizationKey);
 					break;
 				case ActionId.REMOVED_9:
 					break;
-				case ActionId.OPEN_ACHIEVEMENT_POPUP:
+				case ActionId.OpenAchievements:
 					VillageOverlay.Instance.ShowArrowAtAchievementButton(action, tutorial.TextLocalizationKey);
 					break;
-				case ActionId.SELECT_VILLAGE_GROUND:
+				case ActionId.Select:
 					VillageEntityPanel.Instance.SelectVillageEntity(action.Entity, action.Force);
 					VillageEntityPanel.Instance.ShowSelectedEntity(action, tutorial.TextLocalizationKey);
 					FinishCurrentTutorial();
@@ -227,23 +225,22 @@ namespace Brimedor {
 				case ActionId.SELECT_WEAPON_SMITHY:
 					VillageOverlay.Instance.ShowArrowAtAchievementButton(action, tutorial.TextLocalizationKey);
 					break;
-				case ActionId.OPEN_ACCOUNT_NAME_PANEL:
+				case ActionId.OpenAccountName:
 					SceneService.LoadAccountName(Tutorials.Instance, null, null);
 					FinishCurrentTutorial();
 					break;
-				case ActionId.SELECT_TOWN_HALL:
-					Upgrade townhall = Upgrades.Instance.CompletedUpgrades.FirstOrDefault(up => up != null && up.Type == UpgradeType.Town_Hall);
+				case ActionId.SelectAnyCompletedUpgrade:
+					Upgrade townhall = Upgrades.Instance.CompletedUpgrades.FirstOrDefault(up => up != null && up.Id == UpgradeId.TownHall);
 					VillageEntityPanel.Instance.SelectUpgrade(townhall, action.Force);
 					FinishCurrentTutorial();
 					break;
-				case ActionId.OPEN_QB_GOLD_SHOP:
-				case ActionId.OPEN_SHOP:
+				case ActionId.OpenShop:
 				case ActionId.BUY_ITEM:
-				case ActionId.OPEN_FIRST_BUILDING_INFO:
+				case ActionId.OpenInfo:
 				case ActionId.SELECT_WEAPONS_FROM_SHOP:
 				case ActionId.OPEN_BUY_INFO:
 				case ActionId.OPEN_COLLECT_PANEL:
-				case ActionId.COLLECT:
+				case ActionId.Collect:
 					break;
 			}
 		}
@@ -260,7 +257,7 @@ namespace Brimedor {
 		}
 
 		public static void FinishOpenAchievementTutorial() {
-			if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OPEN_ACHIEVEMENT_POPUP)) {
+			if (Tutorials.IsCurrentTutorialActionId(LocationType.Village, ActionId.OpenAchievements)) {
 				FinishCurrentTutorial();
 			}
 		}

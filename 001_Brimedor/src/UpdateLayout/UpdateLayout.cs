@@ -1,5 +1,4 @@
 using System;
-using TrollsModel.Db;
 using TrollsModel.Rules;
 using Brimedor;
 

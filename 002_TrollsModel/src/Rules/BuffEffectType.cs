@@ -15,6 +15,8 @@ namespace TrollsModel.Rules
 		Untargetable,
 		Shield,
 		Vulnerable,
-		CooldownReduction
+		CooldownReduction,
+		DISABLE_BUFF,
+		SelfMoving
 	}
 }

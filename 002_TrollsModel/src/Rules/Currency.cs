@@ -11,6 +11,7 @@ namespace TrollsModel.Rules
 		Gold,
 		Supply,
 		Gems,
-		Tickets
+		Tickets,
+		Mojo = 5
 	}
 }

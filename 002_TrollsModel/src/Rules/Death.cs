@@ -10,6 +10,7 @@ namespace TrollsModel.Rules
 		Freeze = 2,
 		Burning = 3,
 		Electrocute = 4,
-		LastStand = 6
+		LastStand = 6,
+		Splash = 5
 	}
 }

@@ -7,6 +7,8 @@ namespace TrollsModel.Rules
 	{
 		Campaign,
 		None,
-		League
+		League,
+		Scenario,
+		Elite
 	}
 }

@@ -15,6 +15,10 @@ namespace TrollsModel.Rules
         ColumnLock = 0x0008,
         LaneLock = 0x0010,
 
-        Front = 0x0020
+        Front = 0x0020,
+
+        DragTroll = HighlightRow | HighlightColumn,
+        DragSpell = 0,
+        MoveToPosition = HighlightRow | HighlightColumn
     }
 }

@@ -11,5 +11,6 @@ namespace TrollsModel.Rules
         Normal = 1,
         Elite = 2,
         Boss = 4,
+        ViBaMelee = 8,
     }
 }

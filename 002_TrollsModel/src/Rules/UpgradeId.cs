@@ -47,8 +47,10 @@ namespace TrollsModel.Rules
         TrollFighterTank = 36,
         SpellHammer = 37,
         /// <summary>
-        /// Next new upgrade takes 39.
+        /// Next new upgrade takes 41.
         /// </summary>
         SpellFlameStrike = 38,
+        Knight = 39,
+        EliteGuardian = 40,
     }
 }

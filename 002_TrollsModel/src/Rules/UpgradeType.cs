@@ -11,6 +11,7 @@ namespace TrollsModel.Rules
         Unit = 1,
         Spell = 2,
         Building = 4,
-        Ultimate = 8
+        Ultimate = 8,
+        None = 0
     }
 }

@@ -43,5 +43,17 @@ namespace TrollsModel.TutorialRules
         /// Later members were appended after Guide, keeping earlier ordinals unchanged.
         /// </summary>
         SelectLocalPushDataUpgrade,
+        SkipLevel,
+        ShowTutorialAtBuyBundleButton,
+        DEPLOY_WIZARD,
+        UPGRADE_TOWNHALL_BUTTON,
+        REMOVED_9,
+        WEAPON_SMITHY_INFO,
+        FLOPPERY_POST_INFO,
+        SELECT_WEAPON_SMITHY,
+        BUY_ITEM,
+        SELECT_WEAPONS_FROM_SHOP,
+        OPEN_BUY_INFO,
+        OPEN_COLLECT_PANEL,
     }
 }

@@ -101,7 +101,7 @@ namespace Brimedor.Army
         {
             switch (upgradeType)
             {
-                case UpgradeType.Troll:
+                case UpgradeType.Unit:
                     UpdateUnitSlot(slotIndex);
                     break;
 
@@ -159,7 +159,7 @@ namespace Brimedor.Army
             }
 
             // Setting Rule on the slot also resolves its UnitRule and respawns the displayed unit.
-            trollSlot.Rule = ArmyService.FindRule(UpgradeType.Troll, index);
+            trollSlot.Rule = ArmyService.FindRule(UpgradeType.Unit, index);
         }
 
         protected override void Open()
@@ -218,29 +218,21 @@ namespace Brimedor.Army
             {
                 // Each tutorial action maps to a target on this screen; several play-button
                 // actions all point at the fight button.
-                case ActionId.ShowTutorialAtBackButton:
+                case ActionId.Back:
                     ShowTutorialAtBackButton(action, tutorial.TextLocalizationKey);
                     break;
 
-                case ActionId.ShowTutorialAtCloseButton:
+                case ActionId.Close:
                     ShowTutorialAtCloseButton(action, tutorial.TextLocalizationKey);
                     break;
 
                 // These actions have no target on this screen and are accepted without doing
                 // anything, so they are not logged as unimplemented.
-                case ActionId.ShowTutorialAtGetGemsButton:
+                case ActionId.OpenShop:
                 case ActionId.ShowTutorialAtBuyBundleButton:
-                case ActionId.ShowTutorialAtGetGoldTab:
                     break;
 
-                case ActionId.ShowTutorialAtHintPlayButton:
-                case ActionId.ShowTutorialAtPlayButtonBeforeFight:
-                case ActionId.ShowTutorialAtPlayButtonAfterAllAttacks:
-                case ActionId.ShowTutorialAtFightButton:
-                    ShowTutorialAtFightButton(action, tutorial.TextLocalizationKey);
-                    break;
-
-                case ActionId.ShowTutorialAtArmyPlayButton:
+                case ActionId.Start:
                     ShowTutorialAtFightButton(action, tutorial.TextLocalizationKey);
                     break;
 
@@ -331,14 +323,14 @@ namespace Brimedor.Army
 
             // Normal levels cost the stage's supply; every other level type costs one unit of
             // stage currency.
-            if (generatedLevel.Type == LevelType.Normal)
+            if (generatedLevel.Type == LevelType.Campaign)
             {
                 DbStage dbStage = LoginServer.Stage;
                 cost.Update(Currency.Supply, dbStage.SupplyCost, true);
             }
             else
             {
-                cost.Update(Currency.StageCurrency, 1, true);
+                cost.Update(Currency.Tickets, 1, true);
             }
         }
 
@@ -385,7 +377,7 @@ namespace Brimedor.Army
 
         private void CreateTrolls()
         {
-            int maxArmySize = ArmyService.GetMaxArmySize(UpgradeType.Troll);
+            int maxArmySize = ArmyService.GetMaxArmySize(UpgradeType.Unit);
             // Troll slots are capped by both the number of position marks and the army's maximum;
             // 5 marks and a maximum of 3 give 3 slots.
             int max = Mathf.Min(trollSlotPositionsLayout.UnitPositions.Count, maxArmySize);
@@ -395,7 +387,7 @@ namespace Brimedor.Army
             {
                 SelectionUnitSlot slot = trollSlots[index];
                 slot.ClickEvent = OnSlotClick;
-                slot.Rule = ArmyService.FindRule(UpgradeType.Troll, index);
+                slot.Rule = ArmyService.FindRule(UpgradeType.Unit, index);
             }
         }
 
@@ -436,7 +428,7 @@ namespace Brimedor.Army
             // The clicked slot is stored so SelectUpgradeRule knows which index the upgrade
             // screen's choice goes into.
             lastClickedRuleContainer = slotButton;
-            SceneService.LoadEntityUpgrade(true, this, ArmyCamera, LocationType.TrollArmy, UpgradeType.Troll, false, slotButton.Rule);
+            SceneService.LoadEntityUpgrade(true, this, ArmyCamera, LocationType.ArmySelectUnit, UpgradeType.Unit, false, slotButton.Rule);
         }
 
         private void OnSlotClick(SlotButton slotButton)

@@ -194,7 +194,7 @@ namespace Brimedor.Army
 
             switch (entityType)
             {
-                case UpgradeType.Troll:
+                case UpgradeType.Unit:
                     return army.MaxUnits;
 
                 case UpgradeType.Spell:

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System;
+using System.IO;
 using Brimedor.CSV.CSVLoaders;
+using Brimedor.Storage;
 
 namespace Brimedor.CSV
 {
@@ -51,10 +53,11 @@ namespace Brimedor.CSV
 
 		static CSVManager()
 		{
-			// The static constructor already sets _instance without Init, so the Instance getter's
-			// null branch does not run and Init is not called from it.
+			// The static constructor already sets _instance, so the Instance getter's null branch
+			// does not run; Init is called here instead, and again from Update until Rules load.
 			_instance = new CSVManager();
 			_instance._mainThreadFileSystemTasks = new Queue<string>();
+			_instance.Init();
 		}
 
 		private void Init()
@@ -101,6 +104,42 @@ namespace Brimedor.CSV
 			if (!_mainThreadFileSystemTasks.Contains(fullPath))
 			{
 				_mainThreadFileSystemTasks.Enqueue(fullPath);
+			}
+		}
+
+		/// <summary>
+		/// Main-thread pump: once Rules are loaded, imports every queued spreadsheet (named after its
+		/// SpreadsheetType) and saves the rule files its loader changed.
+		/// </summary>
+		public void Update()
+		{
+			Init();
+			if (!IsInitialised() || _mainThreadFileSystemTasks.Count == 0)
+			{
+				return;
+			}
+
+			IDataSerializer serializer = DataSerializationManager.Instance.GetSerializer(StorageFormat.Proto);
+			while (_mainThreadFileSystemTasks.Count > 0)
+			{
+				string csvType = Path.GetFileNameWithoutExtension(_mainThreadFileSystemTasks.Dequeue());
+				CSVLoadEventArgs args = OnCSVDownloadedInternal(csvType);
+				if (args.Result != CSVLoadEventArgs.LoadState.Failed)
+				{
+					foreach (string ruleFile in args.RuleDependencies)
+					{
+						serializer.Seralize(CSVUtilities.GetRules(ruleFile), PathType.Filepath, RuleLoaderPaths.BinaryRuleFolderFilepath + ruleFile);
+					}
+				}
+				if (CSVLoaded != null)
+				{
+					CSVLoaded(csvType, args);
+				}
+			}
+
+			if (EveryCSVLoaded != null)
+			{
+				EveryCSVLoaded();
 			}
 		}
 
@@ -153,7 +192,13 @@ namespace Brimedor.CSV
 		public bool LoadCSV(string file, out SortedDictionary<int, SortedDictionary<int, string>> csvDict)
 		{
 			csvDict = new SortedDictionary<int, SortedDictionary<int, string>>();
-			return false;
+			string path = CSVUtilities.FindCSV(file);
+			if (string.IsNullOrEmpty(path))
+			{
+				Log.Error("CSV", ErrorCode.CSV, "No spreadsheet named '" + file + "' under " + CSVRuleConfig.CSVRootFolder, null);
+				return false;
+			}
+			return LoadCSV(File.ReadAllBytes(path), csvDict);
 		}
 
 
@@ -173,7 +218,7 @@ namespace Brimedor.CSV
 		public bool LoadCSV(UnityEngine.TextAsset asset, out SortedDictionary<int, SortedDictionary<int, string>> csvDict)
 		{
 			csvDict = new SortedDictionary<int, SortedDictionary<int, string>>();
-			return false;
+			return asset != null && LoadCSV(asset.bytes, csvDict);
 		}
 
 		public bool LoadCSV(byte[] bytes, SortedDictionary<int, SortedDictionary<int, string>> csvDict)

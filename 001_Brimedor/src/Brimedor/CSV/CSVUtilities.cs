@@ -380,6 +380,14 @@ namespace Brimedor.CSV
             return stringBuilder.ToString();
         }
 
+        /// <summary>
+        /// The loaded rule set behind a rule file, e.g. "UnitRules" gives Rules.Units.
+        /// </summary>
+        public static object GetRules(string ruleFile)
+        {
+            return typeof(Rules).GetProperty(ruleFile.Replace("Rules", "s")).GetValue(null, null);
+        }
+
         public static string RemoveRuleIgnorePrefixes(string name)
         {
             string[] ignoreRulePrefixes = CSVRuleConfig.IgnoreRulePrefixes;

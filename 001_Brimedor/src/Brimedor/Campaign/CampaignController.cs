@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Brimedor.Levels;
 
 using TrollsModel.Rules;
 
@@ -95,7 +94,7 @@ namespace Brimedor.Campaign
 			}
 		}
 
-		public void CreateButton(Level level, Transform buttonParent)
+		public void CreateButton(Levels.Level level, Transform buttonParent)
 		{
 			var type = level.LevelRule.ContentType;
 			// The prefab depends on the level's content type; types other than special and boss
@@ -116,10 +115,10 @@ namespace Brimedor.Campaign
 			GameObject newButton = null;
 			switch (type)
 			{
-				case LevelContentType.SPECIAL:
+				case LevelContentType.Special:
 					newButton = specialButtonPrefab;
 					break;
-				case LevelContentType.BOSS:
+				case LevelContentType.Boss:
 					newButton = bossButtonPrefab;
 					break;
 				default:
@@ -147,7 +146,7 @@ namespace Brimedor.Campaign
 			}
 		}
 
-		public IEnumerator UpdateButtonPositions(List<Level> chapterProgress, RageSpline rageSpline)
+		public IEnumerator UpdateButtonPositions(List<Levels.Level> chapterProgress, RageSpline rageSpline)
 		{
 			// Buttons are spaced evenly along the spline from 0 to 1. With 5 buttons the step is
 			// 1/4, giving 0, 0.25, 0.5, 0.75, 1. A lone button sits at the end, 1.

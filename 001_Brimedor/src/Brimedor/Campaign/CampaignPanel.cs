@@ -36,7 +36,7 @@ namespace Brimedor.Campaign {
 		}
 
 		private void FinishSelectStage() {
-			if(Tutorials.IsCurrentTutorialActionId(LocationType.CampaignButton, ActionId.SelectStage)) {
+			if(Tutorials.IsCurrentTutorialActionId(LocationType.Campaign, ActionId.SelectStage)) {
 				Tutorials.FinishCurrentTutorial();
 			}
 		}
@@ -74,8 +74,7 @@ namespace Brimedor.Campaign {
 
 		public override void DoAction(TutorialRule tutorial, TutorialActionRule action) {
 			switch(action.Id) {
-			case ActionId.CloseWindow:
-			case ActionId.ClosePopup:
+			case ActionId.Close:
 				this.ShowTutorialAtCloseButton(null, action, tutorial.TextLocalizationKey);
 				break;
 			case ActionId.SelectStage:

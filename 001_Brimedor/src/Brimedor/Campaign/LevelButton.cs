@@ -180,7 +180,7 @@ namespace Brimedor.Campaign
 
         void FinishSelectStageTutorial()
         {
-            if (Tutorials.IsCurrentTutorialActionId(TrollsModel.LocationType.CampaignPageOne, TrollsModel.TutorialRules.ActionId.SelectStage))
+            if (Tutorials.IsCurrentTutorialActionId(TrollsModel.LocationType.Campaign, TrollsModel.TutorialRules.ActionId.SelectStage))
             {
                 Tutorials.FinishCurrentTutorial();
             }

@@ -127,7 +127,7 @@ namespace Brimedor.Debug
 			if (Playing) {
 				templateNames =
 					Rules.Units.Values
-						.Where(rule => rule.Side == TrollsModel.Rules.UnitSide.Trolls)
+						.Where(rule => rule.Side == TrollsModel.Rules.UnitSide.Enemy)
 						.Select(rule => rule.Name)
 						.ToList();
 

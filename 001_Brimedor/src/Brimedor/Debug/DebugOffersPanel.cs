@@ -20,7 +20,7 @@ namespace Brimedor.Debug
 
         private List<string> locationNames;
         private List<string> offerFilterNames;
-        private TrollsModel.LocationType location = LocationType.Unknown;
+        private TrollsModel.LocationType location = LocationType.None;
         protected override void CreateComponents()
         {
             // Existing items are destroyed first so a rebuild does not duplicate the dropdown.

@@ -81,7 +81,7 @@ namespace Brimedor.Debug
                 AddVillageText(building, storageCounts, storageCountPrefab, parent);
             }
 
-            if (building.UpgradeType != UpgradeType.Unknown)
+            if (building.UpgradeType != UpgradeType.None)
             {
                 AddVillageText(building, upgradeTypeCounts, upgradeTypeCountPrefab, parent);
             }

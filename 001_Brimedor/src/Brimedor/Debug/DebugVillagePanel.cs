@@ -1,6 +1,5 @@
 using Facebook.Unity;
 using TrollsModel.Rules;
-using TrollsModel.Util;
 
 namespace Brimedor.Debug
 {

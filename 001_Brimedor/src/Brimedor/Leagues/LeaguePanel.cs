@@ -146,7 +146,7 @@ namespace Brimedor.Leagues
 			joinButton.SetListener(OnJoin);
 			fightButton.SetListener(OnFight);
 
-			ticketCount.Value = Currencies.Get(Currency.LeagueTicket);
+			ticketCount.Value = Currencies.Get(Currency.Tickets);
 
 			// Get tier from players player
 			var playerLeague = Singleton<LoginServer>.Instance.Account.LeagueGroup;
@@ -162,7 +162,7 @@ namespace Brimedor.Leagues
 				{
 					fightButtonText.text = Localization.Get("LEAGUE_FINISH");
 				}
-				else if (Currencies.Get(Currency.LeagueTicket) > 0)
+				else if (Currencies.Get(Currency.Tickets) > 0)
 				{
 					fightButtonText.text = Localization.Get("LEAGUE_FIGHT");
 				}
@@ -182,7 +182,7 @@ namespace Brimedor.Leagues
 			// Assumes a group exists; the fight button is only visible when one does.
 			if (!Singleton<League>.Instance.Group.Finished)
 			{
-				if (Currencies.Get(Currency.LeagueTicket) > 0)
+				if (Currencies.Get(Currency.Tickets) > 0)
 				{
 					// A ticket is not spent here; this only opens stage selection.
 					SceneService.LoadLeagueSelection(this, null, null);

@@ -44,7 +44,7 @@ namespace Brimedor.Leagues
 			Rank.Value = leaguePlayer.LeaguePoints;
 
 			// The false flag is passed through to the reward widget unchanged.
-			Reward.UpdateLayout(new CurrencyValue(Currency.Gem, leaguePlayer.GemReward), false);
+			Reward.UpdateLayout(new CurrencyValue(Currency.Gems, leaguePlayer.GemReward), false);
 		}
 	}
 }

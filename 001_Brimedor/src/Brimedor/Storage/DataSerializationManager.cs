@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UnityNewtonsoft.Json;
+using Newtonsoft.Json;
 namespace Brimedor.Storage
 {
     public class DataSerializationManager

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using UnityNewtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Brimedor.Storage
 {
@@ -311,6 +311,8 @@ namespace Brimedor.Storage
             {
                 if (!string.IsNullOrEmpty(text) && text != "{}")
                 {
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    File.WriteAllText(path, text);
                 }
                 else
                 {

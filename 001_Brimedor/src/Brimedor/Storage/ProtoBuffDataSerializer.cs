@@ -274,6 +274,8 @@ namespace Brimedor.Storage
             {
                 if (bytes != null)
                 {
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    File.WriteAllBytes(path, bytes);
                 }
                 else
                 {

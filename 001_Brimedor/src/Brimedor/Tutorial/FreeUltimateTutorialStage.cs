@@ -64,7 +64,7 @@ namespace Brimedor.Tutorial
 			
 			Viking nextClosestViking = null;
 			UnitSide side = UnitSide.Vikings;
-			TargetingSelectionType type = TargetingSelectionType.Closest;
+			TargetingSelectionType type = TargetingSelectionType.Left;
 			var ignored = new List<Unit>{closestViking};
 			var noExtraLanes = new List<int>{lane};
 			// Ignores the first viking and passes its lane so that the next-closest viking is
@@ -96,7 +96,7 @@ namespace Brimedor.Tutorial
 
 		IEnumerator ShowUnitThenForce (string unitName, Viking viking)
 		{
-			Debug.Log("ShowUnitThenForce: " + unitRule + " for " + viking, viking);
+			UnityEngine.Debug.Log("ShowUnitThenForce: " + unitRule + " for " + viking, viking);
 			
 			// Starts at the leftmost grid column of the viking's lane and steps right past
 			// reserved cells.

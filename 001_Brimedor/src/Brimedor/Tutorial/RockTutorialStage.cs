@@ -47,7 +47,7 @@ namespace Brimedor.Tutorial
 		
 		private IEnumerator DoTutorial()
 		{
-			var matcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Leftmost);
+			var matcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Left);
 			// The leftmost viking is found before the wait and is never used afterwards.
 			Viking viking = PausableSingleton<Stage>.Instance.Registry.FindViking(matcher);
 			

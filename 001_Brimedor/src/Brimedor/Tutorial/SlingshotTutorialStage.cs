@@ -54,7 +54,7 @@ namespace Brimedor.Tutorial
 
 		private IEnumerator DoTutorial()
 		{
-			var matcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Leftmost);
+			var matcher = new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Left);
 			// The viking is captured now so that its death and reward can be tracked later.
 			Viking viking = PausableSingleton<Stage>.Instance.Registry.FindViking(matcher);
 			
@@ -103,7 +103,7 @@ namespace Brimedor.Tutorial
 			                       }, false);
 			
 			yield return WaitForFocusToComplete();
-			yield return OpenGuide("TUTORIAL_MOJO_GUIDE", GuidePosition.right, true, false);
+			yield return OpenGuide("TUTORIAL_MOJO_GUIDE", GuidePosition.BottomRight, true, false);
 			
 			yield return WaitForGuideToClose();
 			// Called once the guide closes so that the focus finishes.

@@ -59,7 +59,7 @@ namespace Brimedor.Tutorial
 		
 		private IEnumerator DoTutorial()
 		{
-			yield return OpenGuide("TUTORIAL_WELCOME_GUIDE", GuidePosition.center, true, true);
+			yield return OpenGuide("TUTORIAL_WELCOME_GUIDE", GuidePosition.BottomLeft, true, true);
 			yield return WaitForGuideToClose();
 			
 			
@@ -74,7 +74,7 @@ namespace Brimedor.Tutorial
 			
 			yield return WaitForSeconds(4.0f);
 			PausableSingleton<Pause>.Instance.PauseCount++;
-			yield return StartCoroutine(ShowUltimateTutorial(ultimateName, "TUTORIAL_USE_ULTIMATE_GUIDE", GuidePosition.center));
+			yield return StartCoroutine(ShowUltimateTutorial(ultimateName, "TUTORIAL_USE_ULTIMATE_GUIDE", GuidePosition.BottomLeft));
 			PausableSingleton<Pause>.Instance.PauseCount--;
 			
 			yield return WaitForSeconds(2.0f);

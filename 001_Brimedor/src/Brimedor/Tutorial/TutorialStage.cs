@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Brimedor.Army;
-using Brimedor.Unit;
 using TrollsModel;
 using TrollsModel.Rules;
 using TrollsModel.TutorialRules;
@@ -88,7 +87,7 @@ namespace Brimedor.Tutorial {
       if (!string.IsNullOrEmpty(ultimate)) {
 
         var minLane = (int)PausableSingleton<Stage>.Instance.TotalField.xMin;
-        Debug.Log("checking if viking is in lane: " + minLane);
+        UnityEngine.Debug.Log("checking if viking is in lane: " + minLane);
         while (PausableSingleton<Stage>.Instance.Fight) {
           Viking viking = PausableSingleton<Stage>.Instance.Registry.FindViking(Matchers.LeftmostVikingInGridMatcher);
           if (viking != null) {
@@ -96,7 +95,7 @@ namespace Brimedor.Tutorial {
               // Raises the pause count by one around the forced ultimate and lowers it afterwards,
               // so any other pause holders stay in effect.
               PausableSingleton<Pause>.Instance.PauseCount++;
-              yield return StartCoroutine(ShowUltimateTutorial(ultimate, "TUTORIAL_LOSE_ULTIMATE_GUIDE", GuidePosition.BOTTOM));
+              yield return StartCoroutine(ShowUltimateTutorial(ultimate, "TUTORIAL_LOSE_ULTIMATE_GUIDE", GuidePosition.BottomLeft));
               PausableSingleton<Pause>.Instance.PauseCount--;
               break;
             }
@@ -121,7 +120,7 @@ namespace Brimedor.Tutorial {
       }
     }
 
-    protected IEnumerator ShowUltimateTutorial(string ultimateName, string guide = "TUTORIAL_USE_ULTIMATE_GUIDE", GuidePosition position = GuidePosition.UP) {
+    protected IEnumerator ShowUltimateTutorial(string ultimateName, string guide = "TUTORIAL_USE_ULTIMATE_GUIDE", GuidePosition position = GuidePosition.TopLeft) {
       // Makes the ultimate free before showing it and resets this afterwards, so the forced use
       // costs nothing.
       SetUltimateFree(ultimateName, true);
@@ -144,7 +143,7 @@ namespace Brimedor.Tutorial {
     }
 
     protected IEnumerator ShowSpellTutorial(string guide, string spellName, Vector2 grid) {
-      yield return OpenGuide(guide, GuidePosition.UPPER, false, false);
+      yield return OpenGuide(guide, GuidePosition.TopLeft, false, false);
       yield return new WaitForSeconds(0.2f);
       yield return ShowTutorialAtSpell(spellName, true, false, TutorialFocusRule.Default, false, null);
       yield return new WaitForSeconds(0.5f);
@@ -172,7 +171,7 @@ namespace Brimedor.Tutorial {
       }
       LimitInteractionArea(grid);
       if (!string.IsNullOrEmpty(guide)) {
-        yield return OpenGuide(guide, GuidePosition.MIDDLE, false, false);
+        yield return OpenGuide(guide, GuidePosition.BottomLeft, false, false);
       }
       // Tops up mojo to the unit's cost so the forced placement is always affordable.
       yield return StartCoroutine(DoEnsureMojoAvailable(UnitService.GetCost(unitName)));
@@ -367,7 +366,7 @@ namespace Brimedor.Tutorial {
     /// With stopTime the pause starts here, before the guide opens, and GuideRule is told about it
     /// through stopTime.
     /// </summary>
-    protected static Coroutine OpenGuide(string textKey, GuidePosition position = GuidePosition.UP, bool closeOnClick = true, bool stopTime = true) {
+    protected static Coroutine OpenGuide(string textKey, GuidePosition position = GuidePosition.TopLeft, bool closeOnClick = true, bool stopTime = true) {
       if (stopTime) {
         PausableSingleton<Pause>.Instance.StartPause();
       }

@@ -1,7 +1,6 @@
 using System.Collections;
 using JetBrains.Annotations;
 using Polyglot;
-using Tooltips;
 using UnityEngine;
 
 namespace Brimedor.Tutorial

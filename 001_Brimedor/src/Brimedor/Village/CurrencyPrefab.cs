@@ -1,5 +1,4 @@
 using System;
-using DarkTonic.MasterAudio;
 using Brimedor.Style;
 using TrollsModel;
 using TrollsModel.Rules;

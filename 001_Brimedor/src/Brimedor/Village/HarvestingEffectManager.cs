@@ -40,15 +40,15 @@ namespace Brimedor.Village
 
             switch (currency.Type)
             {
-                case TrollsModel.Rules.Currency.Cash:
+                case TrollsModel.Rules.Currency.Gold:
                     HarvestGold(behindContent, villageEntity.Transform, currency.Value);
                     return CreateHarvestNumber(villageEntity, currency.Value, gold.Color);
 
-                case TrollsModel.Rules.Currency.Beer:
+                case TrollsModel.Rules.Currency.Supply:
                     HarvestSupply(behindContent, villageEntity.Transform, currency.Value);
                     return CreateHarvestNumber(villageEntity, currency.Value, supply.Color);
 
-                case TrollsModel.Rules.Currency.Powerstone:
+                case TrollsModel.Rules.Currency.Gems:
                     HarvestGems(behindContent, villageEntity.Transform, currency.Value);
                     return CreateHarvestNumber(villageEntity, currency.Value, gems.Color);
             }
@@ -64,13 +64,13 @@ namespace Brimedor.Village
 
             switch (currency.Type)
             {
-                case TrollsModel.Rules.Currency.Cash:
+                case TrollsModel.Rules.Currency.Gold:
                     HarvestGold(behind, button, currency.Value);
                     break;
-                case TrollsModel.Rules.Currency.Beer:
+                case TrollsModel.Rules.Currency.Supply:
                     HarvestSupply(behind, button, currency.Value);
                     break;
-                case TrollsModel.Rules.Currency.Powerstone:
+                case TrollsModel.Rules.Currency.Gems:
                     HarvestGems(behind, button, currency.Value);
                     break;
             }

@@ -107,7 +107,7 @@ namespace Brimedor.Village
 			Brimedor.StateMachine.FSMService.GoBackInStack();
 		}
 
-		public override void DoAction(TutorialRules.TutorialRule tutorial, TutorialRules.TutorialActionRule action)
+		public override void DoAction(TrollsModel.TutorialRules.TutorialRule tutorial, TrollsModel.TutorialRules.TutorialActionRule action)
 		{
 		}
 

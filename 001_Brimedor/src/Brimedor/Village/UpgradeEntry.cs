@@ -195,7 +195,7 @@ public class UpgradeEntry : BehaviourExt
             return;
 
         Sound.Instance.PlayClick();
-        FinishTutorial(ActionId.ClickCollect);
+        FinishTutorial(ActionId.CollectUpgrade);
         Upgrades.Instance.CollectUpgrade(Upgrade, OnCollected);
     }
 
@@ -205,7 +205,7 @@ public class UpgradeEntry : BehaviourExt
             return;
 
         Sound.Instance.PlayClick();
-        FinishTutorial(ActionId.ClickSpeedUp);
+        FinishTutorial(ActionId.HurryUpgrade);
         InProgress.SpeedUpIfWeCanAfford(Upgrade, OnCollected);
     }
 
@@ -240,7 +240,7 @@ public class UpgradeEntry : BehaviourExt
         if(!VerifyUpgrade("OnInfoClick"))
             return;
         Sound.Instance.PlayClick();
-        FinishTutorial(ActionId.ClickInfo);
+        FinishTutorial(ActionId.OpenInfo);
         
         SceneService.LoadInfo(this, UpgradeRule, Upgrade.Level, null, null);
     }
@@ -251,7 +251,7 @@ public class UpgradeEntry : BehaviourExt
             return;
         
         Sound.Instance.PlayClick();
-        FinishTutorial(ActionId.ClickUpgrade);
+        FinishTutorial(ActionId.StartUpgrade);
         SceneService.LoadUpgrade(this, UpgradeRule, Upgrade.Level, null, null);
     }
 
@@ -262,7 +262,7 @@ public class UpgradeEntry : BehaviourExt
 
         Sound.Instance.PlayClick();
         // Unlocking finishes the same tutorial step as upgrading, ClickUpgrade.
-        FinishTutorial(ActionId.ClickUpgrade);
+        FinishTutorial(ActionId.StartUpgrade);
 
         SceneService.LoadUnlock(this, UpgradeRule, Upgrade.Level, null, null);
     }

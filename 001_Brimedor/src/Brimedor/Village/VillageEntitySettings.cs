@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Polyglot;
 using TrollsModel;
 using TrollsModel.Rules;
-using TrollsSerializer;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Brimedor.ListenerPattern;
 using TrollsModel;
 using TrollsModel.TutorialRules;
 using UnityEngine;

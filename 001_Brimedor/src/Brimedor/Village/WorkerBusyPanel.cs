@@ -79,19 +79,19 @@ namespace Brimedor.Village
 			sourcePreview.Put();
 			switch (upgrade.Type)
 			{
-				case UpgradeType.Worker:
+				case UpgradeType.Building:
 					sourcePreview.IsWorker = true;
 					sourcePreview.Create(0, 0, 0f);
 					break;
-				case UpgradeType.Warrior:
+				case UpgradeType.Unit:
 					// Warriors show the Barracks and magic shows the WizardTower as their source,
 					// at its current level.
 					Upgrade sourceRule = Upgrades.Instance.Upgrade("Barracks");
 					sourcePreview.UpgradeRule = sourceRule.Rule;
 					sourcePreview.Create(0, PlayerEntityService.PrefabLevel(sourceRule.Rule, sourceRule.Level), 0f);
 					break;
-				case UpgradeType.MagicInstant:
-				case UpgradeType.MagicInTime:
+				case UpgradeType.Spell:
+				case UpgradeType.Ultimate:
 					Upgrade magicRule = Upgrades.Instance.Upgrade("WizardTower");
 					sourcePreview.UpgradeRule = magicRule.Rule;
 					sourcePreview.Create(0, PlayerEntityService.PrefabLevel(magicRule.Rule, magicRule.Level), 0f);

@@ -1,5 +1,5 @@
 using System;
-using UnityNewtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Brimedor.CSV;
 using Brimedor;
 namespace UnityNewtonsoft.Json

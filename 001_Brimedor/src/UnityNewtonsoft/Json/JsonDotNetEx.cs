@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityNewtonsoft.Json.Converters;
-using UnityNewtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityNewtonsoft.Json;
 namespace UnityNewtonsoft.Json
@@ -99,7 +100,7 @@ namespace UnityNewtonsoft.Json
                         // relativePath is only set in the single-path branch. Comma lists keep an
                         // empty parent path, so each entry's path is built as "." followed by the
                         // entry.
-                        relativePath = jToken.Parent.Path();
+                        relativePath = JsonDotNetEx.Path(jToken.Parent);
                         JsonDotNetEx.AddJParamToCollection(list, current, text, relativePath, parentJsonFile);
                     }
                     else

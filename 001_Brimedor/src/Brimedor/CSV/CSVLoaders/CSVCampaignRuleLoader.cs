@@ -20,7 +20,11 @@ namespace Brimedor.CSV.CSVLoaders
 
 		protected override CSVLoadEventArgs OnCSVExportLoad(ICSVTable table, string name)
 		{
-		  return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+		  if (!UpdateLevelRulesFromCSV(table, name))
+		  {
+		    return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+		  }
+		  return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.LoadedIntoRules, "LevelRules", "CampaignRules");
 		}
 
 		protected override bool UpdateLevelRulesFromCSV(ICSVTable csv, string name)

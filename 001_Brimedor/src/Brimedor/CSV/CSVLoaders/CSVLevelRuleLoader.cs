@@ -22,12 +22,15 @@ namespace Brimedor.CSV.CSVLoaders
 
 
      /// <summary>
-     /// Export loads are not handled here; they always report Failed with the entry name as the
-     /// only dependency.
+     /// A failed load names the entry as its only dependency; a loaded one names the rule file.
      /// </summary>
      protected override CSVLoadEventArgs OnCSVExportLoad(ICSVTable table, string name)
     {
-        return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+        if (!UpdateLevelRulesFromCSV(table, name))
+        {
+            return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+        }
+        return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.LoadedIntoRules, "LevelRules");
     }
 
     /// <summary>
@@ -158,7 +161,7 @@ namespace Brimedor.CSV.CSVLoaders
                 thisLevel.ContentType = table.Value<LevelContentType>("Type", i);
                 thisLevel.AnalyticsId = table.Value<int>("AnalyticsId", i);
                 thisLevel.Tutorial = (bool)table.Value<bool>( "Tutorial", i );
-                Debug.Log(thisLevel.Name + " - " + RestTools.ToJson(thisLevel) );
+                UnityEngine.Debug.Log(thisLevel.Name + " - " + RestTools.ToJson(thisLevel) );
 
                 // Starts empty so a level always has a non-null list even before LinkLevels runs.
                 thisLevel.NextLevels = new List<string>();

@@ -20,7 +20,11 @@ namespace Brimedor.CSV.CSVLoaders
 
     protected override CSVLoadEventArgs OnCSVExportLoad(ICSVTable table, string name)
     {
-        return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+        if (!UpdatePowerCurvesFromCSV(table, name))
+        {
+            return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+        }
+        return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.LoadedIntoRules, CSVKeys.PowerCurveRules);
     }
 
     private EnemyDistributionRule GetEnemyDistRule(int powerLevel, ICSVTable table)
@@ -220,8 +224,8 @@ namespace Brimedor.CSV.CSVLoaders
                 var entry = new PowerLevelBudgetRule();
                 entry.PowerLevel = powerLevel;
                 entry.Budgets = new Dictionary<BudgetType, List<int>>();
-                entry.Budgets.Add(BudgetType.NormalBudget, normalValues[powerLevel] );
-                entry.Budgets.Add( BudgetType.SpecialBudget, specialValues[powerLevel] );
+                entry.Budgets.Add(BudgetType.Normal, normalValues[powerLevel] );
+                entry.Budgets.Add( BudgetType.Special, specialValues[powerLevel] );
                 powerCurve.PowerLevelBudgets.Add(entry);
             }
         }

@@ -3,8 +3,6 @@ namespace Brimedor.CSV.CSVLoaders
     using System;
     using System.Collections.Generic;
 
-    using Loader;
-
     using TrollsModel.Rules;
 
     using UnityEngine;
@@ -22,7 +20,11 @@ namespace Brimedor.CSV.CSVLoaders
 
     protected override CSVLoadEventArgs OnCSVExportLoad(ICSVTable table, string name)
     {
-        return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+        if (!UpdateUpgradeRules(table, name))
+        {
+            return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.Failed, name);
+        }
+        return new CSVLoadEventArgs(CSVLoadEventArgs.LoadState.LoadedIntoRules, CSVKeys.UpgradeRules);
     }
 
     private bool UpdateUpgradeRules(ICSVTable csv, string name)

@@ -1,6 +1,5 @@
 using System.Linq;
 using Polyglot;
-using Brimedor.Service;
 using Brimedor.StateMachine;
 using TrollsModel;
 using UnityEngine;

@@ -81,7 +81,7 @@ namespace Brimedor.Village.UI
 
         private void OnAchievementCollected(AchievementLevelRule achievementLevelRule)
         {
-            if (this.Tutorials.IsCurrentTutorialActionId(this.Location, ActionId.Harvest))
+            if (this.Tutorials.IsCurrentTutorialActionId(this.Location, ActionId.CollectAchievement))
             {
                 this.FinishCurrentTutorial();
             }
@@ -112,7 +112,7 @@ namespace Brimedor.Village.UI
 
 		private IEnumerator Harvest(AchievementEntry entry, CurrencyValue value)
 		{
-            if (Tutorials.IsCurrentTutorialActionId(LocationType.AchievementCollectPanel, ActionId.Harvest))
+            if (Tutorials.IsCurrentTutorialActionId(LocationType.AchievementCollect, ActionId.CollectAchievement))
             {
                 Tutorials.FinishCurrentTutorial();
             }

@@ -91,17 +91,17 @@ namespace Brimedor.Village.UI
         {
             switch (action.Id)
             {
-                case ActionId.BACK_BUTTON:
+                case ActionId.Back:
                     ShowTutorialAtBackButton(action, tutorial.TextLocalizationKey);
                     // Back and close tutorials are ready at once; the collect case waits for its
                     // coroutine to scroll first.
                     ReadyToUse = true;
                     break;
-                case ActionId.CLOSE_BUTTON:
+                case ActionId.Close:
                     ShowTutorialAtCloseButton(action, tutorial.TextLocalizationKey);
                     ReadyToUse = true;
                     break;
-                case ActionId.COLLECT_BUTTON:
+                case ActionId.CollectAchievement:
                     StartCoroutine(ShowTutorialAtCollectButton(action, tutorial.TextLocalizationKey)); 
                     break;
                 default:
@@ -187,7 +187,7 @@ namespace Brimedor.Village.UI
             // reordered.
             UpdateEntries();
 
-            if (Tutorials.IsCurrentTutorialActionId(Location, ActionId.COLLECT_BUTTON))
+            if (Tutorials.IsCurrentTutorialActionId(Location, ActionId.CollectAchievement))
             {
                 FinishCurrentTutorial();
             }
@@ -260,7 +260,7 @@ namespace Brimedor.Village.UI
         {
             // Either collect path finishes the tutorial: here on the click and in
             // OnAchievementCollected on the event.
-            if (Tutorials.IsCurrentTutorialActionId(LocationType.Achievements, ActionId.COLLECT_BUTTON)) {
+            if (Tutorials.IsCurrentTutorialActionId(LocationType.Achievements, ActionId.CollectAchievement)) {
                 Tutorials.FinishCurrentTutorial();
             }
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using DarkTonic.MasterAudio;
 using Brimedor.Preview;
 using Brimedor.Style;
 using Brimedor.Village;
@@ -37,7 +36,7 @@ namespace Brimedor.Village.UI
     [SerializeField] private Animator animator;
     [SerializeField] private ButtonContent button;
 
-    [SerializeField] private TrollsModel.Rules.UpgradeId debugUpgradeId = TrollsModel.Rules.UpgradeId.Harvester_Gems;
+    [SerializeField] private TrollsModel.Rules.UpgradeId debugUpgradeId = TrollsModel.Rules.UpgradeId.GemMine;
     [SerializeField] private int debugUpgradeLevel = 2;
 
     [SerializeField]

@@ -134,7 +134,7 @@ namespace Brimedor.Village.UI
 
     private void StartUpgradeAndClosePanel(Upgrade data)
     {
-      if (Tutorials.IsCurrentTutorialActionId(Location, TrollsModel.TutorialRules.ActionId.StarterBuildingUpgradeGems))
+      if (Tutorials.IsCurrentTutorialActionId(Location, TrollsModel.TutorialRules.ActionId.StartUpgrade))
       {
         Tutorials.FinishCurrentTutorial();
       }

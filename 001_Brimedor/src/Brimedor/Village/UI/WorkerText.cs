@@ -51,7 +51,7 @@ namespace Brimedor.Village.UI {
         private void UpdateText() {
             if (Upgrades.HasInstance() && BuildingService.HasInstance()) {
                 // Shows available workers over the total, e.g. "2/3".
-                string workers = Upgrades.Instance.AvailableWorkers(UpgradeType.WORKER) + "/" + LoginServer.Workers;
+                string workers = Upgrades.Instance.AvailableWorkers(UpgradeType.Building) + "/" + LoginServer.Workers;
                 text.text = workers;
             }
         }

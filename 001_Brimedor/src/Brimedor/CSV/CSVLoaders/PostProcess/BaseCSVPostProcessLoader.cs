@@ -6,8 +6,9 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
     using JetBrains.Annotations;
     using UnityEngine;
     using UnityEditor;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Linq;
     using UnityNewtonsoft.Json;
-    using UnityNewtonsoft.Json.Linq;
     using Object = UnityEngine.Object;
 
     /// <summary>
@@ -38,9 +39,28 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
                     }
 
         
+                    /// <summary>
+                    /// Null when the file is missing or does not parse. Escaping turns &lt;x&gt;
+                    /// placeholders into "$x" strings.
+                    /// </summary>
                     protected JObject GetJson(string assetPath, bool escapeSpecialChars = false)
                     {
-            return null;
+            string filePath = new UnityEditorPath(assetPath).FilePath;
+            if (!File.Exists(filePath))
+            {
+                return null;
+            }
+
+            try
+            {
+                string json = File.ReadAllText(filePath);
+                return escapeSpecialChars ? new JObject().Parse(json, true) : JObject.Parse(json);
+            }
+            catch (Exception ex)
+            {
+                Log.Error("CSV", ErrorCode.Parsing, "Could not parse json: " + assetPath + "\n" + ex.Message);
+                return null;
+            }
         }
 
                     /// <summary>

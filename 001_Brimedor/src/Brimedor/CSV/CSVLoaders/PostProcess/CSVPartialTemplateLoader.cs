@@ -6,8 +6,9 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
     using JetBrains.Annotations;
     using UnityEngine;
     using UnityEditor;
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Linq;
     using UnityNewtonsoft.Json;
-    using UnityNewtonsoft.Json.Linq;
     using Object = UnityEngine.Object;
 
     /// <summary>
@@ -203,13 +204,20 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
         
         private bool RemoveToken(JObject jobject, string entryName)
         {
-            return false;
+            return jobject.Remove(entryName);
 
         }
 
+        /// <summary>
+        /// The partial file holds one entry, named by the file. It gets its "_parameters" and
+        /// replaces that entry in the master; its "_source" names the spreadsheets to reimport.
+        /// </summary>
         private  bool MergeTokens(JObject baseObject, JObject other)
         {
-            return true;
+            string entryName = PartialTemplateAsset.Filename;
+            GenerateParams(baseObject, baseObject);
+            other[entryName] = baseObject.DeepClone();
+            return FindExternalSources(entryName, other);
     }
 
         private bool FindExternalSources(string entryName, JObject jObject)
@@ -289,8 +297,58 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
             return found;
         }
 
+        /// <summary>
+        /// Copies the template entry into ruleFile without its "_" properties. Each parameter names a
+        /// CSV value and its JSON paths, e.g. "Damage": "Levels[].Damage"; a "[]" path takes one
+        /// value per entry, adding copies of the first entry as needed.
+        /// </summary>
         public static  void InsertTemplateEntry(JObject ruleTemplateFile,JObject ruleFile, ICSVTable csvSource, string entryName)
         {
+            var entry = (JObject)ruleTemplateFile[entryName].DeepClone();
+            var parameters = entry[CSVRuleConfig.ParametersPropertyName] as JObject;
+            entry.Remove(CSVRuleConfig.ParametersPropertyName);
+            entry.Remove(CSVRuleConfig.SourcePropertyName);
+            entry.Remove(CSVRuleConfig.DestinationPropertyName);
+            ruleFile[entryName] = entry;
+            if (parameters == null)
+            {
+                return;
+            }
+
+            foreach (JProperty parameter in parameters.Properties())
+            {
+                foreach (string route in parameter.Value.ToString().Split(CSVManager.Separator))
+                {
+                    var jParam = new JParam(parameter.Name, route.Trim(), route.Trim(), string.Empty, entryName);
+                    var csvParam = new CSVParam(jParam);
+                    int count = jParam.ContainsMultipleEntries() ? csvSource.ValueCount(csvParam.Name) : 1;
+                    for (int i = 0; i < count; i++)
+                    {
+                        // A path with a fixed index, e.g. "Levels[1].Damage", takes the CSV value at that index.
+                        int index = csvParam.Type == CSVParam.ParamType.Indexed ? csvParam.Indexer : Math.Max(i, jParam.ArrayIndexValue);
+                        JToken token = entry.SelectToken(jParam.GetEntryForIndex(i));
+                        if (token == null && i > 0)
+                        {
+                            var array = (JArray)entry.SelectToken(jParam.AbsolutePath.Substring(0, jParam.AbsolutePath.IndexOf(CSVRuleConfig.TemplateMultiEntryChars)));
+                            array.Add(array[0].DeepClone());
+                            token = entry.SelectToken(jParam.GetEntryForIndex(i));
+                        }
+
+                        switch (csvParam.Type)
+                        {
+                            case CSVParam.ParamType.Array:
+                                token.Replace(new JArray(csvSource.Values<string>(csvParam.Name).ToArray()));
+                                break;
+                            case CSVParam.ParamType.Bitmask:
+                                token.Replace(new JValue((int)csvSource.ValuesAs(csvParam.Name, csvParam.BitmaskType)));
+                                break;
+                            default:
+                                token.Replace(csvParam.Name, csvSource.Value<string>(csvParam.Name, index));
+                                break;
+                        }
+                    }
+                }
+            }
         }
 
     }

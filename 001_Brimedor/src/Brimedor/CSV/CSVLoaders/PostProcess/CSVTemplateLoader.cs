@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using UnityNewtonsoft.Json;
-using UnityNewtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Brimedor.CSV.CSVLoaders.PostProcess
 {
