@@ -46,7 +46,7 @@ public class CameraEffect : PausableSingleton<CameraEffect>
         }
     }
 
-    public void ShowPlayArea(float duration)
+    public void ShowPlayArea(float duration = 0f)
     {
         PanTo(Singleton<Layout>.Instance.CameraOrigin, duration);
     }

@@ -14,9 +14,9 @@ public class Experience : MonoBehaviour
     {
         // Handlers are static and never unsubscribed, so each started instance adds another
         // subscription and multiplies gains.
-        Stage.LevelEndedEvent += this.OnLevelEndedEvent;
-        Upgrades.UpgradeCollected += this.OnUpgradeCollected;
-        Achievements.Collected += this.OnAchievementCollected;
+        Stage.LevelEndedEvent += OnLevelEndedEvent;
+        Upgrades.UpgradeCollected += OnUpgradeCollected;
+        Achievements.Collected += OnAchievementCollected;
     }
 
     public static int Level

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 
 using Brimedor;
-using Interoperability;
 
 using TrollsModel;
 using TrollsModel.Rules;
@@ -82,4 +81,48 @@ public static class Extensions
             list[n] = value;
         }
     }
+
+	/// <summary>
+	/// Clamps x and y into the rect.
+	/// </summary>
+	public static Vector2 Clamp(this Vector2 vector, Rect rect)
+	{
+		return new Vector2(Mathf.Clamp(vector.x, rect.xMin, rect.xMax), Mathf.Clamp(vector.y, rect.yMin, rect.yMax));
+	}
+
+	/// <summary>
+	/// Matches one unit of the side in the grid cell.
+	/// </summary>
+	public static SquareUnitMatcher CreateGridMatcher(this Vector2 grid, UnitSide side, TargetingSelectionType selection)
+	{
+		return Matchers.CreateGridMatcher(grid, side, selection, null, null);
+	}
+
+	/// <summary>
+	/// Parses "RRGGBB" or "RRGGBBAA", with or without a leading '#'.
+	/// </summary>
+	public static Color FromHex(this string hex)
+	{
+		hex = hex.TrimStart('#');
+		byte alpha = hex.Length >= 8 ? Convert.ToByte(hex.Substring(6, 2), 16) : (byte)255;
+		return new Color32(Convert.ToByte(hex.Substring(0, 2), 16), Convert.ToByte(hex.Substring(2, 2), 16), Convert.ToByte(hex.Substring(4, 2), 16), alpha);
+	}
+
+	/// <summary>
+	/// The colour as NGUI writes it: "RRGGBB".
+	/// </summary>
+	public static string ToNGUIHex(this Color color)
+	{
+		Color32 color32 = color;
+		return color32.r.ToString("X2") + color32.g.ToString("X2") + color32.b.ToString("X2");
+	}
+
+	public static void SetLayerRecursively(this GameObject gameObject, int layer)
+	{
+		gameObject.layer = layer;
+		for (int i = 0; i < gameObject.transform.childCount; i++)
+		{
+			gameObject.transform.GetChild(i).gameObject.SetLayerRecursively(layer);
+		}
+	}
 }

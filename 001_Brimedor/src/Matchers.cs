@@ -19,12 +19,12 @@ public class UnitSideMatcher : IUnitMatcher
     private readonly UnitSide mSide;
     private readonly TargetingSelectionType mSelection;
 
-    public UnitSideMatcher(UnitSide side, TargetingSelectionType selection, List<string> categories, IEnumerable<Unit> ignoredUnits, IEnumerable<int> ignoredLanes = null)
+    public UnitSideMatcher(UnitSide side, TargetingSelectionType selection, List<string> categories = null, IEnumerable<Unit> hitUnits = null, IEnumerable<int> ignoredLanes = null)
     {
         mSide = side;
         mSelection = selection;
         mCategories = categories;
-        mIgnoredUnits = ignoredUnits;
+        mIgnoredUnits = hitUnits;
         mIgnoredLanes = ignoredLanes;
     }
     
@@ -222,7 +222,7 @@ public static class Matchers
     /// Builds a one-lane rectangle from back range to front range relative to facing; the lane
     /// spans y minus 0.5 to y plus 0.5.
     /// </summary>
-    public static SquareUnitMatcher CreateRangeMatcher(IEffectSource source, TargetingRule targeting, UnitSide side, TargetingSelectionType selection, IEnumerable<Unit> ignoreUnits)
+    public static SquareUnitMatcher CreateRangeMatcher(IEffectSource source, TargetingRule targeting, UnitSide side, TargetingSelectionType selection, IEnumerable<Unit> ignoreUnits = null)
     {
         float backDistance = targeting.BackRange;
         float frontDistance = targeting.FrontRange;
@@ -275,7 +275,7 @@ public static class Matchers
         return CreateBoundsMatcher(unit.Source, bounds, side, selection, categories, ignoreUnits);
     }
 
-    public static SquareUnitMatcher CreateAreaMatcher(IEffectSource source, Vector2 center, float width, float height, UnitSide side, TargetingSelectionType selection, List<string> categories, IEnumerable<Unit> ignoreUnits)
+    public static SquareUnitMatcher CreateAreaMatcher(IEffectSource source, Vector2 center, float width, float height, UnitSide side, TargetingSelectionType selection, List<string> categories = null, IEnumerable<Unit> ignoreUnits = null)
     {
         float x = center.x - width/2;
         float y = center.y - height/2;
@@ -296,7 +296,7 @@ public static class Matchers
     public static SquareUnitMatcher CreateGridMatcher(Vector2 grid, UnitSide side, TargetingSelectionType selection, List<string> categories, IEnumerable<Unit> ignoreUnits)
     {
         var bounds = new Rect(grid.x - 0.5f, grid.y - 0.5f, 1, 1);
-        return CreateBoundsMatcher(Model.Effects.NoEffectSource.Default, bounds, side, selection, categories, ignoreUnits);
+        return CreateBoundsMatcher(NoEffectSource.Default, bounds, side, selection, categories, ignoreUnits);
     }
 
     /// <summary>
@@ -306,7 +306,7 @@ public static class Matchers
     public static SquareUnitMatcher CreateGridAreaMatcher(Vector2 topLeft, Vector2 bottomRight, UnitSide side, TargetingSelectionType selection, List<string> categories, IEnumerable<Unit> ignoreUnits)
     {
         var bounds = new Rect(topLeft, bottomRight - topLeft);
-        return CreateBoundsMatcher(Model.Effects.NoEffectSource.Default, bounds, side, selection, categories, ignoreUnits);
+        return CreateBoundsMatcher(NoEffectSource.Default, bounds, side, selection, categories, ignoreUnits);
     }
 
     private static SquareUnitMatcher CreateBoundsMatcher(IEffectSource source, Rect bounds, UnitSide side, TargetingSelectionType selection, List<string> categories, IEnumerable<Unit> ignoreUnits)

@@ -818,7 +818,7 @@ public class Stage : PausableSingleton<Stage> {
     }
     
 
-    public Entity CreateProjectile(EntityDesc entityDesc, Vector2 position) {
+    public Projectile CreateProjectile(EntityDesc entityDesc, Vector2 position) {
         // Projectiles are clamped vertically into the game field before they are spawned.
         var clampedPosition = ClampY(position);
         var gameObject = AssetHelper.GetFromPool(entityDesc, clampedPosition, null);
@@ -839,10 +839,10 @@ public class Stage : PausableSingleton<Stage> {
         RemoveUnit(unit, count);
     }
 
-    public void RemoveUnit(Unit unit, bool count = true)
+    public void RemoveUnit(Unit unit, bool count = true, bool remove = true)
     {
         // Only a unit the registry actually held is taken off the stage, counted or reported. The
-        // pool release below runs either way.
+        // pool release below runs either way, unless remove is false (a corpse kept for its death).
         if (registry.Remove(unit)) {
             unit.RemoveUnitFromStage();
             // Passing count as false removes a viking without raising VikingsRemoved or
@@ -863,7 +863,9 @@ public class Stage : PausableSingleton<Stage> {
             }
         }
         
-        PoolService.Destroy(unit.GameObject);
+        if (remove) {
+            PoolService.Destroy(unit.GameObject);
+        }
     }
 
     public void DestroyProjectile(Projectile projectile) {

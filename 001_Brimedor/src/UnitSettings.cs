@@ -450,12 +450,12 @@ public class UnitSettings : BehaviourExt, IAlpha
     public void PlayIdleAnimation(float normalizedTime = 0)
     {
         var clip = PausableAnimation.Idle;
-        PausableAnimation.Play(clip, loop: true, normalizedTime: normalizedTime);
+        PausableAnimation.Play(clip, forever: true, normalizedTime: normalizedTime);
     }
 
     public void PlayForever(AnimationClip clip)
     {
-        PausableAnimation.Play(clip, loop:true);
+        PausableAnimation.Play(clip, forever:true);
     }
 
     public PausableAnimation.Action Step(AnimationClip clip)

@@ -40,20 +40,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal Action m_Action;
@@ -155,7 +141,7 @@ namespace UnityEngine
 				IEnumerator top = m_Stack.Peek();
 				bool moved;
 				try { moved = top.MoveNext(); }
-				catch (Exception e) { Debug.LogException(e, m_Owner); Stop(); return; }
+				catch (Exception ex) { Debug.LogException(ex, m_Owner); Stop(); return; }
 				if (m_Done) return;
 				if (!moved)
 				{

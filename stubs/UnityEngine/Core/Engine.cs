@@ -29,6 +29,8 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> s_Destroy = new List<KeyValuePair<Object, float>>();
 		static readonly List<Invocation> s_Invokes = new List<Invocation>();
 		internal static readonly List<AsyncOperation> s_Ops = new List<AsyncOperation>();
+		const double FixedStep = 0.02;
+		static double s_FixedTime;
 		internal static readonly List<WeakReference<ScriptableObject>> s_ScriptableObjects = new List<WeakReference<ScriptableObject>>();
 
 		static Engine() { Init(); }
@@ -289,6 +291,9 @@ namespace UnityEngine
 			Time.Advance(EngineHost.FrameTime);
 			foreach (AsyncOperation op in s_Ops.ToArray()) op.Tick();
 			RunStarts();
+			for (; s_FixedTime + FixedStep <= Time.timeAsDouble; s_FixedTime += FixedStep)
+				foreach (MonoBehaviour mb in s_Live.ToArray())
+					if (mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed) Messages.Call(mb, "FixedUpdate");
 			foreach (MonoBehaviour mb in s_Live.ToArray())
 				if (mb.m_Started && mb.m_EnableCalled && !mb.m_Destroyed) Messages.Call(mb, "Update");
 			ProcessInvokes();
@@ -336,6 +341,7 @@ namespace UnityEngine
 			s_Ops.Clear();
 			s_ScriptableObjects.Clear();
 			s_CreatingAsset = 0;
+			s_FixedTime = 0;
 			Init();
 		}
 

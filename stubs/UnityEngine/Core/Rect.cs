@@ -7,10 +7,10 @@ namespace UnityEngine
 	[Serializable]
 	public struct Rect : IEquatable<Rect>
 	{
-		float m_XMin;
-		float m_YMin;
-		float m_Width;
-		float m_Height;
+		[SerializeField] float m_XMin;
+		[SerializeField] float m_YMin;
+		[SerializeField] float m_Width;
+		[SerializeField] float m_Height;
 
 		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
@@ -51,8 +51,8 @@ namespace UnityEngine
 	[Serializable]
 	public struct Bounds : IEquatable<Bounds>
 	{
-		Vector3 m_Center;
-		Vector3 m_Extents;
+		[SerializeField] Vector3 m_Center;
+		[SerializeField] Vector3 m_Extents;
 
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 

@@ -1,0 +1,4 @@
+public interface IEffectLogic
+{
+	void Step();
+}

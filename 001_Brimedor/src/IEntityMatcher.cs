@@ -1,0 +1,4 @@
+public interface IEntityMatcher
+{
+	bool Match(Entity entity);
+}

@@ -1,0 +1,26 @@
+// Stand-in for Unity's engine: Application.
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+	public static class Application
+	{
+		public static string dataPath { get { return EngineHost.DataPath; } }
+		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static string version { get; set; } = "1.0";
+		public static int targetFrameRate { get; set; } = -1;
+		internal static bool s_Quitting;
+
+		public static void Quit()
+		{
+			if (s_Quitting) return;
+			s_Quitting = true;
+			Engine.SendToAll("OnApplicationQuit", null);
+		}
+
+		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+	}
+}
