@@ -12,8 +12,6 @@ namespace UnityEngine.EventSystems
 	public interface IEventSystemHandler { }
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
@@ -25,6 +23,5 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
 	}
 }

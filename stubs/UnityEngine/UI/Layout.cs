@@ -143,21 +143,10 @@ namespace UnityEngine.UI
 			else { m_TotalMinSize.y = totalMin; m_TotalPreferredSize.y = totalPreferred; m_TotalFlexibleSize.y = totalFlexible; }
 		}
 
-		// Places the child from the parent's left (axis 0) or top (axis 1) edge.
 		protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
 		{
-			if (rect == null)
-				return;
-			float anchor = axis == 0 ? 0f : 1f;
-			Vector2 min = rect.anchorMin, max = rect.anchorMax, sizeDelta = rect.sizeDelta, position = rect.anchoredPosition;
-			min[axis] = anchor;
-			max[axis] = anchor;
-			sizeDelta[axis] = size;
-			position[axis] = axis == 0 ? pos + size * rect.pivot.x : -pos - size * (1f - rect.pivot.y);
-			rect.anchorMin = min;
-			rect.anchorMax = max;
-			rect.sizeDelta = sizeDelta;
-			rect.anchoredPosition = position;
+			if (rect != null)
+				rect.SetInsetAndSizeFromParentEdge(axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Top, pos, size);
 		}
 
 		protected void SetProperty<T>(ref T currentValue, T newValue)
