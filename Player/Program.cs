@@ -1,4 +1,12 @@
 using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -7,8 +15,75 @@ namespace Player
 	{
 		public static int Main(string[] args)
 		{
+			if (args.Length > 0 && args[0] == "--make-rules")
+			{
+				return 0;
+			}
+			double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;
+			bool stop = false;
+			Console.CancelKeyPress += (sender, e) =>
+			{
+				e.Cancel = true;
+				stop = true;
+			};
 			Console.WriteLine("Player: boot");
+			GameServer.Server server = Boot.Start(Boot.FindDataPath(), Path.Combine(Path.GetTempPath(), "Brimedor"));
+			Boot.Run(seconds, () => stop);
+			server.Stop();
+			Console.WriteLine("Player: stopped");
 			return 0;
+		}
+	}
+
+	public static class Boot
+	{
+		/// <summary>The repo's 001_Brimedor, above the executable or the current directory.</summary>
+		public static string FindDataPath()
+		{
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					string path = Path.Combine(dir.FullName, "001_Brimedor");
+					if (Directory.Exists(Path.Combine(path, "Resources")))
+						return path;
+				}
+			throw new DirectoryNotFoundException("001_Brimedor/Resources not found above " + AppContext.BaseDirectory);
+		}
+
+		/// <summary>Starts the server stand-in and the game as the boot scene would; the caller runs the frames.</summary>
+		public static GameServer.Server Start(string dataPath, string persistentDataPath)
+		{
+			EngineHost.DataPath = dataPath;
+			EngineHost.PersistentDataPath = persistentDataPath;
+			var server = new GameServer.Server();
+			server.Start(FreePort());
+			RestTools.BaseUrl = server.Url;
+			EngineHost.RunInitializeOnLoadMethods(typeof(SceneRoot).Assembly);
+			EngineHost.SceneLoadHook = scene => new GameObject(scene.name).AddComponent<SceneRoot>().Scene = "Assets/Scenes/" + scene.name + ".unity";
+			Object.Instantiate(Resources.Load<GameObject>("Boot"));
+			return server;
+		}
+
+		/// <summary>Runs frames at their own pace until the seconds have passed or stop says so.</summary>
+		public static void Run(double seconds, Func<bool> stop)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			for (int frame = 1; !stop() && clock.Elapsed.TotalSeconds < seconds; frame++)
+			{
+				EngineHost.RunFrame();
+				double ahead = frame * EngineHost.FrameTime - clock.Elapsed.TotalSeconds;
+				if (ahead > 0)
+					Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			}
+		}
+
+		static int FreePort()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
 		}
 	}
 }

@@ -17,6 +17,7 @@ public class Achievements : Singleton<Achievements>
     private void Start()
     {
         // One entry per rule; server data is attached later by matching on the rule's DbId.
+        CurrentAchievements.Clear();
         foreach (var rule in Rules.Achievements.Values)
             CurrentAchievements.Add(new Achievement(rule));
     }
@@ -89,9 +90,7 @@ public class Achievements : Singleton<Achievements>
 
     public static int CollectedAchievementLevelCount
     {
-        // Sums CurrentLevel, which is the reached level, not only the claimed one, and can include
-        // levels not yet collected.
-        get { return CurrentAchievements.Sum(achievement => achievement == null ? 0 : achievement.CurrentLevel); }
+        get { return CurrentAchievements.Sum(achievement => achievement == null ? 0 : achievement.CollectedLevel); }
     }
 
     public static Achievement Get(string achievementName)

@@ -10,6 +10,8 @@ public static class AnalyticsService
 {
     public const string ShopRevenueId = "YOUR_SHOP_REVENUE_EVENT_TOKEN";
 
+    public enum SocialNetworks { PlayGames }
+
     public static void UpdateUser(string id, int age = 0, string gender = null)
     {
         FlurryService.UpdateUser(id, age, gender);

@@ -87,8 +87,8 @@ public class Currencies : Singleton<Currencies>
 
     private static ServerCurrency GetCurrency(TrollsModel.Rules.Currency currency)
     {
-        // Has no range check; None or an unknown id indexes out of range.
-        return Data[(int) currency - 1];
+        // None or an unknown id has no entry.
+        return currency > 0 && (int) currency <= Data.Count ? Data[(int) currency - 1] : null;
     }
 
     public static void Remove(TrollsModel.Rules.Currency currency, int amount)

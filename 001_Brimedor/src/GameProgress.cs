@@ -609,7 +609,7 @@ public class GameProgress : DatabaseStoredSettings<GameProgress, GameProgressDat
         return armyData;
     }
 
-    public void AddLocationViewed(LocationType location, string campaign)
+    public void AddLocationViewed(LocationType location, string campaign = null)
     {
         if (Data == null)
         {
@@ -633,7 +633,7 @@ public class GameProgress : DatabaseStoredSettings<GameProgress, GameProgressDat
         }
     }
 
-    public bool IsLocationViewed(LocationType location, string campaign)
+    public bool IsLocationViewed(LocationType location, string campaign = null)
     {
         //Since all campaigns share the same local map, we need to save both thing seperately.
         if (location == LocationType.Campaign)

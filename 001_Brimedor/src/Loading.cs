@@ -7,5 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class Loading
 {
+	public static bool IsLoading { get; set; }
+
 	public static readonly Dictionary<string, AssetBundle> AssetBundles = new Dictionary<string, AssetBundle>();
 }

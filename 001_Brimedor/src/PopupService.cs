@@ -69,7 +69,7 @@ public class PopupService : ServiceSingleton<PopupService>
     /// The callback receives a string, presumably the pressed entry from buttons; buttons sets
     /// which choices the popup offers.
     /// </summary>
-    public void ShowSystemPopup(string titleText, string descriptionText,  UnityAction<string> callback, string[] buttons)
+    public void ShowSystemPopup(string titleText, string descriptionText,  UnityAction<string> callback, params string[] buttons)
     {
         SystemPopupContext systemPopupContext = new SystemPopupContext(titleText, descriptionText, callback, buttons);
         SceneService.LoadSystemPopup(this, systemPopupContext);

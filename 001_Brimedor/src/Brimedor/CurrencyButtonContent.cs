@@ -75,7 +75,7 @@ namespace Brimedor {
 		/// 0 or less; loading hides both. A cost of 0 while not loading shows the free panel and no
 		/// number.
 		/// </summary>
-		public void UpdateLayout(Currency currency, int cost, bool isLoading) {
+		public void UpdateLayout(Currency currency, int cost, bool isLoading = false) {
 			if(Label != null) {
 				Label.Value = cost;
 				Label.GameObject.SetActive(cost > 0 && !isLoading);

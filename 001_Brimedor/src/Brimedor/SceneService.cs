@@ -286,7 +286,7 @@ namespace Brimedor
 			}));
 		}
 
-		public static Coroutine LoadGuide(MonoBehaviour behaviour, LocationType locationType, TrollsModel.TutorialRules.GuideRule rule, Action closeAction, Action pre = null, Action done = null)
+		public static Coroutine LoadGuide(MonoBehaviour behaviour, LocationType locationType, TrollsModel.TutorialRules.GuideRule rule, Action closeAction = null, Action pre = null, Action done = null)
 		{
 			// Static contexts like this one are assigned before the load starts, so the screen can
 			// read them while it initialises; calling a second time before the first load finishes
@@ -320,7 +320,7 @@ namespace Brimedor
 			return LoadUpgradeEntityPanel(behaviour, info, upgradeRule, level, pre, done);
 		}
 
-		public static Coroutine LoadCollect(MonoBehaviour behaviour, Upgrade upgrade, bool entityUpgrade, Action pre = null, Action done = null)
+		public static Coroutine LoadCollect(MonoBehaviour behaviour, Upgrade upgrade, bool entityUpgrade = false, Action pre = null, Action done = null)
 		{
 			CollectPanel.Context = new CollectPanelContext(upgrade, entityUpgrade);
 			return behaviour.StartCoroutine(collect.LoadAsync(behaviour, null, pre, done));

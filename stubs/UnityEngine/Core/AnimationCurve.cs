@@ -31,9 +31,6 @@ namespace UnityEngine
 		public AnimationCurve() : this(new Keyframe[0]) { }
 
 		public Keyframe[] keys { get { return (Keyframe[])m_Curve.Clone(); } set { m_Curve = value ?? new Keyframe[0]; Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time)); } }
-		public int length { get { return m_Curve.Length; } }
-		public WrapMode preWrapMode { get { return m_PreInfinity; } set { m_PreInfinity = value; } }
-		public WrapMode postWrapMode { get { return m_PostInfinity; } set { m_PostInfinity = value; } }
 
 		public float Evaluate(float time)
 		{
@@ -57,16 +54,6 @@ namespace UnityEngine
 			float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
 			return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * k0.outTangent * dt
 				+ (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * k1.inTangent * dt;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 	}
 
@@ -94,12 +81,6 @@ namespace UnityEngine
 		[SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		[SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 		[SerializeField] GradientMode m_Mode;
-
-		public GradientColorKey[] colorKeys { get { return m_ColorKeys; } set { m_ColorKeys = value; } }
-		public GradientAlphaKey[] alphaKeys { get { return m_AlphaKeys; } set { m_AlphaKeys = value; } }
-		public GradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { m_ColorKeys = colorKeys; m_AlphaKeys = alphaKeys; }
 
 		public Color Evaluate(float time)
 		{

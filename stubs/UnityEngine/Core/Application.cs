@@ -10,8 +10,6 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static string version { get; set; } = "1.0";
-		public static int targetFrameRate { get; set; } = -1;
 		internal static bool s_Quitting;
 
 		public static void Quit()

@@ -26,13 +26,13 @@ namespace UnityEngine
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
 		float m_Until = -1f;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
+		readonly float m_WaitTime;
+		public WaitForSecondsRealtime(float time) { m_WaitTime = time; }
 		public override bool keepWaiting
 		{
 			get
 			{
-				if (m_Until < 0f) m_Until = Time.realtimeSinceStartup + waitTime;
+				if (m_Until < 0f) m_Until = Time.realtimeSinceStartup + m_WaitTime;
 				bool wait = Time.realtimeSinceStartup < m_Until;
 				if (!wait) m_Until = -1f;
 				return wait;
@@ -42,33 +42,20 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		internal Action m_Action;
+		readonly Action m_Action;
 		bool m_IsDone;
-		float m_Progress;
 
 		public bool isDone { get { return m_IsDone; } }
-		public float progress { get { return m_Progress; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed
-		{
-			add { if (m_IsDone) value(this); else m_Completed += value; }
-			remove { m_Completed -= value; }
-		}
-		Action<AsyncOperation> m_Completed;
+		public float progress { get { return m_IsDone ? 1f : 0f; } }
 
-		// Completes at the start of the next frame (or later, while scene activation is held back).
+		// Completes at the start of the next frame.
 		internal AsyncOperation(Action action) { m_Action = action; Engine.s_Ops.Add(this); }
-		public AsyncOperation() { m_IsDone = true; m_Progress = 1f; }
 
 		internal void Tick()
 		{
-			if (!allowSceneActivation) { m_Progress = 0.9f; return; }
 			Engine.s_Ops.Remove(this);
 			m_Action?.Invoke();
 			m_IsDone = true;
-			m_Progress = 1f;
-			m_Completed?.Invoke(this);
 		}
 	}
 

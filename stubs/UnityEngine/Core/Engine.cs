@@ -17,7 +17,7 @@ namespace UnityEngine
 			public readonly List<Transform> roots = new List<Transform>();
 		}
 
-		sealed class Invocation { public MonoBehaviour target; public string method; public float time, repeat; }
+		sealed class Invocation { public MonoBehaviour target; public string method; public float time; }
 
 		static int s_NextScene;
 		internal static readonly List<SceneData> s_Scenes = new List<SceneData>();
@@ -262,17 +262,13 @@ namespace UnityEngine
 		}
 
 		// ---- invoke ----
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time)
 		{
-			s_Invokes.Add(new Invocation { target = mb, method = method, time = Time.time + time, repeat = repeat });
+			s_Invokes.Add(new Invocation { target = mb, method = method, time = Time.time + time });
 		}
 		internal static void CancelInvoke(MonoBehaviour mb, string method)
 		{
 			s_Invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return s_Invokes.Exists(i => i.target == (object)mb && (method == null || i.method == method));
 		}
 		static void ProcessInvokes()
 		{
@@ -280,7 +276,7 @@ namespace UnityEngine
 			{
 				if (i.target.m_Destroyed) { s_Invokes.Remove(i); continue; }
 				if (i.time > Time.time || !s_Invokes.Contains(i)) continue;
-				if (i.repeat > 0f) i.time += i.repeat; else s_Invokes.Remove(i);
+				s_Invokes.Remove(i);
 				if (i.target.m_GameObject.IsLive) Messages.Invoke(i.target, i.method, null);
 			}
 		}

@@ -16,7 +16,7 @@ namespace UnityEngine
 		{
 			foreach (RuntimeInitializeLoadType phase in new[] { RuntimeInitializeLoadType.BeforeSceneLoad, RuntimeInitializeLoadType.AfterSceneLoad })
 				foreach (Assembly a in assemblies)
-					foreach (Type t in a.GetTypes())
+					foreach (Type t in Types(a))
 						foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						{
 							RuntimeInitializeOnLoadMethodAttribute attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
@@ -24,6 +24,12 @@ namespace UnityEngine
 							try { m.Invoke(null, null); }
 							catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 						}
+		}
+
+		static Type[] Types(Assembly a)
+		{
+			try { return a.GetTypes(); }
+			catch (ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); }
 		}
 
 		public static void RunFrame() { Engine.RunFrame(); }
@@ -47,6 +53,7 @@ namespace UnityEngine
 			Resources.Reset();
 			PlayerPrefs.Reset();
 			Random.InitState(0);
+			Application.s_Quitting = false;
 		}
 	}
 }

@@ -32,9 +32,7 @@ namespace UnityEngine
 		public Transform transform { get { return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string tag) { return this.tag == tag; }
 		public Scene scene { get { Engine.SceneData s = Root.m_Scene; return new Scene(s != null ? s.handle : 0); } }
 
 		internal GameObject Root { get { return m_Transform.root.m_GameObject; } }
@@ -139,14 +137,6 @@ namespace UnityEngine
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (t.m_GameObject.activeInHierarchy) any |= Messages.Send(t.m_GameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -164,19 +154,12 @@ namespace UnityEngine
 				}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
 			foreach (GameObject root in Engine.SceneRoots())
 				foreach (Transform t in root.m_Transform.SelfAndDescendants())
-					if (t.m_GameObject.activeInHierarchy && t.m_GameObject.tag == tag) list.Add(t.m_GameObject);
-			return list.ToArray();
+					if (t.m_GameObject.activeInHierarchy && t.m_GameObject.tag == tag) return t.m_GameObject;
+			return null;
 		}
 	}
 }

@@ -47,11 +47,20 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
 		{
-			if (IsNull(obj)) return;
+			if (IsNull(obj) || IsAsset(obj)) return;
 			Engine.ScheduleDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
+		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if (allowDestroyingAssets || !IsAsset(obj)) Engine.DestroyNow(obj);
+		}
+		static bool IsAsset(Object obj)
+		{
+			if (!Resources.IsLoaded(obj)) return false;
+			Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+			return true;
+		}
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -107,6 +107,14 @@ namespace UnityEngine
 		// Every loaded asset is still referenced from the cache, so nothing is unused.
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(null); }
 
+		internal static bool IsLoaded(Object o)
+		{
+			GameObject go = o as GameObject ?? (o as Component)?.m_GameObject;
+			if (go != null) o = go.Root;
+			foreach (List<Object> l in s_Cache.Values) if (l.Contains(o)) return true;
+			return false;
+		}
+
 		internal static void Forget(Object o)
 		{
 			foreach (List<Object> l in s_Cache.Values) l.Remove(o);
@@ -230,50 +238,41 @@ namespace UnityEngine
 
 		internal static GameObject Prefab(JObject json, string name, Action<Object> remember)
 		{
-			Dictionary<JObject, GameObject> built = new Dictionary<JObject, GameObject>();
+			Dictionary<JObject, Object> built = new Dictionary<JObject, Object>();
 			GameObject root;
 			Engine.s_CreatingAsset++;
 			try
 			{
 				root = Build(json, null, name, built);
 				remember(root);
-				foreach (KeyValuePair<JObject, GameObject> kv in built)
-				{
-					int i = 0;
-					foreach (JObject cj in Components(kv.Key))
-					{
-						Type ct = ResolveType((string)cj["$type"]);
-						Component c = ct == typeof(Transform) || ct == typeof(RectTransform) ? kv.Value.m_Transform : kv.Value.m_Components[++i];
-						Fill(c, cj, root);
-					}
-				}
+				foreach (KeyValuePair<JObject, Object> kv in built)
+					if (kv.Value is Component c) Fill(c, kv.Key, root);
 			}
 			finally { Engine.s_CreatingAsset--; }
 			return root;
 		}
 
-		static IEnumerable<JObject> Components(JObject go)
+		static GameObject Build(JObject json, Transform parent, string defaultName, Dictionary<JObject, Object> built)
 		{
-			if (go["components"] is JArray a) foreach (JToken c in a) if (c is JObject o) yield return o;
-		}
-
-		static GameObject Build(JObject json, Transform parent, string defaultName, Dictionary<JObject, GameObject> built)
-		{
-			bool rect = false;
-			foreach (JObject cj in Components(json)) rect |= ResolveType((string)cj["$type"]) == typeof(RectTransform);
+			List<JObject> comps = new List<JObject>();
+			if (json["components"] is JArray a) foreach (JToken c in a) comps.Add((JObject)c);
+			bool rect = comps.Exists(cj => ResolveType((string)cj["$type"]) == typeof(RectTransform));
 			GameObject go = new GameObject((string)json["name"] ?? defaultName, rect ? new[] { typeof(RectTransform) } : null);
 			go.m_ActiveSelf = (bool?)json["active"] ?? true;
 			go.tag = (string)json["tag"] ?? "Untagged";
 			go.layer = (int?)json["layer"] ?? 0;
 			if (parent != null) { go.m_Transform.m_Parent = parent; parent.m_Children.Add(go.m_Transform); }
 			built[json] = go;
-			foreach (JObject cj in Components(json))
+			foreach (JObject cj in comps)
 			{
 				Type ct = ResolveType((string)cj["$type"]);
-				if (ct == null) throw new InvalidDataException("Unknown component type " + cj["$type"]);
-				if (ct == typeof(Transform) || ct == typeof(RectTransform)) continue;
-				Engine.NewComponent(go, ct);
+				if (ct == null || !typeof(Component).IsAssignableFrom(ct)) { Debug.LogError("Resources: the script " + cj["$type"] + " on " + go.name + " is missing"); continue; }
+				Component c = typeof(Transform).IsAssignableFrom(ct) ? go.m_Transform
+					: go.m_Components.Find(x => x.GetType() == ct && !built.ContainsValue(x)) ?? Engine.NewComponent(go, ct);
+				built[cj] = c;
 			}
+			foreach (Component c in go.m_Components)
+				if (!(c is Transform) && !built.ContainsValue(c)) Serializer.Normalize(c, 0);
 			if (json["children"] is JArray kids)
 				foreach (JToken k in kids) Build((JObject)k, go.m_Transform, "GameObject", built);
 			return go;
@@ -283,6 +282,7 @@ namespace UnityEngine
 		{
 			Type type = target.GetType();
 			List<FieldInfo> fields = Serializer.Fields(type);
+			if (!(target is Transform)) Serializer.Normalize(target, 0);
 			foreach (JProperty p in json.Properties())
 			{
 				if (p.Name.StartsWith("$") || (target is Object && p.Name == "name")) continue;
@@ -318,7 +318,7 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			object r = Serializer.Copy(null, t, null, 0);
+			object r = Serializer.Copy(null, t, null, 1);
 			if (tok is JArray arr)
 			{
 				List<FieldInfo> fs = Serializer.Fields(t);

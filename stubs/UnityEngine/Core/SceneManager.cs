@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return Data?.name; } }
 		public string path { get { return Data?.path; } }
 		public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
-		public int rootCount { get { return Data != null ? Data.roots.Count : 0; } }
 		public GameObject[] GetRootGameObjects()
 		{
 			List<GameObject> list = new List<GameObject>();

@@ -83,11 +83,19 @@ namespace UnityEngine
 				}
 				return dst;
 			}
-			if (v == null && depth > 7) return null;
 			if (t.Assembly == s_Engine && t.IsValueType) return v ?? Activator.CreateInstance(t);
+			if (depth > 7) return null;
 			object r = New(t);
 			if (v != null) CopyFields(v, r, map, depth + 1);
+			else Normalize(r, depth + 1);
 			return r;
+		}
+
+		internal static void Normalize(object obj, int depth)
+		{
+			foreach (FieldInfo f in Fields(obj.GetType()))
+				if (f.GetValue(obj) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+					f.SetValue(obj, Copy(null, f.FieldType, null, depth));
 		}
 
 		// Copy of an engine-side asset (material, texture, ...): its fields, with collections duplicated.
@@ -124,7 +132,6 @@ namespace UnityEngine
 			Transform t = copy.m_Transform, st = src.m_Transform;
 			if (parent != null) { t.m_Parent = parent; parent.m_Children.Add(t); }
 			else Engine.AddRoot(copy, Engine.s_Loading ?? Engine.s_Active);
-			t.OnParentChanged();
 			if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
 			else if (parent == null || worldStays) { t.rotation = st.rotation; t.position = st.position; }
 			Engine.LiveChanged(copy, false);

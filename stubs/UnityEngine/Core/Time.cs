@@ -3,14 +3,13 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static double s_Time, s_Unscaled, s_Real;
+		static double s_Time, s_Real;
 		static float s_Delta, s_UnscaledDelta, s_TimeScale = 1f;
 		static int s_Frame;
 
 		public static float time { get { return (float)s_Time; } }
-		public static double timeAsDouble { get { return s_Time; } }
+		internal static double timeAsDouble { get { return s_Time; } }
 		public static float deltaTime { get { return s_Delta; } }
-		public static float unscaledTime { get { return (float)s_Unscaled; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
 		public static float realtimeSinceStartup { get { return (float)s_Real; } }
 		public static int frameCount { get { return s_Frame; } }
@@ -22,13 +21,12 @@ namespace UnityEngine
 			s_UnscaledDelta = step;
 			s_Delta = step * s_TimeScale;
 			s_Time += s_Delta;
-			s_Unscaled += step;
 			s_Real += step;
 		}
 
 		internal static void Reset()
 		{
-			s_Time = s_Unscaled = s_Real = 0;
+			s_Time = s_Real = 0;
 			s_Delta = s_UnscaledDelta = 0f;
 			s_TimeScale = 1f;
 			s_Frame = 0;

@@ -195,7 +195,7 @@ namespace Brimedor.Debug
 				}
 				// Spawns on a random row, floored within the game field's y range; debugSpawnY is
 				// not used here.
-				PausableSingleton<Stage>.Instance.AddViking(rule, Mathf.FloorToInt(Random.Range(PausableSingleton<Stage>.Instance.GameField.yMin, PausableSingleton<Stage>.Instance.GameField.yMax)));
+				PausableSingleton<Stage>.Instance.AddViking(rule, Mathf.FloorToInt(Random.Range(PausableSingleton<Stage>.Instance.GameField.yMin, PausableSingleton<Stage>.Instance.GameField.yMax)), Singleton<DebugSettings>.Instance.OverrideVikingLevel);
 				vikingDropdown.value = 0;
 			}
 		}

@@ -32,7 +32,7 @@ namespace Brimedor.Debug {
         public static void CompleteCurrentLevel(int score) {
             // A running stage that is not lost is won directly; otherwise the level is marked
             // complete from the campaign panel.
-            if (Stage.HasInstance() && Stage.Instance.GameState != null && Stage.Instance.GameState.State != StageState.Lose) {
+            if (Stage.HasInstance() && Stage.Instance.GameState != null && Stage.Instance.GameState.State == GameState.GameStateType.Playing) {
                 Stage.KillAllVikings();
                 Stage.Instance.DebugCompleteCurrentLevel(score);
             } else if (CampaignPanel.HasInstance() && Stage.HasInstance() && Stage.Instance.LevelRule != null) {
@@ -48,7 +48,7 @@ namespace Brimedor.Debug {
         public static void CompleteCampaign() {
             // Clears live enemies first, so a running stage does not keep playing while its levels
             // are marked complete.
-            if (Stage.HasInstance() && Stage.Instance.GameState != null && Stage.Instance.GameState.State != StageState.Lose) {
+            if (Stage.HasInstance() && Stage.Instance.GameState != null && Stage.Instance.GameState.State == GameState.GameStateType.Playing) {
                 Stage.KillAllVikings();
             } 
             if (CampaignPanel.HasInstance()) {
@@ -71,7 +71,7 @@ namespace Brimedor.Debug {
         }
 
         public static void CompleteChapter() {
-            if (Stage.HasInstance() && Stage.Instance.GameState != null && Stage.Instance.GameState.State != StageState.Lose) {
+            if (Stage.HasInstance() && Stage.Instance.GameState != null && Stage.Instance.GameState.State == GameState.GameStateType.Playing) {
                 Stage.KillAllVikings();
             } 
             if (CampaignPanel.HasInstance()) {

@@ -358,7 +358,7 @@ namespace Brimedor.Tutorial {
       return Singleton<GameTutorial>.Instance.ShowTutorialAtRecycleButton(force, arrow, focus, tap, textKey);
     }
 
-    protected static Coroutine ShowTutorialAtMojo(bool force, bool arrow, TutorialFocusRule focus, bool tap, string textKey) {
+    protected static Coroutine ShowTutorialAtMojo(bool force, bool arrow, TutorialFocusRule focus, bool tap, string textKey = null) {
       return Singleton<GameTutorial>.Instance.ShowTutorialAtMojo(force, arrow, focus, tap, textKey);
     }
 

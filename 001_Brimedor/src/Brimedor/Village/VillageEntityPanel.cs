@@ -212,12 +212,12 @@ namespace Brimedor.Village
 			}
 		}
 
-		public void SelectUpgrade(UpgradeRule upgrade, bool force)
+		public void SelectUpgrade(UpgradeRule upgrade, bool force = false)
 		{
 			SelectUpgrade(upgrade.Name, force);
 		}
 
-		public void SelectUpgrade(Upgrade upgrade, bool force)
+		public void SelectUpgrade(Upgrade upgrade, bool force = false)
 		{
 			SelectUpgrade(upgrade.UpgradeName, force);
 		}

@@ -80,8 +80,8 @@ namespace Brimedor.Campaign.UI
             // Builds a new level from the rule with 0 as the second argument and waits for army
             // selection to load.
             yield return SceneService.LoadArmySelection(
-                origin: this,
-                level: Templates.Instance.GenerateLevel(Level.LevelRule, 0));
+                behaviour: this,
+                generated: Templates.Instance.GenerateLevel(Level.LevelRule, 0));
 
             // The debug popup, if present, is toggled to its Campaign tab after loading.
             if (Debug.DebugPopup.HasInstance())

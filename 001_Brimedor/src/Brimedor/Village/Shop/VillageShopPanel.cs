@@ -146,7 +146,7 @@ namespace Brimedor.Village.Shop
 			animator.SetInteger("Count", offerContents.CountAll((OfferContentPanel offer) => offer.CanvasGroup.alpha > 0));
 
 			SceneService.LoadGuide(this, Location,
-				new TrollsModel.TutorialRules.GuideRule(context.GuideLocationKey) { Position = TrollsModel.TutorialRules.GuidePosition.BottomLeft });
+				new TrollsModel.TutorialRules.GuideRule(context.GuideLocationKey, false, true) { Position = TrollsModel.TutorialRules.GuidePosition.BottomLeft });
 		}
 
 		private void OnPurchase(Offer offer)

@@ -81,7 +81,7 @@ namespace Brimedor.Village.UI
 
         private void OnAchievementCollected(AchievementLevelRule achievementLevelRule)
         {
-            if (this.Tutorials.IsCurrentTutorialActionId(this.Location, ActionId.CollectAchievement))
+            if (Tutorials.IsCurrentTutorialActionId(this.Location, ActionId.CollectAchievement))
             {
                 this.FinishCurrentTutorial();
             }

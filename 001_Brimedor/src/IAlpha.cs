@@ -1,0 +1,7 @@
+/// <summary>
+/// Anything whose transparency a fading panel can set.
+/// </summary>
+public interface IAlpha
+{
+	float Alpha { get; set; }
+}

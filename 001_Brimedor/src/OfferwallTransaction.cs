@@ -1,0 +1,7 @@
+/// <summary>
+/// Gold that an offerwall network awarded.
+/// </summary>
+public class OfferwallTransaction
+{
+	public string GoldAwarded;
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Brimedor;
+using TrollsModel.Rules;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Brimedor.Tests
+{
+	[Collection("Engine")]
+	public class BattleTests : IDisposable
+	{
+		readonly GameServer.Server server;
+		readonly List<LevelEndType> ends = new List<LevelEndType>();
+
+		/// <summary>
+		/// Boots as the Player does, then adds the game scene's objects that the battle reads
+		/// (their serialized fields as the scene sets them).
+		/// </summary>
+		public BattleTests()
+		{
+			EngineHost.Reset();
+			server = global::Player.Boot.Start(global::Player.Boot.FindDataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBattleTest-" + Guid.NewGuid()));
+			global::Player.Boot.Run(30, () => !Loading.IsLoading && SceneManager.GetSceneByName("Village").isLoaded);
+			var scene = new GameObject("Game");
+			scene.SetActive(false);
+			Add<Layout>(scene, "sprite", scene.AddComponent<SpriteRenderer>());
+			Add<CameraEffect>(scene, "camTransform", new GameObject("Camera").transform);
+			Add<FadeToBlack>(scene, "blackScreen", new GameObject("Black"), "blackScreenImage", scene.AddComponent<Image>());
+			var healthbar = new GameObject("Healthbar");
+			healthbar.SetActive(false);
+			Add<Healthbar>(healthbar, "content", healthbar, "healthBackground", healthbar.AddComponent<Image>(), "health", healthbar.AddComponent<Image>(), "shield", healthbar.AddComponent<Image>());
+			Add<GameOverlay>(scene, "raidWarning", scene.AddComponent<Animator>(), "healthbarPrefab", healthbar, "parent", scene.transform);
+			scene.SetActive(true);
+			Stage.LevelEndedEvent += OnLevelEnded;
+		}
+
+		public void Dispose()
+		{
+			Stage.LevelEndedEvent -= OnLevelEnded;
+			server.Stop();
+		}
+
+		void OnLevelEnded(LevelRule level, LevelEndType type)
+		{
+			ends.Add(type);
+		}
+
+		static void Add<T>(GameObject go, params object[] fields) where T : Component
+		{
+			T component = go.AddComponent<T>();
+			for (int i = 0; i < fields.Length; i += 2)
+				typeof(T).GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, fields[i + 1]);
+		}
+
+		/// <summary>Selects, generates and starts the level as the campaign and army selection do.</summary>
+		static Stage Play(string levelName)
+		{
+			LevelRule rule = Rules.Levels[levelName];
+			bool selected = false;
+			LoginServer.Execute("Stage/Select", new SelectStageRequest { Name = rule.Name, Reward = "Default", PowerLevel = rule.PowerLevel, Tutorial = Levels.IsTutorial(rule) }, response => selected = true);
+			global::Player.Boot.Run(10, () => selected);
+			Stage stage = Stage.Instance;
+			stage.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(rule, LoginServer.Instance.Account.CurrentStageSeed));
+			stage.Play();
+			Assert.True(EngineHost.RunUntil(() => stage.Fight, 1000));
+			return stage;
+		}
+
+		static string Spawns(GeneratedLevel level)
+		{
+			return string.Join(";", level.Spawns.Select(s => s.Time + " " + s.EnemyRule.Name + " " + s.Lane + " " + s.Level));
+		}
+
+		[Fact]
+		public void OneSeedGeneratesTheSameSpawns()
+		{
+			LevelRule rule = Rules.Levels["Forest1_2"];
+			GeneratedLevel first = Templates.Instance.GenerateLevel(rule, 1234);
+			GeneratedLevel second = Templates.Instance.GenerateLevel(rule, 1234);
+			Assert.NotEmpty(first.Spawns);
+			Assert.Equal(Spawns(first), Spawns(second));
+			Assert.NotEqual(Spawns(first), Spawns(Templates.Instance.GenerateLevel(rule, 4321)));
+		}
+
+		[Fact]
+		public void TrollsThatKillEveryVikingWinWithThreeStars()
+		{
+			Stage stage = Play("Forest1_2");
+			UpgradeRule slingshot = Upgrades.UpgradeRule("TrollSlingshotMulti");
+			for (int lane = 0; lane < 5; lane++)
+				for (int column = 0; column < 2; column++)
+					Assert.NotNull(stage.AddTroll(slingshot, new Vector2(column, lane), true));
+
+			Assert.True(EngineHost.RunUntil(() => ends.Count > 0, 20000));
+			Assert.Equal(new[] { LevelEndType.Victory }, ends);
+			Assert.Empty(stage.Registry.FindVikings());
+			Assert.Equal(stage.GeneratedLevel.Spawns.Count, stage.VikingsRemoved);
+			Assert.True(Levels.IsCompleted("Forest1_2"));
+			Assert.Equal(3, GameProgress.Instance.Data.Stages["Forest1_2"].Stars);
+		}
+
+		[Fact]
+		public void AVikingThatGetsThroughLosesTheLevel()
+		{
+			Stage stage = Play("Forest1_2");
+
+			Assert.True(EngineHost.RunUntil(() => ends.Count > 0, 20000));
+			Assert.Equal(new[] { LevelEndType.Defeat }, ends);
+			Assert.Contains(stage.Registry.FindVikings(), viking => viking.Grid.x < 0);
+			Assert.False(Levels.IsCompleted("Forest1_2"));
+		}
+
+		[Fact]
+		public void ASpellSpendsItsGemsAndHitsTheUnitsInItsArea()
+		{
+			Stage stage = Play("Forest1_2");
+			UpgradeRule spell = Upgrades.UpgradeRule("SpellPyroblast");
+			Assert.True(EngineHost.RunUntil(() => global::GameState.GetRechargeProgress(spell).Done, 1000));
+			UnitRule chief = Rules.Units["VikingChief"];
+			stage.AddViking(chief, 1, 1);
+			stage.AddViking(chief, 4, 1);
+			Viking inside = stage.Registry.FindVikings().First(viking => viking.UnitRule == chief && viking.Grid.y == 1);
+			Viking outside = stage.Registry.FindVikings().First(viking => viking.UnitRule == chief && viking.Grid.y == 4);
+			int gems = Currencies.Get(Currency.Gems);
+
+			stage.UseSpell(new Vector2(8, 1), spell);
+			global::Player.Boot.Run(10, () => Currencies.Get(Currency.Gems) != gems);
+
+			Assert.Equal(gems - SpellService.GetCost(spell), Currencies.Get(Currency.Gems));
+			Assert.Equal(inside.MaxHitPoints - 40, inside.HitPoints);
+			Assert.Equal(outside.MaxHitPoints, outside.HitPoints);
+		}
+	}
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Brimedor.Campaign;
+using Brimedor.Village;
+using TrollsModel;
+using TrollsModel.Rules;
+using TrollsModel.TutorialRules;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Brimedor.Tests
+{
+	/// <summary>
+	/// The village, tutorial and campaign jobs on a booted game talking to the server stand-in.
+	/// </summary>
+	public class VillageTests : IDisposable
+	{
+		private readonly GameServer.Server server;
+
+		public VillageTests()
+		{
+			EngineHost.Reset();
+			server = global::Player.Boot.Start(global::Player.Boot.FindDataPath(), Path.Combine(Path.GetTempPath(), "BrimedorVillageTest-" + Guid.NewGuid()));
+			Assert.True(RunUntil(() => !Loading.IsLoading && SceneManager.GetSceneByName("Village").isLoaded, 30));
+		}
+
+		public void Dispose()
+		{
+			Clock.UtcNow = DateTime.UtcNow;
+			server.Stop();
+		}
+
+		/// <summary>
+		/// Runs frames until done; the server answers on its own thread meanwhile.
+		/// </summary>
+		private static bool RunUntil(Func<bool> done, double seconds)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			while (!done())
+			{
+				if (DateTime.UtcNow > end)
+					return false;
+				EngineHost.RunFrame();
+				Thread.Sleep(1);
+			}
+			return true;
+		}
+
+		[Fact]
+		public void TappingAFullMineAddsItsCurrencyAndEmptiesTheMine()
+		{
+			// The village screen's objects, as its scene holds them. The portal's gizmo belongs to
+			// that scene too, so the campaign entity is left out.
+			Rules.VillageEntities.Remove("Forest");
+			var panel = new GameObject("Village", typeof(RectTransform)).AddComponent<VillageEntityPanel>();
+			typeof(VillageEntityPanel).GetField("content", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, panel.transform);
+			Object.Instantiate(Resources.Load<GameObject>("Prefabs/HarvestingEffects"));
+			Assert.True(RunUntil(() => panel.Initialized, 10));
+			var mine = (VillageBuildingEntity)panel.VillageEntities.Find(entity => entity.Name == "GoldMine1");
+
+			// Two hours on, the mine is full; the server shares the game's clock.
+			Clock.UtcNow = DateTime.UtcNow.AddHours(2);
+			int capacity = BuildingService.LevelRule(mine.Upgrade).CurrencyCapacity;
+			Assert.Equal(capacity, mine.Upgrade.HarvestAmount.Value);
+			int gold = Currencies.Get(Currency.Gold);
+
+			mine.Settings.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Currencies.Get(Currency.Gold) == gold + capacity, 10));
+			Clock.UtcNow = DateTime.UtcNow;
+			Assert.Equal(0, mine.Upgrade.HarvestAmount.Value);
+		}
+
+		[Fact]
+		public void PlayTutorialRunsTheLowestOrderRuleWhoseConditionsHold()
+		{
+			// Out of order; the first one's condition fails on a new player.
+			AddGuideTutorial("Third", 3);
+			AddGuideTutorial("First", 1, new TutorialConditionRule { Type = TutorialConditionType.HasPlayedStage, Stage = "Forest1_5" });
+			AddGuideTutorial("Second", 2, new TutorialConditionRule { Type = TutorialConditionType.NotHasPlayedStage, Stage = "Forest1_5" });
+
+			Tutorials.Instance.PlayTutorial(LocationType.GemShop);
+
+			Assert.Equal("Second", Tutorials.CurrentTutorial.Name);
+			Assert.Equal("GUIDE_Second", Guide.Context.Rule.Textkey);
+		}
+
+		private static void AddGuideTutorial(string name, int sortOrder, params TutorialConditionRule[] conditions)
+		{
+			Rules.Tutorials[name] = new TutorialRule
+			{
+				Name = name,
+				Location = LocationType.GemShop,
+				SortOrder = sortOrder,
+				Conditions = new List<TutorialConditionRule>(conditions),
+				Action = new TutorialActionRule { Id = ActionId.Guide },
+				GuideLocalizationKey = "GUIDE_" + name
+			};
+		}
+
+		[Fact]
+		public void ChoosingACampaignLevelSelectsItOnTheServerAndGeneratesIt()
+		{
+			Levels.Complete("Tutorial1_1", 3);
+			var level = Levels.AllLevels(new List<LevelRule> { Levels.Get("Forest1_1") })[0];
+			Assert.True(level.Available);
+			var button = Object.Instantiate(Resources.Load<GameObject>("Prefabs/LevelButton")).GetComponent<LevelButton>();
+			button.Level = level;
+			button.UpdateLayout();
+			DbStage before = LoginServer.Stage;
+
+			button.Button.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Stage.HasInstance() && Stage.Instance.GeneratedLevel != null, 10));
+			// The server's answer to the selection.
+			Assert.NotSame(before, LoginServer.Stage);
+			Assert.Equal(level.LevelRule.PowerLevel, LoginServer.Stage.PowerLevel);
+			Assert.Equal("Forest1_1", Stage.Instance.GeneratedLevel.LevelRule.Name);
+		}
+	}
+}
