@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Brimedor;
 using TrollsModel.Rules;
 using UnityEngine;
@@ -25,7 +26,7 @@ namespace Brimedor.Tests
 		public BattleTests()
 		{
 			EngineHost.Reset();
-			server = global::Player.Boot.Start(global::Player.Boot.FindDataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBattleTest-" + Guid.NewGuid()));
+			server = global::Player.Boot.Start(DataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBattleTest-" + Guid.NewGuid()));
 			global::Player.Boot.Run(30, () => !Loading.IsLoading && SceneManager.GetSceneByName("Village").isLoaded);
 			var scene = new GameObject("Game");
 			scene.SetActive(false);
@@ -38,6 +39,11 @@ namespace Brimedor.Tests
 			Add<GameOverlay>(scene, "raidWarning", scene.AddComponent<Animator>(), "healthbarPrefab", healthbar, "parent", scene.transform);
 			scene.SetActive(true);
 			Stage.LevelEndedEvent += OnLevelEnded;
+		}
+
+		static string DataPath([CallerFilePath] string file = "")
+		{
+			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../../001_Brimedor"));
 		}
 
 		public void Dispose()

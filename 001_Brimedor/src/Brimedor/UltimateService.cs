@@ -3,7 +3,7 @@ using TrollsModel.Rules;
 namespace Brimedor
 {
     /// <summary>
-    /// Exposes spell rules through the shared entity service as the spell upgrade type.
+    /// Exposes spell rules through the shared entity service as the ultimate upgrade type.
     /// </summary>
     public class UltimateService : AbstractEntityService<UltimateService, SpellRule>
     {
@@ -14,7 +14,7 @@ namespace Brimedor
 
         protected override UpgradeType Type()
         {
-            return UpgradeType.Spell;
+            return UpgradeType.Ultimate;
         }
     }
 }
