@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -37,10 +38,10 @@ namespace Player
 
 	public static class Boot
 	{
-		/// <summary>The repo's 001_Brimedor, above the executable or the current directory.</summary>
+		/// <summary>The repo's 001_Brimedor, above the executable, the current directory or this source file.</summary>
 		public static string FindDataPath()
 		{
-			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), SourceFolder() })
 				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 				{
 					string path = Path.Combine(dir.FullName, "001_Brimedor");
@@ -75,6 +76,11 @@ namespace Player
 				if (ahead > 0)
 					Thread.Sleep(TimeSpan.FromSeconds(ahead));
 			}
+		}
+
+		static string SourceFolder([CallerFilePath] string file = "")
+		{
+			return Path.GetDirectoryName(file);
 		}
 
 		static int FreePort()

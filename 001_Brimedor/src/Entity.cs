@@ -34,7 +34,8 @@ public abstract class Entity : PausableBehaviour {
 
 	public Vector2 Size {
 		get { return bounds.size; }
-		protected set { bounds.size = value; }
+		// Resized about its centre, so Position stays where it was.
+		protected set { Vector2 center = bounds.center; bounds.size = value; bounds.center = center; }
 	}
 
 	private Rect bounds = new Rect(Vector2.zero, new Vector2(1, 0.5f));

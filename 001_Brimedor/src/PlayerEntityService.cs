@@ -184,7 +184,7 @@ public static class PlayerEntityService
     {
         if (upgrade.Type == UpgradeType.Building)
         {
-            BuildingLevelRule buildingLevelRule = BuildingService.LevelRule(upgrade.Name, upgradeDataLevel);
+            BuildingLevelRule buildingLevelRule = BuildingService.LevelRule(upgrade, upgradeDataLevel);
             return buildingLevelRule != null ? buildingLevelRule.PrefabLevel : 0;
         }
         return 0;

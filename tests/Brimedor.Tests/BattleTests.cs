@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Brimedor;
+using Brimedor.StateMachine;
 using TrollsModel.Rules;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,13 +31,16 @@ namespace Brimedor.Tests
 			global::Player.Boot.Run(30, () => !Loading.IsLoading && SceneManager.GetSceneByName("Village").isLoaded);
 			var scene = new GameObject("Game");
 			scene.SetActive(false);
+			Add<Stage>(scene, "mainFSM", Resources.Load<FSMDesc>("FSM/MainFSM"), "playFSM", Resources.Load<FSMDesc>("FSM/PlayFSM"));
 			Add<Layout>(scene, "sprite", scene.AddComponent<SpriteRenderer>());
-			Add<CameraEffect>(scene, "camTransform", new GameObject("Camera").transform);
+			var camera = new GameObject("Camera") { tag = "MainCamera" };
+			camera.AddComponent<Camera>();
+			Add<CameraEffect>(scene, "camTransform", camera.transform);
 			Add<FadeToBlack>(scene, "blackScreen", new GameObject("Black"), "blackScreenImage", scene.AddComponent<Image>());
 			var healthbar = new GameObject("Healthbar");
 			healthbar.SetActive(false);
 			Add<Healthbar>(healthbar, "content", healthbar, "healthBackground", healthbar.AddComponent<Image>(), "health", healthbar.AddComponent<Image>(), "shield", healthbar.AddComponent<Image>());
-			Add<GameOverlay>(scene, "raidWarning", scene.AddComponent<Animator>(), "healthbarPrefab", healthbar, "parent", scene.transform);
+			Add<GameOverlay>(scene, "raidWarning", scene.AddComponent<Animator>(), "healthbarPrefab", healthbar, "parent", scene.transform, "levelTitleStates", new FSMStates());
 			scene.SetActive(true);
 			Stage.LevelEndedEvent += OnLevelEnded;
 		}
@@ -71,6 +75,7 @@ namespace Brimedor.Tests
 			bool selected = false;
 			LoginServer.Execute("Stage/Select", new SelectStageRequest { Name = rule.Name, Reward = "Default", PowerLevel = rule.PowerLevel, Tutorial = Levels.IsTutorial(rule) }, response => selected = true);
 			global::Player.Boot.Run(10, () => selected);
+			Assert.True(selected);
 			Stage stage = Stage.Instance;
 			stage.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(rule, LoginServer.Instance.Account.CurrentStageSeed));
 			stage.Play();
@@ -103,7 +108,7 @@ namespace Brimedor.Tests
 				for (int column = 0; column < 2; column++)
 					Assert.NotNull(stage.AddTroll(slingshot, new Vector2(column, lane), true));
 
-			Assert.True(EngineHost.RunUntil(() => ends.Count > 0, 20000));
+			Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneByName("LevelVictory").isLoaded, 20000));
 			Assert.Equal(new[] { LevelEndType.Victory }, ends);
 			Assert.Empty(stage.Registry.FindVikings());
 			Assert.Equal(stage.GeneratedLevel.Spawns.Count, stage.VikingsRemoved);
@@ -116,7 +121,7 @@ namespace Brimedor.Tests
 		{
 			Stage stage = Play("Forest1_2");
 
-			Assert.True(EngineHost.RunUntil(() => ends.Count > 0, 20000));
+			Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneByName("LevelDefeat").isLoaded, 20000));
 			Assert.Equal(new[] { LevelEndType.Defeat }, ends);
 			Assert.Contains(stage.Registry.FindVikings(), viking => viking.Grid.x < 0);
 			Assert.False(Levels.IsCompleted("Forest1_2"));
@@ -134,12 +139,14 @@ namespace Brimedor.Tests
 			Viking inside = stage.Registry.FindVikings().First(viking => viking.UnitRule == chief && viking.Grid.y == 1);
 			Viking outside = stage.Registry.FindVikings().First(viking => viking.UnitRule == chief && viking.Grid.y == 4);
 			int gems = Currencies.Get(Currency.Gems);
+			int damage = SpellService.GetCurrentSpellLevelRule(spell.UpgradedEntityName).Effects[0].Attacks[0].Damage;
 
 			stage.UseSpell(new Vector2(8, 1), spell);
 			global::Player.Boot.Run(10, () => Currencies.Get(Currency.Gems) != gems);
 
+			Assert.True(SpellService.GetCost(spell) > 0);
 			Assert.Equal(gems - SpellService.GetCost(spell), Currencies.Get(Currency.Gems));
-			Assert.Equal(inside.MaxHitPoints - 40, inside.HitPoints);
+			Assert.Equal(inside.MaxHitPoints - damage, inside.HitPoints);
 			Assert.Equal(outside.MaxHitPoints, outside.HitPoints);
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Brimedor.StateMachine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,11 +10,16 @@ namespace Brimedor.Tests
 {
 	public class BootTests
 	{
+		static string DataPath([CallerFilePath] string file = "")
+		{
+			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..", "001_Brimedor"));
+		}
+
 		[Fact]
 		public void BootLogsInAndEntersTheVillage()
 		{
 			EngineHost.Reset();
-			GameServer.Server server = global::Player.Boot.Start(global::Player.Boot.FindDataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBootTest-" + Guid.NewGuid()));
+			GameServer.Server server = global::Player.Boot.Start(DataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBootTest-" + Guid.NewGuid()));
 			try
 			{
 				global::Player.Boot.Run(30, () => !Loading.IsLoading && SceneManager.GetSceneByName("Village").isLoaded);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using Brimedor.Campaign;
 using Brimedor.Village;
 using TrollsModel;
@@ -36,19 +35,21 @@ namespace Brimedor.Tests
 		}
 
 		/// <summary>
-		/// Runs frames until done; the server answers on its own thread meanwhile.
+		/// Runs frames at the player's pace until done; the server answers on its own thread.
 		/// </summary>
 		private static bool RunUntil(Func<bool> done, double seconds)
 		{
-			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-			while (!done())
-			{
-				if (DateTime.UtcNow > end)
-					return false;
-				EngineHost.RunFrame();
-				Thread.Sleep(1);
-			}
-			return true;
+			global::Player.Boot.Run(seconds, done);
+			return done();
+		}
+
+		/// <summary>
+		/// Whether a screen's load has finished and its state is on; a test waits for the screens it
+		/// opens, as a load left half-way holds up every later one.
+		/// </summary>
+		private static bool Showing(string scene)
+		{
+			return SceneService.FindScene("Assets/Scenes/" + scene + ".unity").SceneState.State.IsCurrentState;
 		}
 
 		[Fact]
@@ -88,6 +89,7 @@ namespace Brimedor.Tests
 
 			Assert.Equal("Second", Tutorials.CurrentTutorial.Name);
 			Assert.Equal("GUIDE_Second", Guide.Context.Rule.Textkey);
+			Assert.True(RunUntil(() => Showing("Guide"), 10));
 		}
 
 		private static void AddGuideTutorial(string name, int sortOrder, params TutorialConditionRule[] conditions)
@@ -121,6 +123,7 @@ namespace Brimedor.Tests
 			Assert.NotSame(before, LoginServer.Stage);
 			Assert.Equal(level.LevelRule.PowerLevel, LoginServer.Stage.PowerLevel);
 			Assert.Equal("Forest1_1", Stage.Instance.GeneratedLevel.LevelRule.Name);
+			Assert.True(RunUntil(() => Showing("ArmySelection"), 10));
 		}
 	}
 }

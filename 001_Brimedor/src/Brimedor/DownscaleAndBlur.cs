@@ -19,7 +19,15 @@ namespace Brimedor
 			RenderTexture capture = new RenderTexture(width, height, 16);
 			RenderTexture blurred = new RenderTexture(width, height, 0);
 
-			// TEMP-SHIM
+			int cullingMask = source.cullingMask;
+			RenderTexture target = source.targetTexture;
+			source.cullingMask = cullingMask & ~LayerMask.GetMask(excludedLayer);
+			source.targetTexture = capture;
+			source.Render();
+			source.targetTexture = target;
+			source.cullingMask = cullingMask;
+
+			Graphics.Blit(capture, blurred, blurMaterial);
 			Destroy(capture);
 			return blurred;
 		}

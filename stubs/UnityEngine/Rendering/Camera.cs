@@ -21,6 +21,11 @@ namespace UnityEngine
 
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
+		public int cullingMask { get; set; } = -1;
+		public RenderTexture targetTexture { get; set; }
+
+		// Nothing is drawn here: the target texture keeps what it holds.
+		public void Render() { }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
