@@ -170,7 +170,7 @@ public class GameState {
 	}
 
 	/// <summary>
-	/// UltimateLevel shares the spell service's recharge time; any other type gives 0.
+	/// Ultimate shares the spell service's recharge time; any other type gives 0.
 	/// </summary>
 	private static int GetRechargeTime(UpgradeRule rule) {
 		switch (rule.Type) {
@@ -190,7 +190,7 @@ public class GameState {
 	}
 
 	/// <summary>
-	/// Only rules whose type shares a bit with TroopChance, SpellChance or UltimateLevel get a
+	/// Only rules whose type shares a bit with Unit, Spell or Ultimate get a
 	/// timer, starting at the entity's initial recharge time.
 	/// </summary>
 	private static void InitializeRechargeTimes() {

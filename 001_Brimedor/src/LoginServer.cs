@@ -304,13 +304,13 @@ public class LoginServer : ServiceSingleton<LoginServer>
 	}
 
 	/// <summary>
-	/// The argument is the requested name, not a server reply; it is stored as AccountName only
-	/// after the server answers without error.
+	/// The argument is the requested name, not a server reply; it is stored as AccountName and
+	/// PlayerName only after the server answers without error.
 	/// </summary>
 	private void Callback(string playerResponse)
 	{
 		if (!string.IsNullOrEmpty(playerResponse))
-			Account.AccountName = playerResponse;
+			Account.AccountName = Account.PlayerName = playerResponse;
 	}
 
 	public void UploadSaveGame(string base64EncodedSaveGame)
