@@ -100,6 +100,17 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
+		public void AUnitUpgradeRechargesForItsUnitsStoredTime()
+		{
+			Stage stage = Play("Forest1_2");
+			UpgradeRule slingshot = Upgrades.UpgradeRule("TrollSlingshotMulti");
+			Assert.Equal(UpgradeType.Unit, slingshot.Type);
+			stage.GameState.StartRechargeTimer(slingshot);
+			Assert.Equal(Rules.Units["TrollSlingshotMulti"].Levels[0].RechargeTime, GameState.FindRechargeTime(slingshot).RechargeTimeLeft);
+			Assert.False(GameState.GetRechargeProgress(slingshot).Done);
+		}
+
+		[Fact]
 		public void TrollsThatKillEveryVikingWinWithThreeStars()
 		{
 			Stage stage = Play("Forest1_2");
