@@ -18,6 +18,9 @@ namespace Player
 		{
 			if (args.Length > 0 && args[0] == "--make-rules")
 			{
+				EngineHost.DataPath = Boot.FindDataPath();
+				RuleSources.ExportAll(Path.Combine(EngineHost.DataPath, "Rules", "JsonSource"), Path.Combine(EngineHost.DataPath, "Resources", "Rules"));
+				Console.WriteLine("Player: rules made in " + Path.Combine(EngineHost.DataPath, "Resources", "Rules"));
 				return 0;
 			}
 			double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using Brimedor.StateMachine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,16 +9,11 @@ namespace Brimedor.Tests
 {
 	public class BootTests
 	{
-		static string DataPath([CallerFilePath] string file = "")
-		{
-			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..", "001_Brimedor"));
-		}
-
 		[Fact]
 		public void BootLogsInAndEntersTheVillage()
 		{
 			EngineHost.Reset();
-			GameServer.Server server = global::Player.Boot.Start(DataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBootTest-" + Guid.NewGuid()));
+			GameServer.Server server = global::Player.Boot.Start(global::Player.Boot.FindDataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBootTest-" + Guid.NewGuid()));
 			try
 			{
 				global::Player.Boot.Run(30, () => !Loading.IsLoading && SceneManager.GetSceneByName("Village").isLoaded);
@@ -36,7 +30,9 @@ namespace Brimedor.Tests
 			Assert.True(GameProgress.IsLoaded);
 			Assert.False(Loading.IsLoading);
 			Assert.Equal("Village", FSMService.CurrentState("MainFSM").Name);
-			Assert.NotNull(SceneService.FindScene("Assets/Scenes/Village.unity").GameObject);
+			GameScene village = SceneService.FindScene("Assets/Scenes/Village.unity");
+			Assert.NotNull(village.GameObject);
+			Assert.Same(FSMService.FSMByName("MainFSM"), village.SceneState.State.FSM);
 			GameObject scripts = GameObject.Find("StartupScripts(Clone)");
 			Assert.NotNull(scripts);
 			foreach (MonoBehaviour service in scripts.GetComponents<MonoBehaviour>())
