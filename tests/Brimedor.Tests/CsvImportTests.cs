@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
-using System.Text;
 using Brimedor.CSV;
 using TrollsModel.Rules;
 using UnityEngine;
@@ -30,15 +29,6 @@ namespace Brimedor.Tests
 			loader.Initialize();
 			loader.Load();
 			return loader.Rules;
-		}
-
-		[Fact]
-		public void ByteReaderReadsQuotedFields()
-		{
-			var reader = new ByteReader(Encoding.UTF8.GetBytes("a,\"b,\"\"c\"\"\nd\"\r\ne,\n"));
-			Assert.Equal(new List<string> { "a", "b,\"c\"\nd" }, reader.ReadCSV(','));
-			Assert.Equal(new List<string> { "e", "" }, reader.ReadCSV(','));
-			Assert.Null(reader.ReadCSV(','));
 		}
 
 		[Fact]

@@ -33,10 +33,4 @@ public static class AudioController
 	{
 		categoryVolumes[name] = volume;
 	}
-
-	public static float GetCategoryVolume(string name)
-	{
-		float volume;
-		return categoryVolumes.TryGetValue(name, out volume) ? volume : 1f;
-	}
 }
