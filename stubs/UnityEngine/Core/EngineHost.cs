@@ -34,8 +34,6 @@ namespace UnityEngine
 
 		public static void RunFrame() { Engine.RunFrame(); }
 
-		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Engine.RunFrame(); }
-
 		public static bool RunUntil(Func<bool> done, int maxFrames)
 		{
 			for (int i = 0; i < maxFrames; i++)

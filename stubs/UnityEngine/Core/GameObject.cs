@@ -154,12 +154,5 @@ namespace UnityEngine
 				}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject root in Engine.SceneRoots())
-				foreach (Transform t in root.m_Transform.SelfAndDescendants())
-					if (t.m_GameObject.activeInHierarchy && t.m_GameObject.tag == tag) return t.m_GameObject;
-			return null;
-		}
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 		internal virtual void SetName(string value) { m_Name = value; }
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return m_InstanceID; }
 		internal void NewId() { m_InstanceID = ++s_NextId; }
 
 		public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }

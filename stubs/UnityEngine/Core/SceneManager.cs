@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: scenes. Scenes are not written: loading one makes an empty scene and calls EngineHost.SceneLoadHook.
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine.SceneManagement
@@ -18,12 +17,6 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return Data?.name; } }
 		public string path { get { return Data?.path; } }
 		public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> list = new List<GameObject>();
-			if (Data != null) foreach (Transform t in Data.roots) list.Add(t.m_GameObject);
-			return list.ToArray();
-		}
 
 		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
 		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
@@ -33,9 +26,7 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		public static int sceneCount { get { return Engine.s_Scenes.Count; } }
 		public static Scene GetActiveScene() { return new Scene(Engine.s_Active != null ? Engine.s_Active.handle : 0); }
-		public static Scene GetSceneAt(int index) { return new Scene(Engine.s_Scenes[index].handle); }
 
 		public static Scene GetSceneByName(string name)
 		{

@@ -30,13 +30,4 @@ namespace UnityEngine.Assertions
 	{
 		public AssertionException(string message, string userMessage) : base(userMessage == null ? message : userMessage + "\n" + message) { }
 	}
-
-	public static class Assert
-	{
-		public static void IsTrue(bool condition, string message = null)
-		{
-			if (!condition)
-				throw new AssertionException("Value was False", message);
-		}
-	}
 }
