@@ -60,6 +60,12 @@ namespace Brimedor
 			}
 		}
 
+		protected override void Open()
+		{
+			base.Open();
+			UpdateLayout();
+		}
+
 		// PRIVATE
 
 		private void UpdateLayout()
