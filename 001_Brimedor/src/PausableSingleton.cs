@@ -1,37 +1,22 @@
-using UnityEngine;
-
 /// <summary>
-/// Singleton on a PausableBehaviour: the same Instance and HasInstance as Singleton.
+/// Singleton on a PausableBehaviour: the same Instance and HasInstance as Singleton, kept there.
 /// </summary>
 public class PausableSingleton<T> : PausableBehaviour where T : class
 {
-	private static T instance;
-
 	public static T Instance
 	{
-		get
-		{
-			if (!HasInstance())
-			{
-				instance = FindObjectOfType(typeof(T)) as T;
-				if (!HasInstance())
-				{
-					instance = new GameObject(typeof(T).Name).AddComponent(typeof(T)) as T;
-				}
-			}
-			return instance;
-		}
+		get { return Singleton<T>.Instance; }
 	}
 
 	public static bool HasInstance()
 	{
-		return (instance as Object) != null;
+		return Singleton<T>.HasInstance();
 	}
 
 	public override void Awake()
 	{
 		base.Awake();
-		instance = this as T;
+		Singleton<T>.Register(this as T);
 		Initialize();
 	}
 

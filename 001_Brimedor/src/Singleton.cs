@@ -35,8 +35,16 @@ public class Singleton<T> : BehaviourExt where T : class
 	public override void Awake()
 	{
 		base.Awake();
-		instance = this as T;
+		Register(this as T);
 		Initialize();
+	}
+
+	/// <summary>
+	/// Also used by PausableSingleton, which keeps its instance here.
+	/// </summary>
+	internal static void Register(T value)
+	{
+		instance = value;
 	}
 
 	protected virtual void Initialize()
