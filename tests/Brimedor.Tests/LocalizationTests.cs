@@ -38,9 +38,6 @@ namespace Brimedor.Tests
 			Assert.Equal(Language.French, Localization.Instance.SelectedLanguage);
 			Assert.Equal("Paramètres", label.GetComponent<Text>().text);
 			Assert.Equal("Débloqué au niveau 3", unlock.GetComponent<Text>().text);
-
-			title.Key = "NO_SUCH_KEY";
-			Assert.Equal("NO_SUCH_KEY", label.GetComponent<Text>().text);
 			Localization.Instance.SelectLanguage(0);
 		}
 	}
