@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Polyglot;
 using UnityEngine;
@@ -39,6 +40,28 @@ namespace Brimedor.Tests
 			Assert.Equal("Paramètres", label.GetComponent<Text>().text);
 			Assert.Equal("Débloqué au niveau 3", unlock.GetComponent<Text>().text);
 			Localization.Instance.SelectLanguage(0);
+		}
+
+		[Fact]
+		public void EveryKeyTheRulesAndTheScreensNameIsInTheTable()
+		{
+			EngineHost.Reset();
+			EngineHost.DataPath = global::Player.Boot.FindDataPath();
+			Rules.LoadAllRules();
+			var keys = new List<string> { "SETTINGS_AUDIO_UI", "SETTINGS_PUSH_LEAGUE", "SETTINGS_VERSION", "LEAGUE_FIGHT", "TUTORIAL_WELCOME_GUIDE", "CHAPTER_REQUIRE_BUILDING_X_AT_LEVEL_Y", "PromoCode.Description" };
+			foreach (var rule in Rules.Upgrades.Values)
+				keys.AddRange(new[] { rule.NameLocalizationKey, rule.DescLocalizationKey, rule.UnlockKey, rule.UpgradeKey, rule.UnlockTitleKey, rule.UpgradeTitleKey });
+			foreach (var rule in Rules.Tutorials.Values)
+				keys.AddRange(new[] { rule.TextLocalizationKey, rule.GuideLocalizationKey });
+			foreach (var rule in Rules.Levels.Values)
+				keys.Add(rule.NameLocalizationKey);
+			foreach (var rule in Rules.Achievements.Values)
+				keys.AddRange(new[] { rule.NameLocalizationKey, rule.DescLocalizationKey });
+			foreach (var rule in Rules.Offers.Values)
+				keys.AddRange(new[] { rule.NameLocalizationKey, rule.DescLocalizationKey, rule.GuideLocalizationKey });
+			foreach (var rule in Rules.PushMessages.Values)
+				keys.AddRange(new[] { rule.NameLocalizationKey, rule.DescLocalizationKey, rule.ActionLocalizationKey });
+			Assert.Empty(keys.FindAll(key => !Localization.KeyExist(key)));
 		}
 	}
 }
