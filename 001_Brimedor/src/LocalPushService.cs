@@ -294,7 +294,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
 
         // The same PushData object is reused for every mine, so each notification sees whatever
         // UpgradeName is set when it is serialized.
-        IEnumerable<Upgrade> filledMines = Upgrades.CurrentUpgrades.Where(Harvest.Instance.IsCurrencyMine);
+        IEnumerable<Upgrade> filledMines = Upgrades.CurrentUpgrades.Where(upgrade => Harvest.Instance.IsCurrencyMine(upgrade, currency));
         foreach (Upgrade upgrade in filledMines)
         {
             pushData.UpgradeName = upgrade.UpgradeName;

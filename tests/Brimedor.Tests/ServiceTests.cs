@@ -296,5 +296,18 @@ namespace Brimedor.Tests
 			Assert.False(LocalSettings.Instance.IsPushEnabled(PushType.HarvestGems));
 			Assert.Equal(Language.French, Localization.Instance.SelectedLanguage);
 		}
+
+		[Fact]
+		public void GoldMinePushIsScheduledForTheGoldMinesOnly()
+		{
+			Start();
+			LocalSettings.Instance.SetPushEnabled(PushType.HarvestGold, true);
+			LocalSettings.Instance.SetPushEnabled(PushType.HarvestSupply, false);
+			LocalPushService.Instance.SendMessage("OnApplicationPause", true);
+			List<string> pushes = Prime31.EtceteraAndroid.scheduledNotifications.Values.Select(n => n.extraData).ToList();
+			LocalPushService.Instance.SendMessage("OnApplicationPause", false);
+			Assert.Contains(pushes, p => p.Contains("GoldMine"));
+			Assert.DoesNotContain(pushes, p => p.Contains("SupplyFarm"));
+		}
 	}
 }
