@@ -309,5 +309,15 @@ namespace Brimedor.Tests
 			Assert.Contains(pushes, p => p.Contains("GoldMine"));
 			Assert.DoesNotContain(pushes, p => p.Contains("SupplyFarm"));
 		}
+
+		[Fact]
+		public void TownHallLevelReadsRightDuringItsUpgrade()
+		{
+			Start();
+			Upgrade townHall = Upgrades.Instance.Upgrade("TownHall");
+			Upgrades.Instance.StartUpgrade(townHall);
+			Until(() => townHall.Started);
+			Assert.Equal(1, BuildingService.Instance.TownHallLevel);
+		}
 	}
 }

@@ -363,7 +363,7 @@ namespace Brimedor
     {
       get
       {
-        var townHall = UnlockedUpgrades.FirstOrDefault(rule => rule.Id == UpgradeId.TownHall);
+        var townHall = Upgrades.CurrentUpgrades.FirstOrDefault(rule => rule.Id == UpgradeId.TownHall);
         return townHall != null ? townHall.Level : 0;
       }
     }
