@@ -319,5 +319,27 @@ namespace Brimedor.Tests
 			Until(() => townHall.Started);
 			Assert.Equal(1, BuildingService.Instance.TownHallLevel);
 		}
+
+		[Fact]
+		public void DebugCheatsTabListsItsCheatsAndClearsTheProgress()
+		{
+			Start();
+			Levels.Complete("Forest1_1", 3);
+			Assert.True(Levels.IsCompleted("Forest1_1"));
+			// The Cheats tab as the Debug scene holds it: inactive until its tab is selected.
+			var tab = new GameObject("Cheats");
+			tab.SetActive(false);
+			var cheats = tab.AddComponent<Debug.DebugCheatPanel>();
+			cheats.Layout = new GameObject("Layout").transform;
+			cheats.ButtonPrefab = new GameObject("Button", typeof(UnityEngine.UI.Button));
+			cheats.TogglePrefab = new GameObject("Toggle", typeof(UnityEngine.UI.Toggle));
+			typeof(Debug.DebugCheatPanel).GetField("timeScaleSlider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(cheats, new GameObject("TimeScale"));
+			tab.SetActive(true);
+			tab.SetActive(false);
+			tab.SetActive(true);
+			Assert.Equal(5, cheats.Layout.childCount);
+			cheats.Layout.GetChild(1).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Assert.False(Levels.IsCompleted("Forest1_1"));
+		}
 	}
 }

@@ -9,7 +9,10 @@ namespace Brimedor.Debug
         [UsedImplicitly]
         public void OnEnable()
         {
-            
+            if (Initialized)
+                return;
+            Initialized = true;
+            CreateComponents();
         }
 
         protected abstract void CreateComponents();
