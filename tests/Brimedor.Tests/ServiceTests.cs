@@ -341,5 +341,13 @@ namespace Brimedor.Tests
 			cheats.Layout.GetChild(1).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 			Assert.False(Levels.IsCompleted("Forest1_1"));
 		}
+
+		[Fact]
+		public void UnknownDebugSettingIsReadTwice()
+		{
+			Start();
+			Assert.False(Debug.DebugPopup.GetValue<bool>("NoSuchSetting"));
+			Assert.False(Debug.DebugPopup.GetValue<bool>("NoSuchSetting"));
+		}
 	}
 }

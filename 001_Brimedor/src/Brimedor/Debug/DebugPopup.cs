@@ -142,9 +142,7 @@ namespace Brimedor.Debug
                 if (settingsType == null)
                     settingsType = typeof(DebugSettings);
                 info = settingsType.GetProperty(settingName);
-                // Add runs only when the cached entry is null; a name cached as null would throw
-                // on a second lookup.
-                settings.Add(settingName, info);
+                settings[settingName] = info;
             }
             return info;
         }
