@@ -349,5 +349,22 @@ namespace Brimedor.Tests
 			Assert.False(Debug.DebugPopup.GetValue<bool>("NoSuchSetting"));
 			Assert.False(Debug.DebugPopup.GetValue<bool>("NoSuchSetting"));
 		}
+
+		[Fact]
+		public void StartLogsNoFlurryError()
+		{
+			TextWriter console = Console.Error;
+			var errors = new StringWriter();
+			Console.SetError(errors);
+			try
+			{
+				Start();
+			}
+			finally
+			{
+				Console.SetError(console);
+			}
+			Assert.DoesNotContain("FlurryApiKeyMissing", errors.ToString());
+		}
 	}
 }
