@@ -296,5 +296,75 @@ namespace Brimedor.Tests
 			Assert.False(LocalSettings.Instance.IsPushEnabled(PushType.HarvestGems));
 			Assert.Equal(Language.French, Localization.Instance.SelectedLanguage);
 		}
+
+		[Fact]
+		public void GoldMinePushIsScheduledForTheGoldMinesOnly()
+		{
+			Start();
+			LocalSettings.Instance.SetPushEnabled(PushType.HarvestGold, true);
+			LocalSettings.Instance.SetPushEnabled(PushType.HarvestSupply, false);
+			LocalPushService.Instance.SendMessage("OnApplicationPause", true);
+			List<string> pushes = Prime31.EtceteraAndroid.scheduledNotifications.Values.Select(n => n.extraData).ToList();
+			LocalPushService.Instance.SendMessage("OnApplicationPause", false);
+			Assert.Contains(pushes, p => p.Contains("GoldMine"));
+			Assert.DoesNotContain(pushes, p => p.Contains("SupplyFarm"));
+		}
+
+		[Fact]
+		public void TownHallLevelReadsRightDuringItsUpgrade()
+		{
+			Start();
+			Upgrade townHall = Upgrades.Instance.Upgrade("TownHall");
+			Upgrades.Instance.StartUpgrade(townHall);
+			Until(() => townHall.Started);
+			Assert.Equal(1, BuildingService.Instance.TownHallLevel);
+		}
+
+		[Fact]
+		public void DebugCheatsTabListsItsCheatsAndClearsTheProgress()
+		{
+			Start();
+			Levels.Complete("Forest1_1", 3);
+			Assert.True(Levels.IsCompleted("Forest1_1"));
+			// The Cheats tab as the Debug scene holds it: inactive until its tab is selected.
+			var tab = new GameObject("Cheats");
+			tab.SetActive(false);
+			var cheats = tab.AddComponent<Debug.DebugCheatPanel>();
+			cheats.Layout = new GameObject("Layout").transform;
+			cheats.ButtonPrefab = new GameObject("Button", typeof(UnityEngine.UI.Button));
+			cheats.TogglePrefab = new GameObject("Toggle", typeof(UnityEngine.UI.Toggle));
+			typeof(Debug.DebugCheatPanel).GetField("timeScaleSlider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(cheats, new GameObject("TimeScale"));
+			tab.SetActive(true);
+			tab.SetActive(false);
+			tab.SetActive(true);
+			Assert.Equal(5, cheats.Layout.childCount);
+			cheats.Layout.GetChild(1).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Assert.False(Levels.IsCompleted("Forest1_1"));
+		}
+
+		[Fact]
+		public void UnknownDebugSettingIsReadTwice()
+		{
+			Start();
+			Assert.False(Debug.DebugPopup.GetValue<bool>("NoSuchSetting"));
+			Assert.False(Debug.DebugPopup.GetValue<bool>("NoSuchSetting"));
+		}
+
+		[Fact]
+		public void StartLogsNoFlurryError()
+		{
+			TextWriter console = Console.Error;
+			var errors = new StringWriter();
+			Console.SetError(errors);
+			try
+			{
+				Start();
+			}
+			finally
+			{
+				Console.SetError(console);
+			}
+			Assert.DoesNotContain("FlurryApiKeyMissing", errors.ToString());
+		}
 	}
 }
