@@ -62,6 +62,7 @@ namespace Player
 			var server = new GameServer.Server();
 			server.Start(FreePort());
 			RestTools.BaseUrl = server.Url;
+			AzureWebServiceClient.ResourceFolderUrl = server.AssetBundleUrl;
 			EngineHost.RunInitializeOnLoadMethods(typeof(SceneRoot).Assembly);
 			EngineHost.SceneLoadHook = scene => new GameObject(scene.name).AddComponent<SceneRoot>().Scene = "Assets/Scenes/" + scene.name + ".unity";
 			Object.Instantiate(Resources.Load<GameObject>("Boot"));

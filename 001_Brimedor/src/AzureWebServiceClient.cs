@@ -30,6 +30,11 @@ public class AzureWebServiceClient : MonoBehaviour
         JSON
     }
 
+    /// <summary>
+    /// The blob folder URL that Get reads from, which the host sets (it ends with '/').
+    /// </summary>
+    public static string ResourceFolderUrl;
+
     public static bool HasActiveRequest { get; private set; }
 
     #endregion
@@ -60,7 +65,7 @@ public class AzureWebServiceClient : MonoBehaviour
     [UsedImplicitly]
     public static string GetAzureResourceFolderUrl()
     {
-        return string.Format(AzureBlobResourceFolderUrlFormat, StorageAccountName, ContainerName);
+        return ResourceFolderUrl;
     }
 
     [UsedImplicitly]
@@ -118,6 +123,9 @@ public class AzureWebServiceClient : MonoBehaviour
             {
             } while (IsHTTPRequestActive(request));
         }
+
+        if (callback != null)
+            callback(request.State == HTTPRequestStates.Finished && request.Response.IsSuccess, request.Response != null ? request.Response.Data : null);
     }
 
     // Method for creating the canonicalized string to be used in the Azure Storageauthorization signature. Beware that order matters!

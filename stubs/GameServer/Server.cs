@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -42,6 +43,20 @@ namespace GameServer
 		private int leagueStageIndex = -1;
 
 		public string Url { get; private set; }
+
+		/// <summary>
+		/// The folder whose files the "rules" asset bundle holds: the rule files of Resources/Rules
+		/// unless the host or a test points it elsewhere.
+		/// </summary>
+		public string RulesBundleFolder = Path.Combine(UnityEngine.Application.dataPath, "Resources", "Rules");
+
+		/// <summary>
+		/// The blob folder that the asset bundles are served from.
+		/// </summary>
+		public string AssetBundleUrl
+		{
+			get { return Url + "AssetBundles/"; }
+		}
 
 		public void Start(int port)
 		{
@@ -85,6 +100,11 @@ namespace GameServer
 
 		private void Handle(HttpListenerContext context)
 		{
+			if (context.Request.Url.AbsolutePath.StartsWith("/AssetBundles/"))
+			{
+				ServeAssetBundle(context, context.Request.Url.AbsolutePath.Substring("/AssetBundles/".Length));
+				return;
+			}
 			int status = 200;
 			string text;
 			try
@@ -107,6 +127,22 @@ namespace GameServer
 			context.Response.StatusCode = status;
 			context.Response.ContentType = status == 200 ? "application/json" : "text/plain";
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			context.Response.Close();
+		}
+
+		/// <summary>
+		/// A bundle the rules name, in the engine stand-in's bundle format (a zip of its files); the
+		/// server knows the files of the "rules" bundle only. Any other is not found.
+		/// </summary>
+		private void ServeAssetBundle(HttpListenerContext context, string name)
+		{
+			var bundle = new MemoryStream();
+			lock (this)
+				if (name == "rules" && Rules.AssetBundles.Values.Any(r => r.AssetBundles.Contains(name)) && Directory.Exists(RulesBundleFolder))
+					ZipFile.CreateFromDirectory(RulesBundleFolder, bundle);
+			context.Response.StatusCode = bundle.Length > 0 ? 200 : 404;
+			context.Response.ContentType = "application/octet-stream";
+			bundle.WriteTo(context.Response.OutputStream);
 			context.Response.Close();
 		}
 

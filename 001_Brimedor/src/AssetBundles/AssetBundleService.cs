@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Diagnostics;
 using JetBrains.Annotations;
 using UnityEngine;
@@ -8,6 +10,15 @@ namespace AssetBundles
 	{
 		[SerializeField]
 		private AzureWebServiceClient webClient;
+
+		/// <summary>
+		/// Downloads the bundle's blob through the web client; the callback gets whether it
+		/// succeeded and the bytes.
+		/// </summary>
+		public IEnumerator Download(string bundleName, Action<bool, byte[]> callback)
+		{
+			return webClient.Get(bundleName, AzureWebServiceClient.ContentType.Binary, callback);
+		}
 
 		/// <summary>
 		/// Editor-only; calls to it are compiled out of player builds.

@@ -118,13 +118,6 @@ namespace UnityEngine
 			return c;
 		}
 	}
-
-	// Assets of a bundle, by name (nothing in the game builds or downloads one here).
-	public class AssetBundle : Object
-	{
-		readonly System.Collections.Generic.Dictionary<string, Object> m_Assets = new System.Collections.Generic.Dictionary<string, Object>();
-		public T LoadAsset<T>(string name) where T : Object { return m_Assets.TryGetValue(name, out Object o) ? o as T : null; }
-	}
 }
 
 namespace UnityEngine.Scripting
