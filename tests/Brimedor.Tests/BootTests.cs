@@ -39,5 +39,37 @@ namespace Brimedor.Tests
 				if (service is IService)
 					Assert.True((bool)service.GetType().GetProperty("Initialized").GetValue(service), service.GetType().Name);
 		}
+
+		[Fact]
+		public void RulesAreReadFromTheRulesBundleThatTheServerServesOrElseFromResources()
+		{
+			string dataPath = global::Player.Boot.FindDataPath(), folder = Path.Combine(Path.GetTempPath(), "BrimedorBundleTest-" + Guid.NewGuid());
+			string json = Path.Combine(folder, "json"), served = Path.Combine(folder, "served");
+			Directory.CreateDirectory(json);
+			Directory.CreateDirectory(served);
+			foreach (string file in Directory.GetFiles(Path.Combine(dataPath, "Rules", "JsonSource")))
+				File.Copy(file, Path.Combine(json, Path.GetFileName(file)));
+			File.WriteAllText(Path.Combine(json, "GameRules.json"), File.ReadAllText(Path.Combine(json, "GameRules.json")).Replace("\"MojoPerTick\": 25", "\"MojoPerTick\": 7"));
+			RuleSources.ExportAll(json, served);
+
+			// Served with the changed rule, then missing on the server.
+			foreach (string rulesBundleFolder in new[] { served, Path.Combine(folder, "missing") })
+			{
+				EngineHost.Reset();
+				GameServer.Server server = global::Player.Boot.Start(dataPath, Path.Combine(folder, Guid.NewGuid().ToString()));
+				server.RulesBundleFolder = rulesBundleFolder;
+				try
+				{
+					global::Player.Boot.Run(30, () => !Loading.IsLoading && SceneManager.GetSceneByName("Village").isLoaded);
+				}
+				finally
+				{
+					server.Stop();
+					Loading.AssetBundles.Clear();
+				}
+				Assert.False(Loading.IsLoading);
+				Assert.Equal(rulesBundleFolder == served ? 7 : 25, Rules.Settings.Battle.MojoPerTick);
+			}
+		}
 	}
 }

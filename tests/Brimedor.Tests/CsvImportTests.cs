@@ -50,6 +50,8 @@ namespace Brimedor.Tests
 				Save(rules, "UpgradeRules", new RuleDictionary<UpgradeRule> { { "DragonDen", new UpgradeRule() } });
 				Save(rules, "SpellRules", new RuleDictionary<SpellRule> { { "Default", new SpellRule() } });
 				File.Copy(Path.Combine(DataFolder(), "SpellRulesTemplate.json"), assets + "/Rules/Templates/SpellRulesTemplate.json");
+				// A boot earlier in this process left its downloaded "rules" bundle, which RuleLoader reads first.
+				Loading.AssetBundles.Clear();
 				Rules.LoadAllRules();
 
 				foreach (string csv in Directory.GetFiles(DataFolder(), "*.csv"))
