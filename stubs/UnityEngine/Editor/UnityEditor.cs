@@ -1,7 +1,19 @@
-// Stand-in for Unity's engine: the UnityEditor namespaces, which the game's CSV import files only import.
+// Stand-in for Unity's engine: the UnityEditor namespaces, with the members the game's editor-side start uses.
+using System;
+
 namespace UnityEditor
 {
-	internal static class EditorNamespace { }
+	public class AssetPostprocessor { }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public class InitializeOnLoadAttribute : Attribute { }
+
+	public sealed class EditorApplication
+	{
+		public delegate void CallbackFunction();
+
+		public static CallbackFunction update;
+	}
 }
 
 namespace UnityEditorInternal
