@@ -23,6 +23,23 @@ namespace Player
 				Console.WriteLine("Player: rules made in " + Path.Combine(EngineHost.DataPath, "Resources", "Rules"));
 				return 0;
 			}
+			if (args.Length > 0 && args[0] == "--import-csv")
+			{
+				// The editor's project folder is named Assets, which the import's paths rely on: a link gives 001_Brimedor that name.
+				string dataPath = Boot.FindDataPath(), project = Directory.CreateTempSubdirectory("Brimedor").FullName;
+				EngineHost.DataPath = Directory.CreateSymbolicLink(Path.Combine(project, "Assets"), dataPath).FullName;
+				try
+				{
+					EditorImport.ImportCsv(Array.ConvertAll(args[1..], file => Path.Combine(EngineHost.DataPath, Path.GetRelativePath(dataPath, Path.GetFullPath(file)))));
+				}
+				finally
+				{
+					File.Delete(EngineHost.DataPath);
+					Directory.Delete(project);
+				}
+				Console.WriteLine("Player: spreadsheets imported into " + Path.Combine(dataPath, "Resources", "Rules"));
+				return 0;
+			}
 			double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;
 			bool stop = false;
 			Console.CancelKeyPress += (sender, e) =>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
-using Brimedor.CSV;
 using TrollsModel.Rules;
 using UnityEngine;
 using Xunit;
@@ -50,15 +49,15 @@ namespace Brimedor.Tests
 				Save(rules, "UpgradeRules", new RuleDictionary<UpgradeRule> { { "DragonDen", new UpgradeRule() } });
 				Save(rules, "SpellRules", new RuleDictionary<SpellRule> { { "Default", new SpellRule() } });
 				File.Copy(Path.Combine(DataFolder(), "SpellRulesTemplate.json"), assets + "/Rules/Templates/SpellRulesTemplate.json");
-				Rules.LoadAllRules();
 
+				var sheets = new List<string>();
 				foreach (string csv in Directory.GetFiles(DataFolder(), "*.csv"))
 				{
 					string path = assets + "/Rules/Spreadsheets/" + Path.GetFileName(csv);
 					File.Copy(csv, path);
-					CSVManager.Instance.RaiseWatcherChanged(path);
+					sheets.Add(path);
 				}
-				CSVManager.Instance.Update();
+				Player.EditorImport.ImportCsv(sheets.ToArray());
 
 				PowerCurveRule curve = Rules.PowerCurves["Easy"];
 				Assert.Equal(new List<int> { 30, 40 }, curve.Durations);
