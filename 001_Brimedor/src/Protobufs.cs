@@ -9,17 +9,16 @@ public static class Protobufs
 	public static readonly TrollsSerializer Serializer = new TrollsSerializer();
 
 	/// <summary>
-	/// A null or empty string gives a new T; otherwise the data is read into a new T, so its
-	/// initialisers hold for fields that were not stored.
+	/// A null or empty string gives a new T; otherwise the data is read into a fresh instance, made
+	/// as the contract says (with SkipConstructor no initialiser runs).
 	/// </summary>
 	public static T ToData<T>(string base64) where T : class, new()
 	{
-		T data = new T();
 		if (string.IsNullOrEmpty(base64)) {
-			return data;
+			return new T();
 		}
 		using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(base64))) {
-			return (T)Serializer.Deserialize(stream, data, typeof(T));
+			return (T)Serializer.Deserialize(stream, null, typeof(T));
 		}
 	}
 

@@ -14,14 +14,14 @@ namespace TrollsModel
     {
         [ProtoMember(3)]
         public DebugSettingsData Debug;
-        [ProtoMember(4, IsRequired = true)]
+        [ProtoMember(4)]
         public float MusicVolume = 1.0f;
-        [ProtoMember(5, IsRequired = true)]
+        [ProtoMember(5)]
         public float SoundVolume = 1.0f;
         /// <summary>
         /// -1 is only the value after new; a deserialised copy without tag 7 reads 0.
         /// </summary>
-        [ProtoMember(7, IsRequired = true)]
+        [ProtoMember(7)]
         public int Language = -1; // Uninitialized value
         [ProtoMember(6)]
         public bool Vibrate;
@@ -31,7 +31,7 @@ namespace TrollsModel
         public bool DamageNumbers = false;
         [ProtoMember(10)]
         public bool MojoNumbers = false;
-        [ProtoMember(11, IsRequired = true)]
+        [ProtoMember(11)]
         public float UIVolume = 1.0f;
 
         [ProtoMember(12)] 

@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -166,8 +167,8 @@ namespace GameServer
 					Grant(offer.Content, now);
 					break;
 				case "VerifyReceipt/Google":
-					// Well-formed: the Google purchase json names the product of a real-money offer, and a
-					// signature comes with it (it cannot be checked without the store's key).
+					// The Google purchase json names the product of a real-money offer and is signed by the
+					// store (the billing stand-in's key).
 					var purchase = Read<GooglePurchaseRequest>(body);
 					string productId = null;
 					try
@@ -178,7 +179,7 @@ namespace GameServer
 					{
 					}
 					DbOffer bought = Offers.Find(o => o.Premium && o.ProductId == productId);
-					if (bought == null || string.IsNullOrEmpty(purchase.Signature))
+					if (bought == null || !SignedByStore(purchase))
 						throw new Refusal("Receipt not valid");
 					Grant(bought.Content, now);
 					break;
@@ -275,6 +276,25 @@ namespace GameServer
 		private static T Read<T>(string body)
 		{
 			return RestTools.JsonToObject<T>(body);
+		}
+
+		/// <summary>
+		/// Whether the signature is the store's over the purchase json, checked with the store's public key.
+		/// </summary>
+		private static bool SignedByStore(GooglePurchaseRequest purchase)
+		{
+			using (RSA store = RSA.Create())
+			{
+				store.ImportSubjectPublicKeyInfo(UnityEngine.Purchasing.StandardPurchasingModule.TestStorePublicKey, out _);
+				try
+				{
+					return store.VerifyData(Encoding.UTF8.GetBytes(purchase.Receipt ?? ""), Convert.FromBase64String(purchase.Signature ?? ""), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
+				}
+				catch (FormatException)
+				{
+					return false;
+				}
+			}
 		}
 
 		private static DbPlayer NewPlayer(DateTime now)

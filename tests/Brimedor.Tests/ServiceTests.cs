@@ -172,7 +172,7 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
-		public void OfferIsBoughtForGoldAndPremiumOfferStaysUnpaid()
+		public void OfferIsBoughtForGoldAndPremiumOfferIsPaidOnlyWhenTheStoreApproves()
 		{
 			Start();
 			server.Offers.Add(new DbOffer { _id = "supply", Name = "SupplyPack", Currency = Currency.Gold, Amount = 100, Location = "Village",
@@ -197,13 +197,20 @@ namespace Brimedor.Tests
 			{
 				Offers.Purchase(premium);
 				Boot.Run(1, () => false);
+				Assert.False(paid);
+				Assert.Equal(gems, Currencies.Get(Currency.Gems));
+
+				// This test's own call approves one purchase: the server checks the store's signature.
+				UnityEngine.Purchasing.StandardPurchasingModule.TestStoreApprovesPurchases = true;
+				Offers.Purchase(premium);
+				Until(() => paid);
+				Until(() => Currencies.Get(Currency.Gems) == gems + 100);
 			}
 			finally
 			{
+				UnityEngine.Purchasing.StandardPurchasingModule.TestStoreApprovesPurchases = false;
 				RealMoneyStore.PurchaseComplete -= complete;
 			}
-			Assert.False(paid);
-			Assert.Equal(gems, Currencies.Get(Currency.Gems));
 		}
 
 		[Fact]
@@ -279,7 +286,7 @@ namespace Brimedor.Tests
 		{
 			Start();
 			// The calls SettingsPanel makes for its sliders, push toggles and language dropdown.
-			Sound.Instance.SfxVolume = 0.25f;
+			Sound.Instance.SfxVolume = 0f;
 			Music.Instance.Volume = 0.5f;
 			Sound.Instance.UIVolume = 0.75f;
 			LocalSettings.Instance.SetPushEnabled(PushType.HarvestGold, true);
@@ -289,7 +296,7 @@ namespace Brimedor.Tests
 			Stop();
 			Start();
 
-			Assert.Equal(0.25f, LocalSettings.Instance.SfxVolume);
+			Assert.Equal(0f, LocalSettings.Instance.SfxVolume);
 			Assert.Equal(0.5f, Music.Instance.Volume);
 			Assert.Equal(0.75f, LocalSettings.Instance.UIVolume);
 			Assert.True(LocalSettings.Instance.IsPushEnabled(PushType.HarvestGold));

@@ -11,6 +11,6 @@ namespace TrollsModel.Rules
 		Burning = 3,
 		Electrocute = 4,
 		LastStand = 6,
-		Splash = 5
+		Splash = 7
 	}
 }

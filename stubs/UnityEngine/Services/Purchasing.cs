@@ -38,6 +38,10 @@ namespace UnityEngine.Purchasing
 		// For tests only: nothing in the game or the Player sets it.
 		public static bool TestStoreApprovesPurchases;
 
+		// The test store signs its receipts with its own key; a server checks them with the public half.
+		internal static readonly RSA TestStoreKey = RSA.Create(2048);
+		public static byte[] TestStorePublicKey { get { return TestStoreKey.ExportSubjectPublicKeyInfo(); } }
+
 		public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
 	}
 
@@ -143,7 +147,7 @@ namespace UnityEngine.Purchasing
 					purchaseState = 0,
 					purchaseToken = product.transactionID
 				});
-				string signature = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(json)));
+				string signature = Convert.ToBase64String(StandardPurchasingModule.TestStoreKey.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
 				string payload = JsonConvert.SerializeObject(new { json, signature });
 				return JsonConvert.SerializeObject(new { Store = "GooglePlay", TransactionID = product.transactionID, Payload = payload });
 			}
