@@ -11,7 +11,6 @@ namespace UnityEngine
 		[SerializeField] float m_InTangent;
 		[SerializeField] float m_OutTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
 
 		public float time { get { return m_Time; } set { m_Time = value; } }
@@ -30,7 +29,6 @@ namespace UnityEngine
 		public AnimationCurve(params Keyframe[] keys) { m_Curve = keys ?? new Keyframe[0]; }
 		public AnimationCurve() : this(new Keyframe[0]) { }
 
-		public Keyframe[] keys { get { return (Keyframe[])m_Curve.Clone(); } set { m_Curve = value ?? new Keyframe[0]; Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time)); } }
 
 		public float Evaluate(float time)
 		{

@@ -73,7 +73,6 @@ namespace UnityEngine
 			if (go.m_Scene != null) go.m_Scene.roots.Remove(go.m_Transform);
 			go.m_Scene = null;
 		}
-		internal static List<Transform> RootTransforms(GameObject go) { return go.m_Scene != null ? go.m_Scene.roots : null; }
 		internal static void MoveToScene(GameObject root, SceneData scene)
 		{
 			if (root.m_Scene == scene) return;

@@ -30,10 +30,8 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public Scene scene { get { Engine.SceneData s = Root.m_Scene; return new Scene(s != null ? s.handle : 0); } }
 
 		internal GameObject Root { get { return m_Transform.root.m_GameObject; } }
 		internal bool InScene { get { return Root.m_Scene != null; } }
@@ -89,7 +87,6 @@ namespace UnityEngine
 		public Component[] GetComponents(Type type) { return Engine.Collect(this, type, false, false, true).ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			List<Component> l = Engine.Collect(this, type, true, includeInactive, false);

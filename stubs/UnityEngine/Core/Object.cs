@@ -49,7 +49,6 @@ namespace UnityEngine
 			if (IsNull(obj) || IsAsset(obj)) return;
 			Engine.ScheduleDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
 		{
 			if (allowDestroyingAssets || !IsAsset(obj)) Engine.DestroyNow(obj);
@@ -60,11 +59,6 @@ namespace UnityEngine
 			Debug.LogError("Destroying assets is not permitted to avoid data loss.");
 			return true;
 		}
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) Engine.MoveToScene(go.transform.root.gameObject, Engine.DontDestroyScene);
-		}
 
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null, null); }
 		public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, null, null); }
@@ -72,12 +66,8 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, true, position, rotation); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Instantiate(original, parent, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (Object o in Engine.FindObjects(type)) return o;
@@ -89,6 +79,5 @@ namespace UnityEngine
 			foreach (Object o in Engine.FindObjects(typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type)).ToArray(); }
 	}
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
 		public float yMax { get { return m_Height + m_YMin; } set { m_Height = value - m_YMin; } }
 
 		public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
-		public bool Contains(Vector3 point) { return Contains((Vector2)point); }
 		public bool Overlaps(Rect other) { return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax; }
 
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
@@ -52,13 +51,9 @@ namespace UnityEngine
 		[SerializeField] Vector3 m_Center;
 		[SerializeField] Vector3 m_Extents;
 
-		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
 		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 min { get { return m_Center - m_Extents; } }
-		public Vector3 max { get { return m_Center + m_Extents; } }
 
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
 		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }

@@ -49,7 +49,6 @@ namespace UnityEngine
 			foreach (Object o in LoadAll(path, typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			path = path.Replace('\\', '/').Trim('/');
@@ -86,7 +85,6 @@ namespace UnityEngine
 		}
 
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			ResourceRequest request = null;

@@ -12,14 +12,10 @@ namespace UnityEngine.SceneManagement
 		Engine.SceneData Data { get { return Engine.SceneByHandle(m_Handle); } }
 
 		public int handle { get { return m_Handle; } }
-		public bool IsValid() { return Data != null; }
 		public bool isLoaded { get { Engine.SceneData d = Data; return d != null && d.isLoaded; } }
 		public string name { get { return Data?.name; } }
 		public string path { get { return Data?.path; } }
-		public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
 
-		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
 		public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
 		public override int GetHashCode() { return m_Handle; }
 	}
@@ -43,16 +39,11 @@ namespace UnityEngine.SceneManagement
 			return default(Scene);
 		}
 
-		public static void LoadScene(string sceneName) { Load(sceneName, -1, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(sceneName, -1, mode); }
 		public static void LoadScene(int sceneBuildIndex) { Load(null, sceneBuildIndex, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Load(null, sceneBuildIndex, mode); }
 
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return new AsyncOperation(() => Load(sceneName, -1, mode)); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return new AsyncOperation(() => Load(null, sceneBuildIndex, mode)); }
 
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
 		public static AsyncOperation UnloadSceneAsync(Scene scene)
 		{
 			Engine.SceneData d = Engine.SceneByHandle(scene.handle);

@@ -66,7 +66,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == m_Parent || m_Destroyed) return;
@@ -150,7 +149,6 @@ namespace UnityEngine
 		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; Touch(); } }
 		public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; Touch(); } }
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; Touch(); } }
-		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; Touch(); } }
 
 		RectTransform ParentRect { get { return m_Parent as RectTransform; } }
 		Vector2 ParentSize { get { RectTransform p = ParentRect; return p != null ? p.rect.size : Vector2.zero; } }

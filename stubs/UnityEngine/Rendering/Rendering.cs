@@ -37,7 +37,6 @@ namespace UnityEngine
 			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
 		}
 
-		public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
 		public int passCount { get { return 1; } }
 		public bool SetPass(int pass) { return pass == 0; }
 

@@ -28,6 +28,5 @@ namespace UnityEngine.Assertions
 {
 	public class AssertionException : Exception
 	{
-		public AssertionException(string message, string userMessage) : base(userMessage == null ? message : userMessage + "\n" + message) { }
 	}
 }

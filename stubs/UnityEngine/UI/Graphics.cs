@@ -62,7 +62,6 @@ namespace UnityEngine.UI
 		[SerializeField] float m_FillAmount = 1f;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-		public Type type { get { return m_Type; } set { m_Type = value; } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 		public override Texture mainTexture { get { return m_Sprite != null ? m_Sprite.texture : null; } }
 
