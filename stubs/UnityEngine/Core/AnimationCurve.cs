@@ -11,7 +11,6 @@ namespace UnityEngine
 		[SerializeField] float m_InTangent;
 		[SerializeField] float m_OutTangent;
 
-		public Keyframe(float time, float value, float inTangent, float outTangent) { m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent; }
 
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float value { get { return m_Value; } set { m_Value = value; } }

@@ -60,14 +60,6 @@ namespace UnityEngine
 			}
 			return Coroutine.Start(this, routine, null);
 		}
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			object r = Messages.Invoke(this, methodName, value);
-			if (!(r is IEnumerator e)) return null;
-			Coroutine c = StartCoroutine(e);
-			if (c != null) c.m_MethodName = methodName;
-			return c;
-		}
 		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }

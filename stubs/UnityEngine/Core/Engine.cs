@@ -46,10 +46,6 @@ namespace UnityEngine
 			return new SceneData { handle = ++s_NextScene, name = name, path = path, buildIndex = buildIndex };
 		}
 
-		internal static SceneData DontDestroyScene
-		{
-			get { return s_DontDestroy ?? (s_DontDestroy = NewScene("DontDestroyOnLoad", "", -1)); }
-		}
 
 		internal static SceneData SceneByHandle(int handle)
 		{
@@ -72,14 +68,6 @@ namespace UnityEngine
 		{
 			if (go.m_Scene != null) go.m_Scene.roots.Remove(go.m_Transform);
 			go.m_Scene = null;
-		}
-		internal static void MoveToScene(GameObject root, SceneData scene)
-		{
-			if (root.m_Scene == scene) return;
-			bool was = root.IsLive;
-			RemoveRoot(root);
-			AddRoot(root, scene);
-			LiveChanged(root, was);
 		}
 		internal static IEnumerable<GameObject> SceneRoots()
 		{

@@ -76,15 +76,7 @@ namespace UnityEngine
 				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return Engine.Collect<T>(this, false, false, true); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-		public Component[] GetComponents(Type type) { return Engine.Collect(this, type, false, false, true).ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -94,26 +86,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return Engine.Collect<T>(this, true, false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Collect<T>(this, true, includeInactive, false); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Engine.Collect(this, type, true, includeInactive, false).ToArray(); }
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (t.m_GameObject.activeInHierarchy)
-				{
-					Component c = t.m_GameObject.GetComponent(type);
-					if (c != null) return c;
-				}
-			return null;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.m_GameObject.activeInHierarchy) list.AddRange(t.m_GameObject.GetComponents<T>());
-			return list.ToArray();
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -124,8 +96,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			bool any = false;

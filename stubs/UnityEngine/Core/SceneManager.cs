@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(int handle) { m_Handle = handle; }
 		Engine.SceneData Data { get { return Engine.SceneByHandle(m_Handle); } }
 
-		public int handle { get { return m_Handle; } }
 		public bool isLoaded { get { Engine.SceneData d = Data; return d != null && d.isLoaded; } }
 		public string name { get { return Data?.name; } }
 		public string path { get { return Data?.path; } }
@@ -44,11 +43,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return new AsyncOperation(() => Load(sceneName, -1, mode)); }
 
-		public static AsyncOperation UnloadSceneAsync(Scene scene)
-		{
-			Engine.SceneData d = Engine.SceneByHandle(scene.handle);
-			return d == null || !d.isLoaded ? null : new AsyncOperation(() => Unload(d));
-		}
 
 		static void Load(string nameOrPath, int buildIndex, LoadSceneMode mode)
 		{

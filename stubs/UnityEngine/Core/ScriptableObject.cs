@@ -7,12 +7,6 @@ namespace UnityEngine
 	{
 		public ScriptableObject() { Engine.s_ScriptableObjects.Add(new WeakReference<ScriptableObject>(this)); }
 
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-			Awake(so);
-			return so;
-		}
 
 		internal static void Awake(ScriptableObject so)
 		{

@@ -172,8 +172,6 @@ namespace UnityEngine
 	{
 		[SerializeField] protected int m_Width, m_Height;
 
-		public virtual int width { get { return m_Width; } }
-		public virtual int height { get { return m_Height; } }
 	}
 
 	public sealed class Texture2D : Texture
