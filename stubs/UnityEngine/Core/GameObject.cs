@@ -30,10 +30,8 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public Scene scene { get { Engine.SceneData s = Root.m_Scene; return new Scene(s != null ? s.handle : 0); } }
 
 		internal GameObject Root { get { return m_Transform.root.m_GameObject; } }
 		internal bool InScene { get { return Root.m_Scene != null; } }
@@ -78,18 +76,9 @@ namespace UnityEngine
 				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return Engine.Collect<T>(this, false, false, true); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-		public Component[] GetComponents(Type type) { return Engine.Collect(this, type, false, false, true).ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			List<Component> l = Engine.Collect(this, type, true, includeInactive, false);
@@ -97,26 +86,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return Engine.Collect<T>(this, true, false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Collect<T>(this, true, includeInactive, false); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Engine.Collect(this, type, true, includeInactive, false).ToArray(); }
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (t.m_GameObject.activeInHierarchy)
-				{
-					Component c = t.m_GameObject.GetComponent(type);
-					if (c != null) return c;
-				}
-			return null;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.m_GameObject.activeInHierarchy) list.AddRange(t.m_GameObject.GetComponents<T>());
-			return list.ToArray();
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -127,8 +96,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			bool any = false;

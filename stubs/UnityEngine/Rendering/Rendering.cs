@@ -37,7 +37,6 @@ namespace UnityEngine
 			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
 		}
 
-		public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
 		public int passCount { get { return 1; } }
 		public bool SetPass(int pass) { return pass == 0; }
 
@@ -173,8 +172,6 @@ namespace UnityEngine
 	{
 		[SerializeField] protected int m_Width, m_Height;
 
-		public virtual int width { get { return m_Width; } }
-		public virtual int height { get { return m_Height; } }
 	}
 
 	public sealed class Texture2D : Texture
