@@ -2,13 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Brimedor.Army;
 using Brimedor.Campaign;
+using Brimedor.Preview;
+using Brimedor.StateMachine;
 using Brimedor.Village;
 using TrollsModel;
 using TrollsModel.Rules;
 using TrollsModel.TutorialRules;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -124,6 +129,40 @@ namespace Brimedor.Tests
 			Assert.Equal(level.LevelRule.PowerLevel, LoginServer.Stage.PowerLevel);
 			Assert.Equal("Forest1_1", Stage.Instance.GeneratedLevel.LevelRule.Name);
 			Assert.True(RunUntil(() => Showing("ArmySelection"), 10));
+		}
+
+		/// <summary>
+		/// Adds a component with its serialized fields as the scene sets them.
+		/// </summary>
+		private static T Add<T>(GameObject go, params object[] fields) where T : Component
+		{
+			T component = go.AddComponent<T>();
+			for (int i = 0; i < fields.Length; i += 2)
+			{
+				FieldInfo field = null;
+				for (Type type = typeof(T); field == null; type = type.BaseType)
+					field = type.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic);
+				field.SetValue(component, fields[i + 1]);
+			}
+			return component;
+		}
+
+		[Fact]
+		public void ChoosingAnAccountLeavesTheStackEmpty()
+		{
+			var accounts = new List<UpdateLayout.DbPlayer> { LoginServer.Instance.Account, LoginServer.Instance.Account };
+			int stacked = FSMStack.Count;
+			SceneService.LoadAccountSelection(LoginServer.Instance, accounts);
+			Assert.True(RunUntil(() => Showing("AccountSelection"), 10));
+			var scene = new GameObject("AccountSelection");
+			scene.SetActive(false);
+			var panel = Add<AccountSelectionPanel>(scene, "scene", Resources.Load<SceneState>("SceneStates/AccountSelection"), "title", scene.AddComponent<Polyglot.LocalizedText>());
+			scene.SetActive(true);
+
+			panel.Select(accounts[1]);
+
+			Assert.Equal(stacked, FSMStack.Count);
+			Assert.False(Showing("AccountSelection"));
 		}
 	}
 }

@@ -62,7 +62,7 @@ namespace Brimedor
 		{
 			Singleton<LoginServer>.Instance.SelectAccount(player);
 			// Login happens before the state machine closes the selection dialog.
-			FSMService.Go("AccountSelectionFSM", "Off");
+			FSMService.GoBackInStack();
 		}
 	}
 }
