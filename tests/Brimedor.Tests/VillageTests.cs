@@ -148,6 +148,29 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
+		public void AnEmptyArmySlotTakesATroll()
+		{
+			Stage.Instance.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(Rules.Levels["Forest1_1"], 1));
+			// The army screen and its third troll slot, as the screen's CreateTrolls joins it.
+			var scene = new GameObject("ArmySelection");
+			scene.SetActive(false);
+			var army = Add<ArmySelection>(scene, "scene", Resources.Load<SceneState>("SceneStates/ArmySelection"), "armyCamera", scene.AddComponent<Camera>());
+			var slot = Add<SelectionUnitSlot>(scene, "content", scene.transform, "empty", new GameObject("Empty"));
+			scene.SetActive(true);
+			slot.Index = 2;
+			slot.ClickEvent = (Action<SelectionUnitSlot>)Delegate.CreateDelegate(typeof(Action<SelectionUnitSlot>), army, "OnSlotClick");
+			slot.Rule = ArmyService.FindRule(UpgradeType.Unit, 2);
+			Assert.Null(slot.Rule);
+
+			slot.OnClick(new PointerEventData());
+			Assert.True(RunUntil(() => Showing("EntityUpgrade"), 10));
+			UpgradeRule troll = Upgrades.UpgradeRule("TrollRockShield");
+			army.SelectUpgradeRule(troll);
+
+			Assert.Same(troll, ArmyService.FindRule(UpgradeType.Unit, 2));
+		}
+
+		[Fact]
 		public void ChoosingAnAccountLeavesTheStackEmpty()
 		{
 			var accounts = new List<UpdateLayout.DbPlayer> { LoginServer.Instance.Account, LoginServer.Instance.Account };

@@ -109,12 +109,6 @@ namespace Brimedor.Army
 
         public void OnClick(BaseEventData eventData)
         {
-            // Clicks on slots without a unit are ignored and the event is left unused.
-            if (unit == null)
-            {
-                return;
-            }
-
             if (ClickEvent != null)
             {
                 ClickEvent(this);
