@@ -148,6 +148,16 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
+		public void ATrollPreviewShowsTheTroll()
+		{
+			var preview = new UnitPreview();
+
+			preview.CreateUnit(Upgrades.UpgradeRule("TrollFighterBrute"));
+
+			Assert.True(preview.HasUnit);
+		}
+
+		[Fact]
 		public void AnEmptyArmySlotTakesATroll()
 		{
 			Stage.Instance.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(Rules.Levels["Forest1_1"], 1));
