@@ -121,6 +121,7 @@ public class VillageEntityGizmo : BehaviourExt {
 		barracksButton.SetListener(OnEntityUpgrade);
 		goldShopButton.SetListener(OnGoldShop);
 		supplyShopButton.SetListener(OnSupplyShop);
+		leagueButton.SetListener(OnLeague);
 	}
 
 	public void OnSpawn() {
@@ -318,6 +319,11 @@ public class VillageEntityGizmo : BehaviourExt {
 	private void OnSupplyShop() {
 		CommonButtonFunctionality();
 		SceneService.LoadSupplyShop(this);
+	}
+
+	private void OnLeague() {
+		CommonButtonFunctionality();
+		SceneService.LoadLeague(this);
 	}
 
 }

@@ -147,6 +147,51 @@ namespace Brimedor.Tests
 			return component;
 		}
 
+		/// <summary>
+		/// The village screen's objects, as its scene holds them: the entities, the gizmo prefab with
+		/// the parts its buttons use, and the controller (without the welcome sequence's states).
+		/// </summary>
+		private static VillageEntityPanel Village()
+		{
+			var gizmo = new GameObject("Gizmo", typeof(RectTransform), typeof(Animator), typeof(Polyglot.LocalizedText));
+			gizmo.SetActive(false);
+			Func<string, GameObject> child = name => new GameObject(name) { transform = { parent = gizmo.transform } };
+			Add<VillageEntityGizmo>(gizmo, "rect", gizmo.GetComponent<RectTransform>(), "animator", gizmo.GetComponent<Animator>(), "entityName", gizmo.GetComponent<Polyglot.LocalizedText>(),
+				"entityLevel", gizmo.GetComponent<Text>(), "speedupButton", new CurrencyButtonContent { Button = child("Speedup").AddComponent<Button>() },
+				"wizardTowerButton", new ButtonContent { Content = child("Spells") }, "leagueButton", new ButtonContent { Button = child("League").AddComponent<Button>() });
+			var scene = new GameObject("Village", typeof(RectTransform));
+			scene.SetActive(false);
+			var panel = Add<VillageEntityPanel>(scene, "content", scene.transform);
+			Add<VillageGizmoManager>(scene, "content", scene.transform, "gizmoPrefab", gizmo);
+			Add<VillageController>(scene, "mainVillage", new FSMState(), "village", new FSMState());
+			scene.SetActive(true);
+			Assert.True(RunUntil(() => panel.Initialized, 10));
+			// The controller joins the panel's taps once the panel is there, a frame or two later.
+			global::Player.Boot.Run(0.2, () => false);
+			return panel;
+		}
+
+		[Fact]
+		public void TappingTheForestPortalOpensItsCampaign()
+		{
+			VillageEntity forest = Village().VillageEntities.Find(entity => entity.Name == "Forest");
+
+			forest.Settings.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Showing("Campaign"), 10));
+			Assert.Same(Rules.Campaigns["Forest"], FSMStack.GetContext(SceneService.FindScene("Assets/Scenes/Campaign.unity").SceneState.State));
+		}
+
+		[Fact]
+		public void AGizmosLeagueButtonOpensTheLeague()
+		{
+			VillageEntity forest = Village().VillageEntities.Find(entity => entity.Name == "Forest");
+
+			forest.Gizmo.LeagueButton.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Showing("League"), 10));
+		}
+
 		[Fact]
 		public void ATrollPreviewShowsTheTroll()
 		{

@@ -54,10 +54,17 @@ namespace Brimedor {
 				yield return null;
 			}
 
+			VillageEntityPanel.Instance.AddEntityClicked(OnEntityClicked);
 			FSMService.AddStateChangedListener(OnStateChanged, mainVillage.FSM);
 
 			Upgrades.UpgradeCollected += UpgradesOnUpgradeCollected;
 			Upgrades.UpgradeCompleted += UpgradesOnUpgradeCompleted;
+		}
+
+		void OnEntityClicked(VillageEntity entity) {
+			if (entity.IsCampaignAvailable && !entity.ComingSoon) {
+				SceneService.LoadCampaign(this, entity.CampaignRule);
+			}
 		}
 
 		void UpgradesOnUpgradeCompleted(Upgrade upgrade) {
