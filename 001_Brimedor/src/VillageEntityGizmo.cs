@@ -161,7 +161,7 @@ public class VillageEntityGizmo : BehaviourExt {
 		UpgradeType upgradeType = VillageEntity.UpgradeType;
 		bool upgradeStarted = upgrade.Level > 0;
 		barracksButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Unit);
-		wizardTowerButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Spell);
+		wizardTowerButton.SetActive(upgradeStarted && (upgradeType & UpgradeType.Spell) != 0);
 		infoButton.SetActive(!started && upgradeStarted);
 
 		upgradeButton.SetActive(!started && EntityPanel<UpgradePanel>.CanOpen(VillageEntity));

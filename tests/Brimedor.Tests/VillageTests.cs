@@ -193,6 +193,17 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
+		public void TheWizardTowersGizmoOffersSpells()
+		{
+			VillageEntity tower = Village().VillageEntities.Find(entity => entity.Name == "WizardTower");
+
+			tower.Settings.Button.onClick.Invoke();
+
+			Assert.True(tower.Gizmo.IsOpen);
+			Assert.True(tower.Gizmo.WizardTowerButton.Content.activeSelf);
+		}
+
+		[Fact]
 		public void ATrollPreviewShowsTheTroll()
 		{
 			var preview = new UnitPreview();
