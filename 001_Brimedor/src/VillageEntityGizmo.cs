@@ -121,6 +121,7 @@ public class VillageEntityGizmo : BehaviourExt {
 		barracksButton.SetListener(OnEntityUpgrade);
 		goldShopButton.SetListener(OnGoldShop);
 		supplyShopButton.SetListener(OnSupplyShop);
+		leagueButton.SetListener(OnLeague);
 	}
 
 	public void OnSpawn() {
@@ -160,7 +161,7 @@ public class VillageEntityGizmo : BehaviourExt {
 		UpgradeType upgradeType = VillageEntity.UpgradeType;
 		bool upgradeStarted = upgrade.Level > 0;
 		barracksButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Unit);
-		wizardTowerButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Spell);
+		wizardTowerButton.SetActive(upgradeStarted && (upgradeType & UpgradeType.Spell) != 0);
 		infoButton.SetActive(!started && upgradeStarted);
 
 		upgradeButton.SetActive(!started && EntityPanel<UpgradePanel>.CanOpen(VillageEntity));
@@ -318,6 +319,11 @@ public class VillageEntityGizmo : BehaviourExt {
 	private void OnSupplyShop() {
 		CommonButtonFunctionality();
 		SceneService.LoadSupplyShop(this);
+	}
+
+	private void OnLeague() {
+		CommonButtonFunctionality();
+		SceneService.LoadLeague(this);
 	}
 
 }

@@ -2,13 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Brimedor.Army;
 using Brimedor.Campaign;
+using Brimedor.Preview;
+using Brimedor.StateMachine;
 using Brimedor.Village;
 using TrollsModel;
 using TrollsModel.Rules;
 using TrollsModel.TutorialRules;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -124,6 +129,129 @@ namespace Brimedor.Tests
 			Assert.Equal(level.LevelRule.PowerLevel, LoginServer.Stage.PowerLevel);
 			Assert.Equal("Forest1_1", Stage.Instance.GeneratedLevel.LevelRule.Name);
 			Assert.True(RunUntil(() => Showing("ArmySelection"), 10));
+		}
+
+		/// <summary>
+		/// Adds a component with its serialized fields as the scene sets them.
+		/// </summary>
+		private static T Add<T>(GameObject go, params object[] fields) where T : Component
+		{
+			T component = go.AddComponent<T>();
+			for (int i = 0; i < fields.Length; i += 2)
+			{
+				FieldInfo field = null;
+				for (Type type = typeof(T); field == null; type = type.BaseType)
+					field = type.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic);
+				field.SetValue(component, fields[i + 1]);
+			}
+			return component;
+		}
+
+		/// <summary>
+		/// The village screen's objects, as its scene holds them: the entities, the gizmo prefab with
+		/// the parts its buttons use, and the controller (without the welcome sequence's states).
+		/// </summary>
+		private static VillageEntityPanel Village()
+		{
+			var gizmo = new GameObject("Gizmo", typeof(RectTransform), typeof(Animator), typeof(Polyglot.LocalizedText));
+			gizmo.SetActive(false);
+			Func<string, GameObject> child = name => new GameObject(name) { transform = { parent = gizmo.transform } };
+			Add<VillageEntityGizmo>(gizmo, "rect", gizmo.GetComponent<RectTransform>(), "animator", gizmo.GetComponent<Animator>(), "entityName", gizmo.GetComponent<Polyglot.LocalizedText>(),
+				"entityLevel", gizmo.GetComponent<Text>(), "speedupButton", new CurrencyButtonContent { Button = child("Speedup").AddComponent<Button>() },
+				"wizardTowerButton", new ButtonContent { Content = child("Spells") }, "leagueButton", new ButtonContent { Button = child("League").AddComponent<Button>() });
+			var scene = new GameObject("Village", typeof(RectTransform));
+			scene.SetActive(false);
+			var panel = Add<VillageEntityPanel>(scene, "content", scene.transform);
+			Add<VillageGizmoManager>(scene, "content", scene.transform, "gizmoPrefab", gizmo);
+			Add<VillageController>(scene, "mainVillage", new FSMState(), "village", new FSMState());
+			scene.SetActive(true);
+			Assert.True(RunUntil(() => panel.Initialized, 10));
+			// The controller joins the panel's taps once the panel is there, a frame or two later.
+			global::Player.Boot.Run(0.2, () => false);
+			return panel;
+		}
+
+		[Fact]
+		public void TappingTheForestPortalOpensItsCampaign()
+		{
+			VillageEntity forest = Village().VillageEntities.Find(entity => entity.Name == "Forest");
+
+			forest.Settings.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Showing("Campaign"), 10));
+			Assert.Same(Rules.Campaigns["Forest"], FSMStack.GetContext(SceneService.FindScene("Assets/Scenes/Campaign.unity").SceneState.State));
+		}
+
+		[Fact]
+		public void AGizmosLeagueButtonOpensTheLeague()
+		{
+			VillageEntity forest = Village().VillageEntities.Find(entity => entity.Name == "Forest");
+
+			forest.Gizmo.LeagueButton.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Showing("League"), 10));
+		}
+
+		[Fact]
+		public void TheWizardTowersGizmoOffersSpells()
+		{
+			VillageEntity tower = Village().VillageEntities.Find(entity => entity.Name == "WizardTower");
+
+			tower.Settings.Button.onClick.Invoke();
+
+			Assert.True(tower.Gizmo.IsOpen);
+			Assert.True(tower.Gizmo.WizardTowerButton.Content.activeSelf);
+		}
+
+		[Fact]
+		public void ATrollPreviewShowsTheTroll()
+		{
+			var preview = new UnitPreview();
+
+			preview.CreateUnit(Upgrades.UpgradeRule("TrollFighterBrute"));
+
+			Assert.True(preview.HasUnit);
+		}
+
+		[Fact]
+		public void AnEmptyArmySlotTakesATroll()
+		{
+			Stage.Instance.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(Rules.Levels["Forest1_1"], 1));
+			// The army screen and its third troll slot, as the screen's CreateTrolls joins it.
+			var scene = new GameObject("ArmySelection");
+			scene.SetActive(false);
+			var army = Add<ArmySelection>(scene, "scene", Resources.Load<SceneState>("SceneStates/ArmySelection"), "armyCamera", scene.AddComponent<Camera>());
+			var slot = Add<SelectionUnitSlot>(scene, "content", scene.transform, "empty", new GameObject("Empty"));
+			scene.SetActive(true);
+			slot.Index = 2;
+			slot.ClickEvent = (Action<SelectionUnitSlot>)Delegate.CreateDelegate(typeof(Action<SelectionUnitSlot>), army, "OnSlotClick");
+			slot.Rule = ArmyService.FindRule(UpgradeType.Unit, 2);
+			Assert.Null(slot.Rule);
+
+			slot.OnClick(new PointerEventData());
+			Assert.True(RunUntil(() => Showing("EntityUpgrade"), 10));
+			UpgradeRule troll = Upgrades.UpgradeRule("TrollRockShield");
+			army.SelectUpgradeRule(troll);
+
+			Assert.Same(troll, ArmyService.FindRule(UpgradeType.Unit, 2));
+		}
+
+		[Fact]
+		public void ChoosingAnAccountLeavesTheStackEmpty()
+		{
+			var accounts = new List<UpdateLayout.DbPlayer> { LoginServer.Instance.Account, LoginServer.Instance.Account };
+			int stacked = FSMStack.Count;
+			SceneService.LoadAccountSelection(LoginServer.Instance, accounts);
+			Assert.True(RunUntil(() => Showing("AccountSelection"), 10));
+			var scene = new GameObject("AccountSelection");
+			scene.SetActive(false);
+			var panel = Add<AccountSelectionPanel>(scene, "scene", Resources.Load<SceneState>("SceneStates/AccountSelection"), "title", scene.AddComponent<Polyglot.LocalizedText>());
+			scene.SetActive(true);
+
+			panel.Select(accounts[1]);
+
+			Assert.Equal(stacked, FSMStack.Count);
+			Assert.False(Showing("AccountSelection"));
 		}
 	}
 }
