@@ -224,9 +224,10 @@ public class MainGuiConnect : PausableSingleton<MainGuiConnect>
         {
             // Leaving targetSpell here makes OnStateChanged clear the spell and ultimate
             // selections, so the free flag is read from the button before that clear.
+            var free = spellSlotPanel.SelectedButton.Free;
             FSMService.Go(gridFSM, "Normal");
 
-            PausableSingleton<Stage>.Instance.UseSpell(position, rule, spellSlotPanel.SelectedButton.Free);
+            PausableSingleton<Stage>.Instance.UseSpell(position, rule, free);
         }
         spellSlotPanel.SelectedButton = null;
     }

@@ -160,5 +160,34 @@ namespace Brimedor.Tests
 			Assert.Equal(inside.MaxHitPoints - damage, inside.HitPoints);
 			Assert.Equal(outside.MaxHitPoints, outside.HitPoints);
 		}
+
+		[Fact]
+		public void ASpellCardTappedThenTheFieldCastsTheSpell()
+		{
+			FSMDesc grid = Resources.Load<FSMDesc>("FSM/GridFSM");
+			var panels = new GameObject("Panels");
+			panels.SetActive(false);
+			EntitySlotPanel spells = panels.AddComponent<EntitySlotPanel>();
+			var gui = new GameObject("Gui");
+			gui.SetActive(false);
+			Add<Drag>(gui, "gridFSM", grid, "dragTrollFlag", Resources.Load<FlagDesc>("FSM/GridFSM/Flags/DragTroll"));
+			Add<MainGuiConnect>(gui, "trollSlotPanel", panels.AddComponent<EntitySlotPanel>(), "spellSlotPanel", spells, "ultimateSlotPanel", panels.AddComponent<EntitySlotPanel>(), "gridFSM", grid,
+				"offState", grid.StateByName("Off"), "targetAbility", grid.StateByName("TargetAbility"), "placeTroll", grid.StateByName("PlaceTroll"), "targetSpell", grid.StateByName("TargetSpell"),
+				"sellTroll", grid.StateByName("SellTroll"), "trollPressed", grid.StateByName("TrollPressed"), "normal", grid.StateByName("Normal"));
+			gui.SetActive(true);
+			Play("Forest1_2");
+			UpgradeRule spell = Upgrades.UpgradeRule("SpellPyroblast");
+			Assert.True(EngineHost.RunUntil(() => global::GameState.GetRechargeProgress(spell).Done, 1000));
+			int gems = Currencies.Get(Currency.Gems);
+			SlotButton card = panels.AddComponent<SlotButton>();
+			card.Rule = spell;
+
+			spells.SelectedButton = card;
+			spells.EntityClicked(spell);
+			gui.GetComponent<MainGuiConnect>().OnFieldReleased(new Vector2(8, 1));
+			global::Player.Boot.Run(10, () => Currencies.Get(Currency.Gems) != gems);
+
+			Assert.Equal(gems - SpellService.GetCost(spell), Currencies.Get(Currency.Gems));
+		}
 	}
 }
