@@ -12,10 +12,13 @@ public class Experience : MonoBehaviour
 
     private void Start()
     {
-        // Handlers are static and never unsubscribed, so each started instance adds another
-        // subscription and multiplies gains.
+        // Handlers are static, so they are removed before adding and a started instance never
+        // adds a second subscription.
+        Stage.LevelEndedEvent -= OnLevelEndedEvent;
         Stage.LevelEndedEvent += OnLevelEndedEvent;
+        Upgrades.UpgradeCollected -= OnUpgradeCollected;
         Upgrades.UpgradeCollected += OnUpgradeCollected;
+        Achievements.Collected -= OnAchievementCollected;
         Achievements.Collected += OnAchievementCollected;
     }
 

@@ -189,5 +189,18 @@ namespace Brimedor.Tests
 
 			Assert.Equal(gems - SpellService.GetCost(spell), Currencies.Get(Currency.Gems));
 		}
+
+		[Fact]
+		public void AWonLevelAddsTheRulesExperience()
+		{
+			Stage stage = Play("Forest1_2");
+			UpgradeRule slingshot = Upgrades.UpgradeRule("TrollSlingshotMulti");
+			for (int lane = 0; lane < 5; lane++)
+				for (int column = 0; column < 2; column++)
+					stage.AddTroll(slingshot, new Vector2(column, lane), true);
+
+			Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneByName("LevelVictory").isLoaded, 20000));
+			Assert.Equal(Rules.Settings.Experience[ExperienceEventType.LevelWon], Experience.XP);
+		}
 	}
 }
