@@ -202,5 +202,22 @@ namespace Brimedor.Tests
 			Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneByName("LevelVictory").isLoaded, 20000));
 			Assert.Equal(Rules.Settings.Experience[ExperienceEventType.LevelWon], Experience.XP);
 		}
+
+		[Fact]
+		public void TheBossBarFollowsTheChief()
+		{
+			var bar = new GameObject("Progressbar");
+			bar.SetActive(false);
+			var boss = new BossProgressbarState { Contents = new List<GameObject>() };
+			typeof(BossProgressbarState).GetField("slider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(boss, bar.AddComponent<Slider>());
+			Add<Progressbar>(bar, "wave", new WaveProgressbarState { Contents = new List<GameObject>() }, "boss", boss, "heal", new HealProgressbarState { Contents = new List<GameObject>() },
+				"food", new FoodProgressbarState { Contents = new List<GameObject>() }, "time", new TimeProgressbarState { Contents = new List<GameObject>() });
+			bar.SetActive(true);
+			Stage stage = Play("Forest1_2");
+
+			stage.AddViking(Rules.Units["VikingChief"], 2, 1);
+
+			Assert.Same(stage.Registry.FindVikings().Single(viking => viking.Class == UnitClass.Boss), boss.BossViking);
+		}
 	}
 }

@@ -49,11 +49,11 @@ namespace Brimedor
         public override void Awake()
         {
             base.Awake();
-            // Only wave is registered here, so the other serialized states never get Start,
-            // SetActive or updates from this class.
+            // Every serialized state is registered here, so each gets Start, SetActive and
+            // updates from this class.
             states = new System.Collections.Generic.List<ProgressbarState>
             {
-                wave
+                wave, boss, heal, food, time
             };
         }
 
