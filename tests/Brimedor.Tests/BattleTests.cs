@@ -219,5 +219,16 @@ namespace Brimedor.Tests
 
 			Assert.Same(stage.Registry.FindVikings().Single(viking => viking.Class == UnitClass.Boss), boss.BossViking);
 		}
+
+		[Fact]
+		public void Forest1_1StartsWithTheVikingItsTutorialFollows()
+		{
+			Viking viking = null;
+			Action<LevelRule> started = level => viking = Stage.Instance.Registry.FindViking(new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Left));
+			Stage.LevelStartedEvent += started;
+			Play("Forest1_1");
+			Stage.LevelStartedEvent -= started;
+			Assert.NotNull(viking);
+		}
 	}
 }
