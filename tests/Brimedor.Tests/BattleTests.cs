@@ -230,5 +230,12 @@ namespace Brimedor.Tests
 			Stage.LevelStartedEvent -= started;
 			Assert.NotNull(viking);
 		}
+
+		[Fact]
+		public void TheGridIsNormalWhenPlayStarts()
+		{
+			Play("Forest1_2");
+			Assert.Equal("Normal", Resources.Load<FSMDesc>("FSM/GridFSM").CurrentStateName);
+		}
 	}
 }
