@@ -160,5 +160,82 @@ namespace Brimedor.Tests
 			Assert.Equal(inside.MaxHitPoints - damage, inside.HitPoints);
 			Assert.Equal(outside.MaxHitPoints, outside.HitPoints);
 		}
+
+		[Fact]
+		public void ASpellCardTappedThenTheFieldCastsTheSpell()
+		{
+			FSMDesc grid = Resources.Load<FSMDesc>("FSM/GridFSM");
+			var panels = new GameObject("Panels");
+			panels.SetActive(false);
+			EntitySlotPanel spells = panels.AddComponent<EntitySlotPanel>();
+			var gui = new GameObject("Gui");
+			gui.SetActive(false);
+			Add<Drag>(gui, "gridFSM", grid, "dragTrollFlag", Resources.Load<FlagDesc>("FSM/GridFSM/Flags/DragTroll"));
+			Add<MainGuiConnect>(gui, "trollSlotPanel", panels.AddComponent<EntitySlotPanel>(), "spellSlotPanel", spells, "ultimateSlotPanel", panels.AddComponent<EntitySlotPanel>(), "gridFSM", grid,
+				"offState", grid.StateByName("Off"), "targetAbility", grid.StateByName("TargetAbility"), "placeTroll", grid.StateByName("PlaceTroll"), "targetSpell", grid.StateByName("TargetSpell"),
+				"sellTroll", grid.StateByName("SellTroll"), "trollPressed", grid.StateByName("TrollPressed"), "normal", grid.StateByName("Normal"));
+			gui.SetActive(true);
+			Play("Forest1_2");
+			UpgradeRule spell = Upgrades.UpgradeRule("SpellPyroblast");
+			Assert.True(EngineHost.RunUntil(() => global::GameState.GetRechargeProgress(spell).Done, 1000));
+			int gems = Currencies.Get(Currency.Gems);
+			SlotButton card = panels.AddComponent<SlotButton>();
+			card.Rule = spell;
+
+			spells.SelectedButton = card;
+			spells.EntityClicked(spell);
+			gui.GetComponent<MainGuiConnect>().OnFieldReleased(new Vector2(8, 1));
+			global::Player.Boot.Run(10, () => Currencies.Get(Currency.Gems) != gems);
+
+			Assert.Equal(gems - SpellService.GetCost(spell), Currencies.Get(Currency.Gems));
+		}
+
+		[Fact]
+		public void AWonLevelAddsTheRulesExperience()
+		{
+			Stage stage = Play("Forest1_2");
+			UpgradeRule slingshot = Upgrades.UpgradeRule("TrollSlingshotMulti");
+			for (int lane = 0; lane < 5; lane++)
+				for (int column = 0; column < 2; column++)
+					stage.AddTroll(slingshot, new Vector2(column, lane), true);
+
+			Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneByName("LevelVictory").isLoaded, 20000));
+			Assert.Equal(Rules.Settings.Experience[ExperienceEventType.LevelWon], Experience.XP);
+		}
+
+		[Fact]
+		public void TheBossBarFollowsTheChief()
+		{
+			var bar = new GameObject("Progressbar");
+			bar.SetActive(false);
+			var boss = new BossProgressbarState { Contents = new List<GameObject>() };
+			typeof(BossProgressbarState).GetField("slider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(boss, bar.AddComponent<Slider>());
+			Add<Progressbar>(bar, "wave", new WaveProgressbarState { Contents = new List<GameObject>() }, "boss", boss, "heal", new HealProgressbarState { Contents = new List<GameObject>() },
+				"food", new FoodProgressbarState { Contents = new List<GameObject>() }, "time", new TimeProgressbarState { Contents = new List<GameObject>() });
+			bar.SetActive(true);
+			Stage stage = Play("Forest1_2");
+
+			stage.AddViking(Rules.Units["VikingChief"], 2, 1);
+
+			Assert.Same(stage.Registry.FindVikings().Single(viking => viking.Class == UnitClass.Boss), boss.BossViking);
+		}
+
+		[Fact]
+		public void Forest1_1StartsWithTheVikingItsTutorialFollows()
+		{
+			Viking viking = null;
+			Action<LevelRule> started = level => viking = Stage.Instance.Registry.FindViking(new UnitSideMatcher(UnitSide.Vikings, TargetingSelectionType.Left));
+			Stage.LevelStartedEvent += started;
+			Play("Forest1_1");
+			Stage.LevelStartedEvent -= started;
+			Assert.NotNull(viking);
+		}
+
+		[Fact]
+		public void TheGridIsNormalWhenPlayStarts()
+		{
+			Play("Forest1_2");
+			Assert.Equal("Normal", Resources.Load<FSMDesc>("FSM/GridFSM").CurrentStateName);
+		}
 	}
 }
