@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Brimedor.Campaign;
+using Brimedor.StateMachine;
 using Brimedor.Village;
 using TrollsModel;
 using TrollsModel.Rules;
@@ -124,6 +125,75 @@ namespace Brimedor.Tests
 			Assert.Equal(level.LevelRule.PowerLevel, LoginServer.Stage.PowerLevel);
 			Assert.Equal("Forest1_1", Stage.Instance.GeneratedLevel.LevelRule.Name);
 			Assert.True(RunUntil(() => Showing("ArmySelection"), 10));
+		}
+
+		[Fact]
+		public void TwoCollectableAchievementsAtVillageEntryShowOneAfterTheOther()
+		{
+			// A new game's empty stack (the static list outlives an earlier test's game).
+			FSMStack.Stack.Clear();
+			// Barracks level 1 and ten kills: two achievements to collect; no tutorial waits.
+			GameProgress.Instance.Data.VikingKillCounts["VikingWarrior"] = 10;
+			Levels.Complete("Tutorial1_1", 3);
+			Levels.Complete("Forest1_1", 3);
+			// The collect popup as its scene holds it.
+			var root = new GameObject("AchievementCollect");
+			root.SetActive(false);
+			var content = new GameObject("Content");
+			content.transform.SetParent(root.transform);
+			var dialog = content.AddComponent<DialogPanel>();
+			SetSerialized(dialog, "animator", content.AddComponent<Animator>());
+			var entry = new GameObject("Entry").AddComponent<AchievementEntry>();
+			var label = entry.gameObject.AddComponent<IntLabel>();
+			label.Format = "{0}";
+			var slider = new ProgressSlider { text = entry.gameObject.AddComponent<UnityEngine.UI.Text>() };
+			SetSerialized(slider, "slider", entry.gameObject.AddComponent<UnityEngine.UI.Slider>());
+			var rewards = new ResourceContent { Content = entry.gameObject };
+			SetSerialized(rewards, "label", label);
+			var collect = new ButtonContent { Button = new GameObject().AddComponent<UnityEngine.UI.Button>() };
+			SetSerialized(entry, "animator", entry.gameObject.AddComponent<Animator>(), "title", entry.gameObject.AddComponent<Polyglot.LocalizedText>(),
+				"description", entry.gameObject.AddComponent<Polyglot.LocalizedText>(), "progress", slider, "collectButton", collect, "rewards", rewards);
+			var close = new ButtonContent { Button = new GameObject().AddComponent<UnityEngine.UI.Button>() };
+			var popup = root.AddComponent<Brimedor.Village.UI.AchievementCollectPanel>();
+			SetSerialized(popup, "scene", SceneService.FindScene("Assets/Scenes/AchievementCollect.unity").SceneState, "dialogPanel", dialog,
+				"content", content, "close", close, "achievementEntry", entry);
+			root.SetActive(true);
+			// The village screen's objects.
+			Rules.VillageEntities.Remove("Forest");
+			var panel = new GameObject("Village", typeof(RectTransform)).AddComponent<VillageEntityPanel>();
+			SetSerialized(panel, "content", panel.transform);
+			var controller = new GameObject("VillageController").AddComponent<VillageController>();
+			FSMDesc main = FSMService.FSMByName("MainFSM"), village = FSMService.FSMByName("VillageFSM");
+			SetSerialized(controller, "mainVillage", new FSMState { FSM = main, State = main.StateByName("Village") },
+				"village", new FSMState { FSM = village, State = village.StateByName("Off") }, "blocker", new GameObject("Blocker"));
+			int viewed = 0;
+			controller.VillageViewed.AddListener(() => viewed++);
+
+			var shown = new List<string>();
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(RunUntil(() => popup.IsOpen && entry.Achievement != null && !shown.Contains(entry.Achievement.Name), 5));
+				shown.Add(entry.Achievement.Name);
+				collect.Button.OnPointerClick(null);
+				close.Button.OnPointerClick(null);
+			}
+
+			Assert.True(RunUntil(() => !popup.IsOpen && FSMStack.Count == 0 && village.CurrentState.Name == "Off", 5));
+			Assert.Equal(1, viewed);
+		}
+
+		private static void SetSerialized(object target, params object[] namesAndValues)
+		{
+			for (int i = 0; i < namesAndValues.Length; i += 2)
+				for (Type type = target.GetType(); type != null; type = type.BaseType)
+				{
+					FieldInfo field = type.GetField((string)namesAndValues[i], BindingFlags.Instance | BindingFlags.NonPublic);
+					if (field != null)
+					{
+						field.SetValue(target, namesAndValues[i + 1]);
+						break;
+					}
+				}
 		}
 	}
 }

@@ -38,6 +38,8 @@ namespace Brimedor {
 		[SerializeField]
 		private GameObject blocker;
 
+		private bool viewing;
+
 		/// <summary>
 		/// Listeners are registered only after loading finishes and the entity panel exists,
 		/// because tutorial actions and state changes rely on VillageEntityPanel.Instance.
@@ -81,8 +83,9 @@ namespace Brimedor {
 				return;
 			}
 			// Runs only when both village states are current and no state is stacked above them,
-			// so overlays opened on top do not start the sequence again.
-			if (mainVillage.IsCurrentState && village.IsCurrentState && FSMStack.Count == 0) {
+			// so overlays opened on top do not start the sequence again; nor does a running
+			// sequence's own popup closing, which returns to these states.
+			if (!viewing && mainVillage.IsCurrentState && village.IsCurrentState && FSMStack.Count == 0) {
 				StartCoroutine(OnVillageViewed());
 			}
 		}
@@ -93,6 +96,7 @@ namespace Brimedor {
 		/// popup shows at a time.
 		/// </summary>
 		private IEnumerator OnVillageViewed() {
+			viewing = true;
 
 			// do one frame wait -- important for the good order of execution process
 			yield return null;
@@ -129,6 +133,7 @@ namespace Brimedor {
 			// A running tutorial takes precedence and the shop offer is skipped for this visit.
 			if (PlayTutorial()) {
 				GameProgress.Instance.AddLocationViewed(LocationType.Village, null);
+				viewing = false;
 				yield break;
 			}
 
@@ -140,6 +145,7 @@ namespace Brimedor {
 			while (blocker.activeSelf) {
 				yield return null;
 			}
+			viewing = false;
 		}
 
 		private void OpenOffer(Offer offer) {
