@@ -150,6 +150,7 @@ public class Tutorials : Singleton<Tutorials>
 		}
 
 		LogFinishTutorialEvent(tutorial);
+		CurrentTutorial = null;
 		// The post event can start another tutorial, which then replaces CurrentTutorial.
 		if (tutorial.PostEvent != null) {
 			StartCoroutine(PlayEvent(tutorial.PostEvent));

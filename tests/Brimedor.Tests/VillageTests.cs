@@ -195,5 +195,17 @@ namespace Brimedor.Tests
 					}
 				}
 		}
+
+		[Fact]
+		public void AFinishedTutorialIsNoLongerCurrent()
+		{
+			AddGuideTutorial("Only", 0);
+
+			Tutorials.Instance.PlayTutorial(LocationType.GemShop);
+			RunUntil(() => Showing("Guide"), 10);
+			Tutorials.FinishCurrentTutorial();
+
+			Assert.Null(Tutorials.CurrentTutorial);
+		}
 	}
 }
