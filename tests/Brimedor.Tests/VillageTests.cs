@@ -207,5 +207,24 @@ namespace Brimedor.Tests
 
 			Assert.Null(Tutorials.CurrentTutorial);
 		}
+
+		[Fact]
+		public void DuringAForcedStepOnlyTheForcedEntityReacts()
+		{
+			Rules.VillageEntities.Remove("Forest");
+			var panel = new GameObject("Village", typeof(RectTransform)).AddComponent<VillageEntityPanel>();
+			SetSerialized(panel, "content", panel.transform);
+			Assert.True(RunUntil(() => panel.Initialized, 10));
+			VillageEntity townHall = panel.VillageEntities.Find(entity => entity.Name == "TownHall");
+			VillageEntity barracks = panel.VillageEntities.Find(entity => entity.Name == "Barracks");
+			var clicked = new List<VillageEntity>();
+			panel.AddEntityClicked(clicked.Add);
+
+			panel.SelectUpgrade("TownHall", true);
+			barracks.Settings.Button.OnPointerClick(null);
+			townHall.Settings.Button.OnPointerClick(null);
+
+			Assert.Equal(new[] { townHall }, clicked);
+		}
 	}
 }

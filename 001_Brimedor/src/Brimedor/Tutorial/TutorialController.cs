@@ -197,7 +197,8 @@ namespace Brimedor.Tutorial
 		}
 
 		/// <summary>
-		/// Turns off the buttons of every other element; the buttons already off stay as they are.
+		/// Turns off the buttons of every other element (a button element's own button, else the
+		/// button the element sits on or in); the buttons already off stay as they are.
 		/// </summary>
 		private static void Force(TutorialElement element)
 		{
@@ -206,9 +207,9 @@ namespace Brimedor.Tutorial
 			for (int i = 0; i < elements.Count; i++)
 			{
 				TutorialButtonElement other = elements[i] as TutorialButtonElement;
-				if (other != null && other != element)
+				if (elements[i] != element)
 				{
-					Block(other.Button);
+					Block(other != null ? other.Button : elements[i].GetComponentInParent<Button>());
 				}
 			}
 			for (int i = 0; i < buttons.Count; i++)
