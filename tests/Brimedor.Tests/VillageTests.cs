@@ -137,13 +137,7 @@ namespace Brimedor.Tests
 		private static T Add<T>(GameObject go, params object[] fields) where T : Component
 		{
 			T component = go.AddComponent<T>();
-			for (int i = 0; i < fields.Length; i += 2)
-			{
-				FieldInfo field = null;
-				for (Type type = typeof(T); field == null; type = type.BaseType)
-					field = type.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic);
-				field.SetValue(component, fields[i + 1]);
-			}
+			SetSerialized(component, fields);
 			return component;
 		}
 
@@ -252,6 +246,104 @@ namespace Brimedor.Tests
 
 			Assert.Equal(stacked, FSMStack.Count);
 			Assert.False(Showing("AccountSelection"));
+		[Fact]
+		public void TwoCollectableAchievementsAtVillageEntryShowOneAfterTheOther()
+		{
+			// A new game's empty stack (the static list outlives an earlier test's game).
+			FSMStack.Stack.Clear();
+			// Barracks level 1 and ten kills: two achievements to collect; no tutorial waits.
+			GameProgress.Instance.Data.VikingKillCounts["VikingWarrior"] = 10;
+			Levels.Complete("Tutorial1_1", 3);
+			Levels.Complete("Forest1_1", 3);
+			// The collect popup as its scene holds it.
+			var root = new GameObject("AchievementCollect");
+			root.SetActive(false);
+			var content = new GameObject("Content");
+			content.transform.SetParent(root.transform);
+			var dialog = content.AddComponent<DialogPanel>();
+			SetSerialized(dialog, "animator", content.AddComponent<Animator>());
+			var entry = new GameObject("Entry").AddComponent<AchievementEntry>();
+			var label = entry.gameObject.AddComponent<IntLabel>();
+			label.Format = "{0}";
+			var slider = new ProgressSlider { text = entry.gameObject.AddComponent<UnityEngine.UI.Text>() };
+			SetSerialized(slider, "slider", entry.gameObject.AddComponent<UnityEngine.UI.Slider>());
+			var rewards = new ResourceContent { Content = entry.gameObject };
+			SetSerialized(rewards, "label", label);
+			var collect = new ButtonContent { Button = new GameObject().AddComponent<UnityEngine.UI.Button>() };
+			SetSerialized(entry, "animator", entry.gameObject.AddComponent<Animator>(), "title", entry.gameObject.AddComponent<Polyglot.LocalizedText>(),
+				"description", entry.gameObject.AddComponent<Polyglot.LocalizedText>(), "progress", slider, "collectButton", collect, "rewards", rewards);
+			var close = new ButtonContent { Button = new GameObject().AddComponent<UnityEngine.UI.Button>() };
+			var popup = root.AddComponent<Brimedor.Village.UI.AchievementCollectPanel>();
+			SetSerialized(popup, "scene", SceneService.FindScene("Assets/Scenes/AchievementCollect.unity").SceneState, "dialogPanel", dialog,
+				"content", content, "close", close, "achievementEntry", entry);
+			root.SetActive(true);
+			// The village screen's objects.
+			Rules.VillageEntities.Remove("Forest");
+			var panel = new GameObject("Village", typeof(RectTransform)).AddComponent<VillageEntityPanel>();
+			SetSerialized(panel, "content", panel.transform);
+			var controller = new GameObject("VillageController").AddComponent<VillageController>();
+			FSMDesc main = FSMService.FSMByName("MainFSM"), village = FSMService.FSMByName("VillageFSM");
+			SetSerialized(controller, "mainVillage", new FSMState { FSM = main, State = main.StateByName("Village") },
+				"village", new FSMState { FSM = village, State = village.StateByName("Off") }, "blocker", new GameObject("Blocker"));
+			int viewed = 0;
+			controller.VillageViewed.AddListener(() => viewed++);
+
+			var shown = new List<string>();
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(RunUntil(() => popup.IsOpen && entry.Achievement != null && !shown.Contains(entry.Achievement.Name), 5));
+				shown.Add(entry.Achievement.Name);
+				collect.Button.OnPointerClick(null);
+				close.Button.OnPointerClick(null);
+			}
+
+			Assert.True(RunUntil(() => !popup.IsOpen && FSMStack.Count == 0 && village.CurrentState.Name == "Off", 5));
+			Assert.Equal(1, viewed);
+		}
+
+		private static void SetSerialized(object target, params object[] namesAndValues)
+		{
+			for (int i = 0; i < namesAndValues.Length; i += 2)
+				for (Type type = target.GetType(); type != null; type = type.BaseType)
+				{
+					FieldInfo field = type.GetField((string)namesAndValues[i], BindingFlags.Instance | BindingFlags.NonPublic);
+					if (field != null)
+					{
+						field.SetValue(target, namesAndValues[i + 1]);
+						break;
+					}
+				}
+		}
+
+		[Fact]
+		public void AFinishedTutorialIsNoLongerCurrent()
+		{
+			AddGuideTutorial("Only", 0);
+
+			Tutorials.Instance.PlayTutorial(LocationType.GemShop);
+			RunUntil(() => Showing("Guide"), 10);
+			Tutorials.FinishCurrentTutorial();
+
+			Assert.Null(Tutorials.CurrentTutorial);
+		}
+
+		[Fact]
+		public void DuringAForcedStepOnlyTheForcedEntityReacts()
+		{
+			Rules.VillageEntities.Remove("Forest");
+			var panel = new GameObject("Village", typeof(RectTransform)).AddComponent<VillageEntityPanel>();
+			SetSerialized(panel, "content", panel.transform);
+			Assert.True(RunUntil(() => panel.Initialized, 10));
+			VillageEntity townHall = panel.VillageEntities.Find(entity => entity.Name == "TownHall");
+			VillageEntity barracks = panel.VillageEntities.Find(entity => entity.Name == "Barracks");
+			var clicked = new List<VillageEntity>();
+			panel.AddEntityClicked(clicked.Add);
+
+			panel.SelectUpgrade("TownHall", true);
+			barracks.Settings.Button.OnPointerClick(null);
+			townHall.Settings.Button.OnPointerClick(null);
+
+			Assert.Equal(new[] { townHall }, clicked);
 		}
 	}
 }
