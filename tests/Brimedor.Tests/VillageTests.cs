@@ -246,6 +246,8 @@ namespace Brimedor.Tests
 
 			Assert.Equal(stacked, FSMStack.Count);
 			Assert.False(Showing("AccountSelection"));
+		}
+
 		[Fact]
 		public void TwoCollectableAchievementsAtVillageEntryShowOneAfterTheOther()
 		{
@@ -259,7 +261,7 @@ namespace Brimedor.Tests
 			var root = new GameObject("AchievementCollect");
 			root.SetActive(false);
 			var content = new GameObject("Content");
-			content.transform.SetParent(root.transform);
+			content.transform.parent = root.transform;
 			var dialog = content.AddComponent<DialogPanel>();
 			SetSerialized(dialog, "animator", content.AddComponent<Animator>());
 			var entry = new GameObject("Entry").AddComponent<AchievementEntry>();

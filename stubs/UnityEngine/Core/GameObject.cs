@@ -86,6 +86,16 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return Engine.Collect<T>(this, true, false, false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Collect<T>(this, true, includeInactive, false); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+				if (t.m_GameObject.activeInHierarchy)
+				{
+					T c = t.m_GameObject.GetComponent<T>();
+					if (c != null) return c;
+				}
+			return default(T);
+		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
