@@ -125,5 +125,37 @@ namespace Brimedor.Tests
 			Assert.Equal("Forest1_1", Stage.Instance.GeneratedLevel.LevelRule.Name);
 			Assert.True(RunUntil(() => Showing("ArmySelection"), 10));
 		}
+
+		[Fact]
+		public void AGoldShopEntryBuysItsOffer()
+		{
+			server.Offers.Add(new DbOffer { _id = "gold", Name = "GoldPack", Currency = Currency.Gems, Amount = 5, Location = "GoldShop",
+				Content = new DbOfferContent { Currency = Currency.Gold, Amount = 100 } });
+			List<Offer> offers = null;
+			Offers.Instance.Find(LocationType.GoldShop, found => offers = found);
+			Assert.True(RunUntil(() => offers != null, 10));
+			// The shop with its scene state, and the entry's objects as its entry prefab holds them; the
+			// entry's icon is not in the registry.
+			var shop = new GameObject("GoldShop");
+			shop.SetActive(false);
+			typeof(AbstractStateSingleton<Village.Shop.GoldShopPanel>).GetField("scene", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(shop.AddComponent<Village.Shop.GoldShopPanel>(), Resources.Load<SceneState>("SceneStates/GoldShop"));
+			shop.SetActive(true);
+			var entry = new GameObject("GoldShopEntry").AddComponent<Village.UI.GoldShopEntry>();
+			Action<string, object> set = (name, value) => typeof(Village.UI.GoldShopEntry).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(entry, value);
+			set("title", new GameObject("Title").AddComponent<Polyglot.LocalizedText>());
+			set("text", new GameObject("Text").AddComponent<Polyglot.LocalizedText>());
+			set("image", new GameObject("Image").AddComponent<UnityEngine.UI.Image>());
+			set("cost", new GameObject("Cost").AddComponent<IntLabel>());
+			var button = new GameObject("Button").AddComponent<UnityEngine.UI.Button>();
+			set("button", new ButtonContent { Button = button });
+			int gold = Currencies.Get(Currency.Gold), gems = Currencies.Get(Currency.Gems);
+
+			entry.UpdateLayout(offers[0]);
+			button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Currencies.Get(Currency.Gold) == gold + 100, 10));
+			Assert.Equal(gems - 5, Currencies.Get(Currency.Gems));
+		}
 	}
 }

@@ -67,6 +67,8 @@ namespace UnityEngine
 				return m_Transform;
 			}
 			Component c = Engine.NewComponent(this, componentType);
+			// As Unity's serializer: a new component's serialized strings, lists and classes are not null.
+			Serializer.Normalize(c, 0);
 			Engine.AwakeIfLive(c);
 			return c;
 		}
