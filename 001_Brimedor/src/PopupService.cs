@@ -27,6 +27,7 @@ public class PopupService : ServiceSingleton<PopupService>
     
     public void ShowBannerPopup(string textKey)
     {
+        SceneService.LoadBannerPopup(this, textKey);
     }
 
     /// <summary>

@@ -157,5 +157,17 @@ namespace Brimedor.Tests
 			Assert.True(RunUntil(() => Currencies.Get(Currency.Gold) == gold + 100, 10));
 			Assert.Equal(gems - 5, Currencies.Get(Currency.Gems));
 		}
+
+		[Fact]
+		public void HarvestingIntoAFullStorageShowsTheBanner()
+		{
+			// The town hall stores no more gold than the player holds.
+			BuildingService.LevelRule(Upgrades.Instance.Upgrade("TownHall")).Storage[Currency.Gold] = Currencies.Get(Currency.Gold);
+			Clock.UtcNow = DateTime.UtcNow.AddHours(1);
+
+			Harvest.Instance.HarvestUpgrade(Upgrades.Instance.Upgrade("GoldMine1"));
+
+			Assert.True(RunUntil(() => Showing("BannerPopup"), 10));
+		}
 	}
 }
