@@ -307,6 +307,13 @@ namespace GameServer
 		{
 			if (amount == 0)
 				return;
+			// Gold the player lacks is bought with gems, as GoldOfferPanel offers it.
+			int shortfall = currency == Currency.Gold ? amount - Wallet(currency).Amount : 0;
+			if (shortfall > 0 && Wallet(Currency.Gems).Amount >= GemCost.GoldToGems(shortfall))
+			{
+				Wallet(Currency.Gems).Spent += GemCost.GoldToGems(shortfall);
+				Wallet(Currency.Gold).Purchased += shortfall;
+			}
 			if (amount < 0 || Wallet(currency).Amount < amount)
 				throw new Refusal("Not enough " + currency);
 			Wallet(currency).Spent += amount;

@@ -97,7 +97,8 @@ namespace Brimedor.Tests
 			Currencies.CurrencyChanged += changed;
 			try
 			{
-				Currencies.Remove(Currency.Gold, gold + 1);
+				// More than the player's gems could make up.
+				Currencies.Remove(Currency.Gold, gold + 100000);
 				Currencies.Remove(Currency.Gold, 100);
 				Until(() => golds.Count > 0);
 				Boot.Run(1, () => false);
@@ -295,6 +296,28 @@ namespace Brimedor.Tests
 			Assert.True(LocalSettings.Instance.IsPushEnabled(PushType.HarvestGold));
 			Assert.False(LocalSettings.Instance.IsPushEnabled(PushType.HarvestGems));
 			Assert.Equal(Language.French, Localization.Instance.SelectedLanguage);
+		}
+
+		[Fact]
+		public void MissingGoldBoughtForGemsLetsTheUpgradeStart()
+		{
+			Start();
+			Upgrade townHall = Upgrades.Instance.Upgrade("TownHall");
+			int gold = Currencies.Get(Currency.Gold);
+			Currencies.Remove(Currency.Gold, gold - 300);
+			Until(() => Currencies.Get(Currency.Gold) == 300);
+			int gems = Currencies.Get(Currency.Gems);
+			// The gold offer screen's button, with the context the upgrade screen gives it for 500 gold.
+			var holder = new GameObject("GoldOffer");
+			holder.SetActive(false);
+			var panel = holder.AddComponent<Village.GoldOfferPanel>();
+			panel.Context = new Village.MissingCurrencyContext { CurrencyValue = new CurrencyValue(Currency.Gold, 200), Success = () => Upgrades.Instance.StartUpgrade(townHall) };
+
+			typeof(Village.GoldOfferPanel).GetMethod("OnContentButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
+
+			Until(() => townHall.Started);
+			Assert.Equal(0, Currencies.Get(Currency.Gold));
+			Assert.Equal(gems - GemCost.GoldToGems(200), Currencies.Get(Currency.Gems));
 		}
 	}
 }
