@@ -169,5 +169,29 @@ namespace Brimedor.Tests
 
 			Assert.True(RunUntil(() => Showing("BannerPopup"), 10));
 		}
+
+		[Fact]
+		public void HarvestAllThenTheRetriedUpgradeStarts()
+		{
+			Upgrade townHall = Upgrades.Instance.Upgrade("TownHall");
+			int gold = Currencies.Get(Currency.Gold), gems = Currencies.Get(Currency.Gems);
+			Currencies.Remove(Currency.Gold, gold - 300);
+			Assert.True(RunUntil(() => Currencies.Get(Currency.Gold) == 300, 10));
+			// Two hours on, the mine holds the 200 gold that the town hall's 500 lack.
+			Clock.UtcNow = DateTime.UtcNow.AddHours(2);
+			Assert.Equal(200, Harvest.Instance.CanHarvest(Currency.Gold));
+			// The gold harvest screen's button, with the context the upgrade screen gives it.
+			var holder = new GameObject("GoldHarvest");
+			holder.SetActive(false);
+			var panel = holder.AddComponent<GoldHarvestPanel>();
+			panel.Context = new MissingCurrencyContext { CurrencyValue = new CurrencyValue(Currency.Gold, 200), Success = () => Upgrades.Instance.StartUpgrade(townHall) };
+
+			typeof(GoldHarvestPanel).GetMethod("OnContentButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
+
+			// Started; two hours on, its minute of work is over.
+			Assert.True(RunUntil(() => townHall.Completed, 10));
+			Assert.Equal(0, Currencies.Get(Currency.Gold));
+			Assert.Equal(gems, Currencies.Get(Currency.Gems));
+		}
 	}
 }

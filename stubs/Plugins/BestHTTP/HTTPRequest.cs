@@ -37,11 +37,13 @@ namespace BestHTTP
 	}
 
 	/// <summary>
-	/// Send starts the request on a worker thread; poll State until it leaves Processing.
+	/// Send starts the request on a worker thread once the earlier ones to its host are answered (as on
+	/// one connection, so none overtakes another); poll State until it leaves Processing.
 	/// A failed GET is tried once more unless DisableRetry is set. There is no cache to disable.
 	/// </summary>
 	public class HTTPRequest
 	{
+		private static readonly Dictionary<string, Task> lastToHost = new Dictionary<string, Task>();
 		private volatile HTTPRequestStates state = HTTPRequestStates.Initial;
 		private readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
 
@@ -79,7 +81,8 @@ namespace BestHTTP
 		public HTTPRequest Send()
 		{
 			state = HTTPRequestStates.Queued;
-			Task.Run(Run);
+			lock (lastToHost)
+				lastToHost[Uri.Authority] = (lastToHost.TryGetValue(Uri.Authority, out Task last) ? last : Task.CompletedTask).ContinueWith(_ => Run(), TaskScheduler.Default).Unwrap();
 			return this;
 		}
 
