@@ -347,5 +347,68 @@ namespace Brimedor.Tests
 
 			Assert.Equal(new[] { townHall }, clicked);
 		}
+
+		[Fact]
+		public void AGoldShopEntryBuysItsOffer()
+		{
+			server.Offers.Add(new DbOffer { _id = "gold", Name = "GoldPack", Currency = Currency.Gems, Amount = 5, Location = "GoldShop",
+				Content = new DbOfferContent { Currency = Currency.Gold, Amount = 100 } });
+			List<Offer> offers = null;
+			Offers.Instance.Find(LocationType.GoldShop, found => offers = found);
+			Assert.True(RunUntil(() => offers != null, 10));
+			// The shop with its scene state, and the entry's objects as its entry prefab holds them; the
+			// entry's icon is not in the registry.
+			var shop = new GameObject("GoldShop");
+			shop.SetActive(false);
+			Add<Village.Shop.GoldShopPanel>(shop, "scene", Resources.Load<SceneState>("SceneStates/GoldShop"));
+			shop.SetActive(true);
+			var button = new GameObject("Button").AddComponent<UnityEngine.UI.Button>();
+			var entry = Add<Village.UI.GoldShopEntry>(new GameObject("GoldShopEntry"), "title", new GameObject("Title").AddComponent<Polyglot.LocalizedText>(),
+				"text", new GameObject("Text").AddComponent<Polyglot.LocalizedText>(), "image", new GameObject("Image").AddComponent<UnityEngine.UI.Image>(),
+				"cost", new GameObject("Cost").AddComponent<IntLabel>(), "button", new ButtonContent { Button = button });
+			int gold = Currencies.Get(Currency.Gold), gems = Currencies.Get(Currency.Gems);
+
+			entry.UpdateLayout(offers[0]);
+			button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Currencies.Get(Currency.Gold) == gold + 100, 10));
+			Assert.Equal(gems - 5, Currencies.Get(Currency.Gems));
+		}
+
+		[Fact]
+		public void HarvestingIntoAFullStorageShowsTheBanner()
+		{
+			// The town hall stores no more gold than the player holds.
+			BuildingService.LevelRule(Upgrades.Instance.Upgrade("TownHall")).Storage[Currency.Gold] = Currencies.Get(Currency.Gold);
+			Clock.UtcNow = DateTime.UtcNow.AddHours(1);
+
+			Harvest.Instance.HarvestUpgrade(Upgrades.Instance.Upgrade("GoldMine1"));
+
+			Assert.True(RunUntil(() => Showing("BannerPopup"), 10));
+		}
+
+		[Fact]
+		public void HarvestAllThenTheRetriedUpgradeStarts()
+		{
+			Upgrade townHall = Upgrades.Instance.Upgrade("TownHall");
+			int gold = Currencies.Get(Currency.Gold), gems = Currencies.Get(Currency.Gems);
+			Currencies.Remove(Currency.Gold, gold - 300);
+			Assert.True(RunUntil(() => Currencies.Get(Currency.Gold) == 300, 10));
+			// Two hours on, the mine holds the 200 gold that the town hall's 500 lack.
+			Clock.UtcNow = DateTime.UtcNow.AddHours(2);
+			Assert.Equal(200, Harvest.Instance.CanHarvest(Currency.Gold));
+			// The gold harvest screen's button, with the context the upgrade screen gives it.
+			var holder = new GameObject("GoldHarvest");
+			holder.SetActive(false);
+			var panel = holder.AddComponent<GoldHarvestPanel>();
+			panel.Context = new MissingCurrencyContext { CurrencyValue = new CurrencyValue(Currency.Gold, 200), Success = () => Upgrades.Instance.StartUpgrade(townHall) };
+
+			typeof(GoldHarvestPanel).GetMethod("OnContentButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
+
+			// Started; two hours on, its minute of work is over.
+			Assert.True(RunUntil(() => townHall.Completed, 10));
+			Assert.Equal(0, Currencies.Get(Currency.Gold));
+			Assert.Equal(gems, Currencies.Get(Currency.Gems));
+		}
 	}
 }
