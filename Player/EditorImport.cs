@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Brimedor.CSV;
+using Brimedor.CSV.CSVLoaders;
 using UnityEditor;
 
 namespace Player
@@ -12,9 +15,9 @@ namespace Player
 		/// <summary>
 		/// Loads the rules (the import waits for them), runs the [InitializeOnLoad] classes, hands the files
 		/// (under Application.dataPath) to the post-processors as imported assets and pumps the editor update
-		/// until CSVManager has emptied its queue.
+		/// until CSVManager has emptied its queue. True when CSVManager reported each file's sheet loaded.
 		/// </summary>
-		public static void ImportCsv(string[] files)
+		public static bool ImportCsv(string[] files)
 		{
 			Rules.LoadAllRules();
 			Type[] types = typeof(CSVManager).Assembly.GetTypes();
@@ -26,9 +29,16 @@ namespace Player
 				if (type.IsSubclassOf(typeof(AssetPostprocessor)))
 					type.GetMethod("OnPostprocessAllAssets", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(null, assets);
 			bool emptied = false;
+			var loaded = new List<string>();
+			CSVManager.Instance.CSVLoaded += (type, args) =>
+			{
+				if (args.Result != CSVLoadEventArgs.LoadState.Failed)
+					loaded.Add(type);
+			};
 			CSVManager.Instance.EveryCSVLoaded += () => emptied = true;
 			for (int update = 0; !emptied && update < 100; update++)
 				EditorApplication.update();
+			return Array.TrueForAll(files, file => loaded.Contains(Path.GetFileNameWithoutExtension(file)));
 		}
 	}
 }

@@ -24,22 +24,7 @@ namespace Player
 				return 0;
 			}
 			if (args.Length > 0 && args[0] == "--import-csv")
-			{
-				// The editor's project folder is named Assets, which the import's paths rely on: a link gives 001_Brimedor that name.
-				string dataPath = Boot.FindDataPath(), project = Directory.CreateTempSubdirectory("Brimedor").FullName;
-				EngineHost.DataPath = Directory.CreateSymbolicLink(Path.Combine(project, "Assets"), dataPath).FullName;
-				try
-				{
-					EditorImport.ImportCsv(Array.ConvertAll(args[1..], file => Path.Combine(EngineHost.DataPath, Path.GetRelativePath(dataPath, Path.GetFullPath(file)))));
-				}
-				finally
-				{
-					File.Delete(EngineHost.DataPath);
-					Directory.Delete(project);
-				}
-				Console.WriteLine("Player: spreadsheets imported into " + Path.Combine(dataPath, "Resources", "Rules"));
-				return 0;
-			}
+				return ImportCsv(Boot.FindDataPath(), args[1..]);
 			double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;
 			bool stop = false;
 			Console.CancelKeyPress += (sender, e) =>
@@ -52,6 +37,39 @@ namespace Player
 			Boot.Run(seconds, () => stop);
 			server.Stop();
 			Console.WriteLine("Player: stopped");
+			return 0;
+		}
+
+		/// <summary>The --import-csv mode: imports the spreadsheets (files in dataPath's Rules/Spreadsheets) into its rule files.</summary>
+		public static int ImportCsv(string dataPath, string[] files)
+		{
+			// The CSV code looks a sheet up by its name in the spreadsheet folder, so a file elsewhere would never be read.
+			string spreadsheets = Path.Combine(dataPath, "Rules", "Spreadsheets");
+			string outside = Array.Find(files, file => Path.GetRelativePath(spreadsheets, Path.GetFullPath(file)).StartsWith(".."));
+			if (outside != null)
+			{
+				Console.Error.WriteLine("Player: " + outside + " is not in " + spreadsheets + ", the only folder the import reads");
+				return 1;
+			}
+			// The editor's project folder is named Assets, which the import's paths rely on: a link gives the data folder that name.
+			string project = Directory.CreateTempSubdirectory("Brimedor").FullName;
+			EngineHost.DataPath = Directory.CreateSymbolicLink(Path.Combine(project, "Assets"), dataPath).FullName;
+			bool imported;
+			try
+			{
+				imported = EditorImport.ImportCsv(Array.ConvertAll(files, file => Path.Combine(EngineHost.DataPath, Path.GetRelativePath(dataPath, Path.GetFullPath(file)))));
+			}
+			finally
+			{
+				File.Delete(EngineHost.DataPath);
+				Directory.Delete(project);
+			}
+			if (!imported)
+			{
+				Console.Error.WriteLine("Player: not every spreadsheet was imported (see the errors above)");
+				return 1;
+			}
+			Console.WriteLine("Player: spreadsheets imported into " + Path.Combine(dataPath, "Resources", "Rules"));
 			return 0;
 		}
 	}

@@ -36,7 +36,6 @@ namespace Brimedor.Tests
 			string dataPath = EngineHost.DataPath;
 			string assets = Path.GetTempPath() + Guid.NewGuid().ToString("N") + "/Assets";
 			string rules = assets + "/Resources/Rules/";
-			EngineHost.DataPath = assets;
 			try
 			{
 				Directory.CreateDirectory(rules);
@@ -59,7 +58,11 @@ namespace Brimedor.Tests
 					File.Copy(csv, path);
 					sheets.Add(path);
 				}
-				Player.EditorImport.ImportCsv(sheets.ToArray());
+				// The import mode of the Player: a sheet outside the spreadsheet folder is refused, a missing one fails.
+				Assert.Equal(1, Player.Program.ImportCsv(assets, new[] { Path.Combine(DataFolder(), "UpgradeRules.csv") }));
+				Assert.Equal(0, Player.Program.ImportCsv(assets, sheets.ToArray()));
+				Assert.Equal(1, Player.Program.ImportCsv(assets, new[] { assets + "/Rules/Spreadsheets/BuffRules.csv" }));
+				EngineHost.DataPath = assets;
 
 				PowerCurveRule curve = Rules.PowerCurves["Easy"];
 				Assert.Equal(new List<int> { 30, 40 }, curve.Durations);
