@@ -249,7 +249,7 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
-		public void TwoCollectableAchievementsAtVillageEntryShowOneAfterTheOther()
+		public void WaitingAchievementsShowOneAfterTheOtherAtVillageEntryAndAfterAWonFight()
 		{
 			// A new game's empty stack (the static list outlives an earlier test's game).
 			FSMStack.Stack.Clear();
@@ -301,6 +301,27 @@ namespace Brimedor.Tests
 
 			Assert.True(RunUntil(() => !popup.IsOpen && FSMStack.Count == 0 && village.CurrentState.Name == "Off", 5));
 			Assert.Equal(1, viewed);
+
+			// A league fight won, its two screens stacked below it; Continue runs the sequence again.
+			GameProgress.Instance.Data.VikingKillCounts["VikingWarrior"] = 50;
+			SceneService.LoadLeague(controller);
+			SceneService.LoadLeagueSelection(controller);
+			SceneService.LoadGame(controller);
+			Add<Layout>(new GameObject("Game"), "sprite", new GameObject("Background").AddComponent<SpriteRenderer>());
+			var victory = new GameObject("LevelVictory");
+			victory.SetActive(false);
+			var continueButton = new ButtonContent { Button = new GameObject().AddComponent<UnityEngine.UI.Button>() };
+			Add<LevelVictoryPanel>(victory, "scene", SceneService.FindScene("Assets/Scenes/LevelVictory.unity").SceneState, "content", new GameObject("Content"),
+				"stars", victory.AddComponent<VictoryStars>(), "trollsLost", victory.AddComponent<IntLabel>(), "continueButton", continueButton);
+			victory.SetActive(true);
+			SceneService.LoadVictoryPanel(controller, 3, 0);
+			Assert.True(RunUntil(() => Showing("LevelVictory"), 10));
+			Assert.Equal(2, FSMStack.Count);
+
+			continueButton.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => popup.IsOpen && entry.Achievement.Name == "Default", 5));
+			Assert.Equal(2, viewed);
 		}
 
 		private static void SetSerialized(object target, params object[] namesAndValues)

@@ -1,4 +1,3 @@
-using Brimedor.StateMachine;
 using UnityEngine;
 
 namespace Brimedor {
@@ -21,7 +20,9 @@ namespace Brimedor {
         }
 
         private void OnContinue() {
-            FSMService.ClearStack();
+            // Emptied without state changes, so loading the village enters it once, on an
+            // empty stack.
+            FSMStack.Stack.Clear();
             PausableSingleton<Stage>.Instance.DestroyAll();
             SceneService.LoadVillage(this);
         }

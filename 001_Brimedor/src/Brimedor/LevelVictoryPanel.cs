@@ -1,4 +1,3 @@
-using Brimedor.StateMachine;
 using UnityEngine;
 
 namespace Brimedor {
@@ -37,7 +36,9 @@ namespace Brimedor {
         }
 
         private void OnContinue() {
-            FSMService.ClearStack();
+            // Emptied without state changes, so loading the village enters it once, on an
+            // empty stack.
+            FSMStack.Stack.Clear();
             PausableSingleton<Stage>.Instance.DestroyAll();
             SceneService.LoadVillage(this);
         }
