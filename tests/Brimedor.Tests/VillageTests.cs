@@ -177,12 +177,20 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
-		public void AGizmosLeagueButtonOpensTheLeague()
+		public void TheLeagueEntityAndAGizmosLeagueButtonOpenTheLeague()
 		{
-			VillageEntity forest = Village().VillageEntities.Find(entity => entity.Name == "Forest");
+			List<VillageEntity> entities = Village().VillageEntities;
+			VillageEntity barracks = entities.Find(entity => entity.Name == "Barracks");
+			int stacked = FSMStack.Count;
 
-			forest.Gizmo.LeagueButton.Button.onClick.Invoke();
+			barracks.Settings.Button.onClick.Invoke();
+			Assert.Same(barracks, VillageEntityPanel.SelectedEntity);
+			entities.Find(entity => entity.Name == "League").Settings.Button.onClick.Invoke();
 
+			Assert.True(RunUntil(() => Showing("League"), 10));
+			Assert.Equal(stacked + 1, FSMStack.Count);
+			FSMService.GoBackInStack();
+			entities.Find(entity => entity.Name == "Forest").Gizmo.LeagueButton.Button.onClick.Invoke();
 			Assert.True(RunUntil(() => Showing("League"), 10));
 		}
 

@@ -67,6 +67,9 @@ namespace Brimedor {
 			if (entity.IsCampaignAvailable && !entity.ComingSoon) {
 				SceneService.LoadCampaign(this, entity.CampaignRule);
 			}
+			else if (entity.IsLeague) {
+				SceneService.LoadLeague(this);
+			}
 		}
 
 		void UpgradesOnUpgradeCompleted(Upgrade upgrade) {
