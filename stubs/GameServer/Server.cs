@@ -291,7 +291,8 @@ namespace GameServer
 						throw new Refusal("The league has not finished");
 					int rank = group.Players.Count(p => p.LeaguePoints > group.Players[finished.Index].LeaguePoints);
 					Wallet(Currency.Gems).Gathered += group.GemRewards[Math.Min(rank, group.GemRewards.Length - 1)];
-					JoinLeague(finished.Tier + 1, now);
+					// Up to the last tier that the localization table names (LEAGUE_0 to LEAGUE_2).
+					JoinLeague(Math.Min(finished.Tier + 1, 2), now);
 					LeagueReply(reply, now);
 					break;
 				case "ClaimCode":

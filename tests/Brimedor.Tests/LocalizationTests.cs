@@ -48,7 +48,7 @@ namespace Brimedor.Tests
 			EngineHost.Reset();
 			EngineHost.DataPath = global::Player.Boot.FindDataPath();
 			Rules.LoadAllRules();
-			var keys = new List<string> { "SETTINGS_AUDIO_UI", "SETTINGS_PUSH_LEAGUE", "SETTINGS_VERSION", "LEAGUE_FIGHT", "TUTORIAL_WELCOME_GUIDE", "CHAPTER_REQUIRE_BUILDING_X_AT_LEVEL_Y", "PromoCode.Description" };
+			var keys = new List<string> { "SETTINGS_AUDIO_UI", "SETTINGS_PUSH_LEAGUE", "SETTINGS_VERSION", "LEAGUE_FIGHT", "LEAGUE_0", "LEAGUE_1", "LEAGUE_2", "TUTORIAL_WELCOME_GUIDE", "CHAPTER_REQUIRE_BUILDING_X_AT_LEVEL_Y", "PromoCode.Description" };
 			foreach (var rule in Rules.Upgrades.Values)
 				keys.AddRange(new[] { rule.NameLocalizationKey, rule.DescLocalizationKey, rule.UnlockKey, rule.UpgradeKey, rule.UnlockTitleKey, rule.UpgradeTitleKey });
 			foreach (var rule in Rules.Tutorials.Values)
