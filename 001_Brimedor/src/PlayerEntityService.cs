@@ -103,7 +103,8 @@ public static class PlayerEntityService
     }
 
     /// <summary>
-    /// Ultimate upgrades share the spell upgrade location, and any other type opens the village.
+    /// Ultimate upgrades, alone or with spells, share the spell upgrade location, and any other type
+    /// opens the village.
     /// </summary>
     public static LocationType Location(UpgradeType type)
     {
@@ -112,6 +113,7 @@ public static class PlayerEntityService
             case UpgradeType.Unit:
                 return LocationType.Barracks;
             case UpgradeType.Spell:
+            case UpgradeType.Spell | UpgradeType.Ultimate:
                 return LocationType.WizardTower;
             case UpgradeType.Building:
                 return LocationType.Upgrade;

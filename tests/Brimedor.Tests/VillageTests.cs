@@ -150,9 +150,10 @@ namespace Brimedor.Tests
 			var gizmo = new GameObject("Gizmo", typeof(RectTransform), typeof(Animator), typeof(Polyglot.LocalizedText));
 			gizmo.SetActive(false);
 			Func<string, GameObject> child = name => new GameObject(name) { transform = { parent = gizmo.transform } };
+			GameObject spells = child("Spells");
 			Add<VillageEntityGizmo>(gizmo, "rect", gizmo.GetComponent<RectTransform>(), "animator", gizmo.GetComponent<Animator>(), "entityName", gizmo.GetComponent<Polyglot.LocalizedText>(),
 				"entityLevel", gizmo.GetComponent<Text>(), "speedupButton", new CurrencyButtonContent { Button = child("Speedup").AddComponent<Button>() },
-				"wizardTowerButton", new ButtonContent { Content = child("Spells") }, "leagueButton", new ButtonContent { Button = child("League").AddComponent<Button>() });
+				"wizardTowerButton", new ButtonContent { Content = spells, Button = spells.AddComponent<Button>() }, "leagueButton", new ButtonContent { Button = child("League").AddComponent<Button>() });
 			var scene = new GameObject("Village", typeof(RectTransform));
 			scene.SetActive(false);
 			var panel = Add<VillageEntityPanel>(scene, "content", scene.transform);
@@ -203,6 +204,14 @@ namespace Brimedor.Tests
 
 			Assert.True(tower.Gizmo.IsOpen);
 			Assert.True(tower.Gizmo.WizardTowerButton.Content.activeSelf);
+			Add<VillageOverlay>(new GameObject("VillageOverlay"), "villageCamera", new GameObject("Camera").AddComponent<Camera>());
+			// The gizmo joins its buttons at its Start, a frame after it opens.
+			EngineHost.RunFrame();
+			tower.Gizmo.WizardTowerButton.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Showing("EntityUpgrade"), 10));
+			var list = (EntityUpgradePanel.EntityUpgradePanelContext)FSMStack.GetContext(SceneService.FindScene("Assets/Scenes/EntityUpgrade.unity").SceneState.State);
+			Assert.Equal(LocationType.WizardTower, list.Location);
 		}
 
 		[Fact]
