@@ -119,6 +119,7 @@ namespace Brimedor.Tests
 			var button = Object.Instantiate(Resources.Load<GameObject>("Prefabs/LevelButton")).GetComponent<LevelButton>();
 			button.Level = level;
 			button.UpdateLayout();
+			Assert.Equal("1", button.transform.Find("Label").GetComponent<Text>().text);
 			DbStage before = LoginServer.Stage;
 
 			button.Button.Button.onClick.Invoke();
