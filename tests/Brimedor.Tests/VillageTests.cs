@@ -119,6 +119,7 @@ namespace Brimedor.Tests
 			var button = Object.Instantiate(Resources.Load<GameObject>("Prefabs/LevelButton")).GetComponent<LevelButton>();
 			button.Level = level;
 			button.UpdateLayout();
+			Assert.Equal("1", button.transform.Find("Label").GetComponent<Text>().text);
 			DbStage before = LoginServer.Stage;
 
 			button.Button.Button.onClick.Invoke();
@@ -150,9 +151,10 @@ namespace Brimedor.Tests
 			var gizmo = new GameObject("Gizmo", typeof(RectTransform), typeof(Animator), typeof(Polyglot.LocalizedText));
 			gizmo.SetActive(false);
 			Func<string, GameObject> child = name => new GameObject(name) { transform = { parent = gizmo.transform } };
+			GameObject spells = child("Spells");
 			Add<VillageEntityGizmo>(gizmo, "rect", gizmo.GetComponent<RectTransform>(), "animator", gizmo.GetComponent<Animator>(), "entityName", gizmo.GetComponent<Polyglot.LocalizedText>(),
 				"entityLevel", gizmo.GetComponent<Text>(), "speedupButton", new CurrencyButtonContent { Button = child("Speedup").AddComponent<Button>() },
-				"wizardTowerButton", new ButtonContent { Content = child("Spells") }, "leagueButton", new ButtonContent { Button = child("League").AddComponent<Button>() });
+				"wizardTowerButton", new ButtonContent { Content = spells, Button = spells.AddComponent<Button>() }, "leagueButton", new ButtonContent { Button = child("League").AddComponent<Button>() });
 			var scene = new GameObject("Village", typeof(RectTransform));
 			scene.SetActive(false);
 			var panel = Add<VillageEntityPanel>(scene, "content", scene.transform);
@@ -177,12 +179,20 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
-		public void AGizmosLeagueButtonOpensTheLeague()
+		public void TheLeagueEntityAndAGizmosLeagueButtonOpenTheLeague()
 		{
-			VillageEntity forest = Village().VillageEntities.Find(entity => entity.Name == "Forest");
+			List<VillageEntity> entities = Village().VillageEntities;
+			VillageEntity barracks = entities.Find(entity => entity.Name == "Barracks");
+			int stacked = FSMStack.Count;
 
-			forest.Gizmo.LeagueButton.Button.onClick.Invoke();
+			barracks.Settings.Button.onClick.Invoke();
+			Assert.Same(barracks, VillageEntityPanel.SelectedEntity);
+			entities.Find(entity => entity.Name == "League").Settings.Button.onClick.Invoke();
 
+			Assert.True(RunUntil(() => Showing("League"), 10));
+			Assert.Equal(stacked + 1, FSMStack.Count);
+			FSMService.GoBackInStack();
+			entities.Find(entity => entity.Name == "Forest").Gizmo.LeagueButton.Button.onClick.Invoke();
 			Assert.True(RunUntil(() => Showing("League"), 10));
 		}
 
@@ -195,6 +205,14 @@ namespace Brimedor.Tests
 
 			Assert.True(tower.Gizmo.IsOpen);
 			Assert.True(tower.Gizmo.WizardTowerButton.Content.activeSelf);
+			Add<VillageOverlay>(new GameObject("VillageOverlay"), "villageCamera", new GameObject("Camera").AddComponent<Camera>());
+			// The gizmo joins its buttons at its Start, a frame after it opens.
+			EngineHost.RunFrame();
+			tower.Gizmo.WizardTowerButton.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => Showing("EntityUpgrade"), 10));
+			var list = (EntityUpgradePanel.EntityUpgradePanelContext)FSMStack.GetContext(SceneService.FindScene("Assets/Scenes/EntityUpgrade.unity").SceneState.State);
+			Assert.Equal(LocationType.WizardTower, list.Location);
 		}
 
 		[Fact]
@@ -249,7 +267,7 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
-		public void TwoCollectableAchievementsAtVillageEntryShowOneAfterTheOther()
+		public void WaitingAchievementsShowOneAfterTheOtherAtVillageEntryAndAfterAWonFight()
 		{
 			// A new game's empty stack (the static list outlives an earlier test's game).
 			FSMStack.Stack.Clear();
@@ -301,6 +319,27 @@ namespace Brimedor.Tests
 
 			Assert.True(RunUntil(() => !popup.IsOpen && FSMStack.Count == 0 && village.CurrentState.Name == "Off", 5));
 			Assert.Equal(1, viewed);
+
+			// A league fight won, its two screens stacked below it; Continue runs the sequence again.
+			GameProgress.Instance.Data.VikingKillCounts["VikingWarrior"] = 50;
+			SceneService.LoadLeague(controller);
+			SceneService.LoadLeagueSelection(controller);
+			SceneService.LoadGame(controller);
+			Add<Layout>(new GameObject("Game"), "sprite", new GameObject("Background").AddComponent<SpriteRenderer>());
+			var victory = new GameObject("LevelVictory");
+			victory.SetActive(false);
+			var continueButton = new ButtonContent { Button = new GameObject().AddComponent<UnityEngine.UI.Button>() };
+			Add<LevelVictoryPanel>(victory, "scene", SceneService.FindScene("Assets/Scenes/LevelVictory.unity").SceneState, "content", new GameObject("Content"),
+				"stars", victory.AddComponent<VictoryStars>(), "trollsLost", victory.AddComponent<IntLabel>(), "continueButton", continueButton);
+			victory.SetActive(true);
+			SceneService.LoadVictoryPanel(controller, 3, 0);
+			Assert.True(RunUntil(() => Showing("LevelVictory"), 10));
+			Assert.Equal(2, FSMStack.Count);
+
+			continueButton.Button.onClick.Invoke();
+
+			Assert.True(RunUntil(() => popup.IsOpen && entry.Achievement.Name == "Default", 5));
+			Assert.Equal(2, viewed);
 		}
 
 		private static void SetSerialized(object target, params object[] namesAndValues)
