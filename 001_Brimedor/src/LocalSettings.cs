@@ -18,6 +18,7 @@ public class LocalSettings : ProtobufSettings<LocalSettings, LocalSettingsData>
             // A failed load means there is nothing saved, so the defaults are restored.
             Data.Reset();
         }
+        Data.PushEnabled = Data.PushEnabled ?? new System.Collections.Generic.Dictionary<PushType, bool>();
 
         // -1 means no language has been chosen yet: adopt the language localization already uses;
         // otherwise apply the saved choice. This runs before base.OnLoaded.

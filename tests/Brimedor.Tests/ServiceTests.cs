@@ -290,10 +290,13 @@ namespace Brimedor.Tests
 			Sound.Instance.SfxVolume = 0f;
 			Music.Instance.Volume = 0.5f;
 			Sound.Instance.UIVolume = 0.75f;
-			LocalSettings.Instance.SetPushEnabled(PushType.HarvestGold, true);
 			Localization.Instance.SelectLanguage(Localization.Instance.EnglishLanguageNames.IndexOf("French"));
 			Assert.Equal(Language.French, Localization.Instance.SelectedLanguage);
 
+			// Saved before any push type was read.
+			Stop();
+			Start();
+			LocalSettings.Instance.SetPushEnabled(PushType.HarvestGold, true);
 			Stop();
 			Start();
 
