@@ -79,6 +79,7 @@ public class Experience : MonoBehaviour
         int amount = dictionary.TryGetValue(xpType);
 
         GameProgress.Experience += amount;
+        GameProgress.Instance.SetDirty();
 
         if (ExperienceGained != null)
         {

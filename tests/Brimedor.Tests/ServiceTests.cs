@@ -308,6 +308,33 @@ namespace Brimedor.Tests
 			Assert.Equal(Language.French, Localization.Instance.SelectedLanguage);
 		}
 
+		/// <summary>The next login loads the server's copy of the save game, once its uploads have had time to go out.</summary>
+		static void LogInAgain()
+		{
+			EngineHost.RunUntil(() => false, 120);
+			LoginServer.Instance.StartCoroutine(LoginServer.Instance.LoginPlayer());
+			Until(() => LoginServer.LoggedIn);
+		}
+
+		[Fact]
+		public void ChosenArmyAndWonExperienceAreInTheSaveGameOfTheNextLogin()
+		{
+			Start();
+			// The level as the army selection opens it; the new army's own save goes out first.
+			Stage.Instance.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(Rules.Levels["Forest1_2"], 0));
+			EngineHost.RunUntil(() => false, 120);
+			List<string> units = Army.ArmyService.FindCurrentArmyData.Units;
+			Army.ArmyService.Instance.Select(0, Upgrades.UpgradeRule(units[1]), UpgradeType.Unit);
+			units = new List<string>(units);
+			LogInAgain();
+			Assert.Equal(units, Army.ArmyService.FindCurrentArmyData.Units);
+
+			// What LevelVictory raises after the victory effect.
+			Stage.NotifyLevelEnded(LevelEndType.Victory);
+			LogInAgain();
+			Assert.Equal(Rules.Settings.Experience[ExperienceEventType.LevelWon], Experience.XP);
+		}
+
 		[Fact]
 		public void GoldMinePushIsScheduledForTheGoldMinesOnly()
 		{

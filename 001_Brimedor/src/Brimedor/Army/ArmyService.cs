@@ -133,6 +133,8 @@ namespace Brimedor.Army
                 selection[slotIndex] = rule.UpgradedEntityName;
                 FireArmySelectionChanged(type, slotIndex);
             }
+
+            GameProgress.Instance.SetDirty();
         }
 
         private static List<string> GetSelection(ArmyData army, UpgradeType type)
