@@ -25,6 +25,8 @@ public class Loading : MonoBehaviour
 	{
 		Debug.Log("Loading: logging in at " + RestTools.BaseUrl);
 		yield return StartCoroutine(LoginServer.Instance.LoginPlayer());
+		if (!LoginServer.LoggedIn)
+			yield break;
 		foreach (string bundleName in LoginServer.RequiredAssetBundles)
 		{
 			yield return StartCoroutine(AssetBundleService.Instance.Download(bundleName, (success, bytes) =>

@@ -41,6 +41,27 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
+		public void AStartWhoseServerCannotBeReachedStaysAtLoading()
+		{
+			EngineHost.Reset();
+			global::Player.Boot.Start(global::Player.Boot.FindDataPath(), Path.Combine(Path.GetTempPath(), "BrimedorBootTest-" + Guid.NewGuid())).Stop();
+			TextWriter console = Console.Error;
+			var errors = new StringWriter();
+			Console.SetError(errors);
+			try
+			{
+				global::Player.Boot.Run(30, () => errors.ToString().Contains("LoginPlayer"));
+				global::Player.Boot.Run(1, () => false);
+			}
+			finally
+			{
+				Console.SetError(console);
+			}
+			Assert.True(Loading.IsLoading);
+			Assert.DoesNotContain("Exception", errors.ToString());
+		}
+
+		[Fact]
 		public void RulesAreReadFromTheRulesBundleThatTheServerServesOrElseFromResources()
 		{
 			string dataPath = global::Player.Boot.FindDataPath(), folder = Path.Combine(Path.GetTempPath(), "BrimedorBundleTest-" + Guid.NewGuid());
