@@ -321,12 +321,15 @@ namespace Brimedor.Tests
 		{
 			Start();
 			// The level as the army selection opens it; the new army's own save goes out first.
-			Stage.Instance.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(Rules.Levels["Forest1_2"], 0));
+			GeneratedLevel level = Templates.Instance.GenerateLevel(Rules.Levels["Forest1_2"], 0);
+			Stage.Instance.UpdateGeneratedLevel(level);
 			EngineHost.RunUntil(() => false, 120);
 			List<string> units = Army.ArmyService.FindCurrentArmyData.Units;
 			Army.ArmyService.Instance.Select(0, Upgrades.UpgradeRule(units[1]), UpgradeType.Unit);
 			units = new List<string>(units);
 			LogInAgain();
+			// The army selection opens the level again.
+			Stage.Instance.UpdateGeneratedLevel(level);
 			Assert.Equal(units, Army.ArmyService.FindCurrentArmyData.Units);
 
 			// What LevelVictory raises after the victory effect.
