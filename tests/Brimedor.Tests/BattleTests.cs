@@ -19,6 +19,8 @@ namespace Brimedor.Tests
 	{
 		readonly GameServer.Server server;
 		readonly List<LevelEndType> ends = new List<LevelEndType>();
+		/// <summary>The Game scene lives as long as the game, so Progressbar never leaves Stage.LevelStartedEvent: a test's would start its old bars in the next test's level.</summary>
+		Action<LevelRule> progressbarStarted;
 
 		/// <summary>
 		/// Boots as the Player does, then adds the game scene's objects that the battle reads
@@ -53,6 +55,7 @@ namespace Brimedor.Tests
 		public void Dispose()
 		{
 			Stage.LevelEndedEvent -= OnLevelEnded;
+			Stage.LevelStartedEvent -= progressbarStarted;
 			server.Stop();
 		}
 
@@ -63,9 +66,20 @@ namespace Brimedor.Tests
 
 		static void Add<T>(GameObject go, params object[] fields) where T : Component
 		{
-			T component = go.AddComponent<T>();
+			Set(go.AddComponent<T>(), fields);
+		}
+
+		/// <summary>Sets serialized fields, also those a base class declares.</summary>
+		static T Set<T>(T target, params object[] fields)
+		{
 			for (int i = 0; i < fields.Length; i += 2)
-				typeof(T).GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, fields[i + 1]);
+			{
+				Type type = target.GetType();
+				while (type.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic) == null)
+					type = type.BaseType;
+				type.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, fields[i + 1]);
+			}
+			return target;
 		}
 
 		/// <summary>Selects, generates and starts the level as the campaign and army selection do.</summary>
@@ -204,20 +218,37 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
-		public void TheBossBarFollowsTheChief()
+		public void TheProgressBarsFollowTheChiefAndTheWavesAndHideAtTheLevelsEnd()
 		{
 			var bar = new GameObject("Progressbar");
 			bar.SetActive(false);
-			var boss = new BossProgressbarState { Contents = new List<GameObject>() };
-			typeof(BossProgressbarState).GetField("slider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(boss, bar.AddComponent<Slider>());
-			Add<Progressbar>(bar, "wave", new WaveProgressbarState { Contents = new List<GameObject>() }, "boss", boss, "heal", new HealProgressbarState { Contents = new List<GameObject>() },
-				"food", new FoodProgressbarState { Contents = new List<GameObject>() }, "time", new TimeProgressbarState { Contents = new List<GameObject>() });
+			var content = new GameObject("Content");
+			content.transform.SetParent(bar.transform, false);
+			var waveBar = new GameObject("Wave", typeof(RectTransform));
+			var bossBar = new GameObject("Boss");
+			waveBar.transform.SetParent(content.transform, false);
+			bossBar.transform.SetParent(content.transform, false);
+			var wave = Set(new WaveProgressbarState { Contents = new List<GameObject> { waveBar } }, "flag", Resources.Load<FlagDesc>("FSM/ProgressbarFSM/Flags/Wave"),
+				"slider", waveBar.AddComponent<Slider>(), "mileStoneParent", waveBar.transform, "milestonePrefab", new GameObject("Milestone", typeof(RectTransform)));
+			var boss = Set(new BossProgressbarState { Contents = new List<GameObject> { bossBar } }, "flag", Resources.Load<FlagDesc>("FSM/ProgressbarFSM/Flags/Boss"), "slider", bossBar.AddComponent<Slider>());
+			FSMDesc fsm = Resources.Load<FSMDesc>("FSM/ProgressbarFSM");
+			var progressbar = Set(bar.AddComponent<Progressbar>(), "progressbarFSM", fsm, "offState", fsm.StateByName("Off"), "onState", fsm.StateByName("On"), "content", content, "wave", wave, "boss", boss,
+				"heal", new HealProgressbarState { Contents = new List<GameObject>() }, "food", new FoodProgressbarState { Contents = new List<GameObject>() }, "time", new TimeProgressbarState { Contents = new List<GameObject>() });
+			progressbarStarted = (Action<LevelRule>)Delegate.CreateDelegate(typeof(Action<LevelRule>), progressbar, "OnLevelStarted");
 			bar.SetActive(true);
-			Stage stage = Play("Forest1_2");
+			Stage stage = Play("Forest1_5");
+			UpgradeRule slingshot = Upgrades.UpgradeRule("TrollSlingshotMulti");
+			for (int lane = 0; lane < 5; lane++)
+				for (int column = 0; column < 2; column++)
+					stage.AddTroll(slingshot, new Vector2(column, lane), true);
 
-			stage.AddViking(Rules.Units["VikingChief"], 2, 1);
-
-			Assert.Same(stage.Registry.FindVikings().Single(viking => viking.Class == UnitClass.Boss), boss.BossViking);
+			Assert.True(EngineHost.RunUntil(() => boss.BossViking != null && boss.BossViking.HitPoints < boss.BossViking.MaxHitPoints, 20000));
+			EngineHost.RunFrame();
+			Assert.Equal(184, boss.BossViking.HitPoints);
+			Assert.Equal(0.92f, bossBar.GetComponent<Slider>().value);
+			Assert.InRange(waveBar.GetComponent<Slider>().value, stage.WaveProgressPercent - 0.01f, stage.WaveProgressPercent);
+			Assert.True(EngineHost.RunUntil(() => SceneManager.GetSceneByName("LevelDefeat").isLoaded, 20000));
+			Assert.False(waveBar.activeSelf || bossBar.activeSelf);
 		}
 
 		[Fact]
