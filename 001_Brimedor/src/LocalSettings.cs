@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Polyglot;
 using TrollsModel;
@@ -18,7 +19,7 @@ public class LocalSettings : ProtobufSettings<LocalSettings, LocalSettingsData>
             // A failed load means there is nothing saved, so the defaults are restored.
             Data.Reset();
         }
-        Data.PushEnabled = Data.PushEnabled ?? new System.Collections.Generic.Dictionary<PushType, bool>();
+        Data.PushEnabled = Data.PushEnabled ?? new Dictionary<PushType, bool>();
 
         // -1 means no language has been chosen yet: adopt the language localization already uses;
         // otherwise apply the saved choice. This runs before base.OnLoaded.
