@@ -226,26 +226,53 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
-		public void AnEmptyArmySlotTakesATroll()
+		public void TheArmyReopensWithEachSlotsTrollAndAnEmptySlotTakesATroll()
 		{
-			Stage.Instance.UpdateGeneratedLevel(Templates.Instance.GenerateLevel(Rules.Levels["Forest1_1"], 1));
-			// The army screen and its third troll slot, as the screen's CreateTrolls joins it.
+			GeneratedLevel level = Templates.Instance.GenerateLevel(Rules.Levels["Forest1_1"], 1);
+			// The army screen as its scene holds it: the troll layout's marks and slot prefab, the
+			// spell slot, the labels its layout updates.
+			var slotPrefab = new GameObject("TrollSlot");
+			slotPrefab.SetActive(false);
+			Func<GameObject, string, GameObject> child = (parent, name) => new GameObject(name) { transform = { parent = parent.transform } };
+			Add<SelectionUnitSlot>(slotPrefab, "content", child(slotPrefab, "Content").transform, "empty", child(slotPrefab, "Empty"));
+			var spellPrefab = new GameObject("SpellSlot");
+			spellPrefab.SetActive(false);
+			Add<SlotButton>(spellPrefab, "animator", spellPrefab.AddComponent<Animator>());
 			var scene = new GameObject("ArmySelection");
 			scene.SetActive(false);
-			var army = Add<ArmySelection>(scene, "scene", Resources.Load<SceneState>("SceneStates/ArmySelection"), "armyCamera", scene.AddComponent<Camera>());
-			var slot = Add<SelectionUnitSlot>(scene, "content", scene.transform, "empty", new GameObject("Empty"));
+			var marks = new List<Transform>();
+			for (int i = 0; i < 5; i++)
+				marks.Add(child(scene, "Mark" + i).transform);
+			var cost = new ResourceContent { Content = scene };
+			SetSerialized(cost, "label", scene.AddComponent<IntLabel>());
+			var army = Add<ArmySelection>(scene, "scene", Resources.Load<SceneState>("SceneStates/ArmySelection"), "armyCamera", scene.AddComponent<Camera>(), "content", child(scene, "Content"),
+				"background", scene.AddComponent<Image>(), "trollSlotPositionsLayout", Add<UnitPositionLayout>(child(scene, "Trolls"), "prefab", slotPrefab, "content", scene.transform, "scale", 1f, "unitPositions", marks),
+				"vikingSlotPositionsLayout", Add<UnitPositionLayout>(child(scene, "Vikings"), "prefab", slotPrefab, "content", scene.transform, "scale", 1f, "unitPositions", marks),
+				"spellSlotPrefab", spellPrefab, "ultimateSlotPrefab", spellPrefab, "ultimateSlotContent", scene.transform, "spellSlotContent", scene.transform, "timeToPlayContent", child(scene, "TimeToPlay"),
+				"cost", cost, "levelTitleText", scene.AddComponent<Polyglot.LocalizedText>());
 			scene.SetActive(true);
-			slot.Index = 2;
-			slot.ClickEvent = (Action<SelectionUnitSlot>)Delegate.CreateDelegate(typeof(Action<SelectionUnitSlot>), army, "OnSlotClick");
-			slot.Rule = ArmyService.FindRule(UpgradeType.Unit, 2);
-			Assert.Null(slot.Rule);
+			var trolls = (List<SelectionUnitSlot>)typeof(ArmySelection).GetField("trollSlots", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(army);
 
-			slot.OnClick(new PointerEventData());
+			// Opened, backed out of and opened again: the pooled slots come back in another order.
+			SceneService.LoadArmySelection(army, level);
+			Assert.True(RunUntil(() => army.IsOpen, 10));
+			FSMService.GoBackInStack();
+			Assert.True(RunUntil(() => !army.IsOpen, 10));
+			SceneService.LoadArmySelection(army, level);
+			Assert.True(RunUntil(() => army.IsOpen, 10));
+
+			foreach (SelectionUnitSlot slot in trolls)
+			{
+				UnitSettings[] units = slot.GetComponentsInChildren<UnitSettings>();
+				Assert.Equal(slot.Rule == null ? new string[0] : new[] { slot.UnitRule.Prefab + "(Clone)" }, Array.ConvertAll(units, unit => unit.name));
+			}
+			SelectionUnitSlot empty = trolls.Find(slot => slot.Rule == null);
+			empty.OnClick(new PointerEventData());
 			Assert.True(RunUntil(() => Showing("EntityUpgrade"), 10));
 			UpgradeRule troll = Upgrades.UpgradeRule("TrollRockShield");
 			army.SelectUpgradeRule(troll);
 
-			Assert.Same(troll, ArmyService.FindRule(UpgradeType.Unit, 2));
+			Assert.Same(troll, ArmyService.FindRule(UpgradeType.Unit, empty.Index));
 		}
 
 		[Fact]

@@ -58,6 +58,7 @@ namespace Brimedor.Army
             get { return unitRule; }
             set
             {
+                PutUnit();
                 unitRule = value;
                 UpdateUnit();
             }
