@@ -360,9 +360,9 @@ public abstract class Ability : PausableCoroutineBehaviour
 			if (!Continuous)
 			{
 				// With several actions, Duration is split into MultiAction - 1 gaps. For example,
-				// 3 actions over 2 s wait 1 s after each.
+				// 3 actions over 2 s wait 1 s between them.
 				float actionDuration = MultiAction == 1 ? Duration : (Duration / (MultiAction - 1));
-				if (i <= MultiAction - 1 && actionDuration > Epsilon)
+				if ((MultiAction == 1 || i < MultiAction - 1) && actionDuration > Epsilon)
 					yield return WaitForSeconds(actionDuration);
 
 				OnFinishedAction();
