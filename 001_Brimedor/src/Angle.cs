@@ -39,11 +39,18 @@ public static class Angle
         //if faceDelta is zero or signs are the same or the long way exceeds maxArc then follow delta, else follow faceDelta
         var followDelta = Mathf.Abs(facedelta) < Mathf.Epsilon ||
             Mathf.Sign(delta) == Mathf.Sign(facedelta) || 360 - Mathf.Abs(delta) > maxArc;
-        // True means turn the positive way via MoveTowardsAngle; false turns negative.
+        // True means turn the positive way; false turns negative.
         var doAbsRotation = followDelta ? delta >= 0 : facedelta >= 0;
         if (doAbsRotation)
         {
-            return Mathf.MoveTowardsAngle(current, target, step);
+            if (followDelta)
+                return Mathf.MoveTowardsAngle(current, target, step);
+            //rotate in positive direction
+            var upDest = Norm360(target);
+            var upFrom = Norm360(current);
+            if (upDest < upFrom)
+                upDest = upDest + 360;
+            return Mathf.MoveTowards(upFrom, upDest, step);
         }
         //rotate in negative direction
         var dest = Norm360(target);
