@@ -31,7 +31,7 @@ public class AttackAbility : Ability
 		{
 			// A previous unit target is always replaced. A positional or empty target is kept
 			// unless a new search finds something.
-			if (target.Unit != null)
+			if (target == null || target.Unit != null)
 			{
 				target = FindTarget();
 			}
