@@ -39,9 +39,8 @@ public class AutoPlayParticlesPrefab : MonoBehaviour
 
         systemRoot = PoolService.Get(prefab, transform);
         systemRoot.transform.parent = transform;
-        // The systems are read from the prefab asset rather than from the pooled instance under
-        // systemRoot.
-        systems = prefab.GetComponentsInChildren<ParticleSystem>();
+        // The systems are read from the pooled instance under systemRoot.
+        systems = systemRoot.GetComponentsInChildren<ParticleSystem>();
         PlaySystems();
 
         Log.ErrorIf("Common", systems == null || systems.Length == 0, ErrorCode.ParticleSystemNotFound, "Particle system prefab did not contain a particle system");
@@ -117,7 +116,7 @@ public class AutoPlayParticlesPrefab : MonoBehaviour
             return;
         }
 
-        var done = false;
+        var done = true;
         if (systems.Length == 0)
         {
             done = true;
@@ -125,13 +124,13 @@ public class AutoPlayParticlesPrefab : MonoBehaviour
 
         for (var index = 0; index < systems.Length; index++)
         {
-            if (systems[index].IsAlive()) 
+            if (!systems[index].IsAlive()) 
                 continue;
 
-            done = true;
+            done = false;
         }
 
-        if (done)
+        if (!done)
             return;
 
         StopSystems(true);
