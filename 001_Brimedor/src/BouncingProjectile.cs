@@ -56,9 +56,8 @@ public class BouncingProjectile : Projectile
 
     public override void Initialize(IEffectSource caster, IEffectTarget effectTarget, ApplySpawnRule spawn, int rowShift)
     {
-        // The source is built before Side, DamageBonus, CriticalChance and MoveFacing are set
-        // below, so it receives whatever values this pooled instance held from its previous use.
-        source = new ProjectileEffectSource(this, Side, DamageBonus, CriticalChance, MoveFacing);
+        // The source is built after Side, DamageBonus, CriticalChance and MoveFacing are set
+        // below, so it receives this caster's values.
         Side = caster.Side;
         EnemySide = caster.EnemySide;
         Rule = spawn.Projectile;
@@ -68,7 +67,14 @@ public class BouncingProjectile : Projectile
             DamageBonus = caster.Unit.DamageBonus;
             CriticalChance = caster.Unit.CriticalChance;
         }
+        else
+        {
+            Attacker = null;
+            DamageBonus = caster.DamageBonus;
+            CriticalChance = caster.CriticalChance;
+        }
         MoveFacing = spawn.Facing;
+        source = new ProjectileEffectSource(this, Side, DamageBonus, CriticalChance, MoveFacing);
         To = effectTarget.Position;
         unitsHit.Clear();
         localPosition = Vector3.zero;
@@ -178,10 +184,13 @@ public class BouncingProjectile : Projectile
         // is now, not where it was fired.
         unitMatcher.MoveTo(Position);
         List<Unit> enemies = Stage.Instance.Registry.FindUnits(unitMatcher).ToList();
-        // With nobody in the area no bounce is spent here; MoveLobbing still counts a bounce when
-        // the flight time runs out.
+        // With nobody in the area no bounce is spent here, unless the flight time has run out.
         if (enemies.Count <= 0)
+        {
+            if (time > MoveTime)
+                MaybeBounce();
             return;
+        }
 
         HitEnemies(enemies);
         MaybeBounce();
@@ -223,7 +232,11 @@ public class BouncingProjectile : Projectile
             {
                 GameEffects.Instance.ApplyEffects(Source, new PositionEffectTarget(Position), Rule.OnBounce);
             }
+            // A landing on this last frame is left to PausableUpdate, which spends the one bounce.
+            if (finished)
+                return true;
             MaybeBounce();
+            return false;
         }
 
         return finished;
