@@ -117,6 +117,11 @@ namespace Brimedor.CSV
 		protected override void Clear()
 		{
 			_descendants.Clear();
+			_syntaxOfLastTable = CSVParserSyntax.Table;
+			_tableNames.Clear();
+			_tableIndexes.Clear();
+			_subtableNames.Clear();
+			_subtableIndexes.Clear();
 			base.Clear();
 		}
 
