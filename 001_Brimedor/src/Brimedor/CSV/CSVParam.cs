@@ -40,9 +40,9 @@ namespace Brimedor.CSV
 				this.Name = this.Name.Substring(fileSeperatorIndex);
 			}
 
-			// Indexer position is found in the full name, which still has any file prefix, while
-			// Name has lost it; the Substring calls below assume no file prefix is present.
-			this.Indexer = CSVUtilities.GetIndexer(jParam.Name, ref _indexOfIndexer, false);
+			// Indexer position is found in Name, which has lost any file prefix, so the Substring
+			// calls below apply to it directly.
+			this.Indexer = CSVUtilities.GetIndexer(this.Name, ref _indexOfIndexer, false);
 
 			// "[]" marks an array; it is tested first, so an array is never classed as Indexed or
 			// Bitmask.
