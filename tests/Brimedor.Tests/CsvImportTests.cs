@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Brimedor.CSV;
 using TrollsModel.Rules;
 using UnityEngine;
 using Xunit;
@@ -28,6 +29,19 @@ namespace Brimedor.Tests
 			loader.Initialize();
 			loader.Load();
 			return loader.Rules;
+		}
+
+		[Fact]
+		public void AKeyMissingFromASheetsTopTableIsLoggedAndReadsAsNothing()
+		{
+			var rows = new SortedDictionary<int, SortedDictionary<int, string>> {
+				{ 0, new SortedDictionary<int, string> { { 0, "Duration" }, { 1, "30" }, { 2, "40" } } } };
+			var sheet = (CSVTable)new CSVObject("Sheet").Parse(rows);
+			Assert.Equal(2, sheet.ValueCount("Duration"));
+
+			Assert.Equal(0, sheet.ValueCount("Break"));
+			Assert.Empty(sheet.Values<int>("Break"));
+			Assert.Equal(0, sheet.Value<int>("Break", 0));
 		}
 
 		[Fact]

@@ -119,9 +119,9 @@ namespace Brimedor.CSV {
               _root = currentTable;
               return _root;
             }
-            // Stops one level below a table whose Parent is null, matching the branch above that
+            // Climbs until reaching a table whose Parent is null, matching the branch above that
             // returns the direct parent when that parent has no parent.
-            while (currentTable.Parent.Parent != null) {
+            while (currentTable.Parent != null) {
               currentTable = currentTable.Parent;
             }
             _root = currentTable;
@@ -183,9 +183,8 @@ namespace Brimedor.CSV {
           Log.ErrorOnce("CSV", GetCSVErrorId(id), ErrorCode.Other, "Stack overflow with name: " + Name + " in table " + id + " as it is routing to child :" + newId);
           return Null;
         }
-        // The id is re-resolved from this table, not from immediateParent, so a dotted route is
-        // walked again using only its last segment.
-        return Table(newId);
+        // The last segment is resolved on immediateParent, the table the route ends at.
+        return immediateParent.Table(newId);
       }
 
       // No Subtable
@@ -233,7 +232,7 @@ namespace Brimedor.CSV {
     /// Returns the index of the given value in the column with the given id, or -1
     /// </summary>
     public int IndexOfValue<Model>(string id, Model value) {
-      for (int i = 0; i < _cellValues.Count; i++) {
+      for (int i = 0, count = ValueCount(id); i < count; i++) {
         // value must not be null, or Equals throws.
         if (value.Equals(Value<Model>(id, i))) {
           return i;
@@ -290,9 +289,8 @@ namespace Brimedor.CSV {
       int index = _cellKeys.IndexOf(id);
 
       if (index == -1 || _cellValues == null || _cellValues.Count <= index || _cellValues[index] == null) {
-        // Parent is dereferenced here, so a bad key on a table without a parent throws instead of
-        // logging.
-        Log.ErrorOnce("CSV", GetCSVErrorId(id), ErrorCode.Other, "Bad ID? CSV Key '" + id + "' does not exist in '" + Parent.Name + "." + Name + "'. "
+        // A bad key is logged with the table's path and yields 0.
+        Log.ErrorOnce("CSV", GetCSVErrorId(id), ErrorCode.Other, "Bad ID? CSV Key '" + id + "' does not exist in '" + (Parent != null ? Parent.Name + "." : string.Empty) + Name + "'. "
             + "This csv contains values of: " + string.Join(", ", Keys())
             + ", Children are: " + string.Join(", ", TableKeys()));
         return 0;
@@ -350,7 +348,7 @@ namespace Brimedor.CSV {
       // Unknown keys log once and yield an empty list rather than throwing.
       if (keyToIndex == -1 || _cellValues == null || _cellValues.Count <= keyToIndex || _cellValues[keyToIndex] == null) {
         Log.ErrorOnce("CSV", GetCSVErrorId(id), ErrorCode.Other, "Key '" + id + "' does not exist on '"
-            + Parent.Name + "." + Name + "." + id
+            + (Parent != null ? Parent.Name + "." : string.Empty) + Name + "." + id
             + "' Values in: " + string.Join(", ", Keys())
             + ", Children are: " + string.Join(", ", TableKeys()));
         return new List<Model>();
@@ -552,7 +550,7 @@ namespace Brimedor.CSV {
       } else {
         Log.ErrorOnce("CSV", GetCSVErrorId(cellName), ErrorCode.Other, "Tried to copy in csv table '" + Name
             + "' in '" + Root.Name + "': cell value was '" + cellName + "' string to string at row: " + cellIndex
-            + ", but field column did not exist in '" + Parent.Name + "." + Name + "'. This csv contains values of: " + string.Join(", ", Keys())
+            + ", but field column did not exist in '" + (Parent != null ? Parent.Name + "." : string.Empty) + Name + "'. This csv contains values of: " + string.Join(", ", Keys())
             + ", Children are: " + string.Join(", ", TableKeys()));
         return string.Empty;
       }
@@ -577,7 +575,7 @@ namespace Brimedor.CSV {
       } else {
         Log.ErrorOnce("CSV", GetCSVErrorId(cellName), ErrorCode.Other, "Tried to parse in csv table '" + Name
             + "' in '" + Root.Name + "': cell value was '" + cellName + "' string to int at row: " + cellIndex
-            + ", but field column did not exist in '" + Parent.Name + "." + Name + "'. This csv contains values of: " + string.Join(", ", Keys())
+            + ", but field column did not exist in '" + (Parent != null ? Parent.Name + "." : string.Empty) + Name + "'. This csv contains values of: " + string.Join(", ", Keys())
             + ", Children are: " + string.Join(", ", TableKeys()));
         return 0;
       }
@@ -605,7 +603,7 @@ namespace Brimedor.CSV {
       } else {
         Log.ErrorOnce("CSV", GetCSVErrorId(cellName), ErrorCode.Other, "Tried to parse in csv table '" + Name
             + "' in '" + Root.Name + "': cell value was '" + cellName + "'" + cellName + " string to enum at row: " + cellIndex
-            + ", but field column did not exist in '" + Parent.Name + "." + Name + "'. This csv contains values of: " + string.Join(", ", Keys())
+            + ", but field column did not exist in '" + (Parent != null ? Parent.Name + "." : string.Empty) + Name + "'. This csv contains values of: " + string.Join(", ", Keys())
             + ", Children are: " + string.Join(", ", TableKeys()));
         return 0;
       }
