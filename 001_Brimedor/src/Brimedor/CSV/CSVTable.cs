@@ -484,9 +484,9 @@ namespace Brimedor.CSV {
           // The cell is cleaned before parsing, unlike the int, bool and enum getters, which parse
           // the raw text.
           var value = CSVUtilities.CleanCSVFormat(_cellValues[column][cellIndex]);
-          // Single.Parse uses the current culture, so the decimal separator depends on the runtime
-          // locale.
-          return Single.Parse(value);
+          // Parsed with the invariant culture, as CleanCSVFormat writes it, so the decimal
+          // separator is always '.'.
+          return Single.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
         } catch {
           Log.ErrorOnce("CSV", GetCSVErrorId(cellName), ErrorCode.Other, "Tried to parse in csv table '" + Name + "' in '"
               + Root.Name + "': " + cellName + " string to float at ["

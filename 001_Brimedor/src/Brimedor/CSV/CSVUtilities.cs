@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -47,7 +48,7 @@ namespace Brimedor.CSV
                 {
                     // If neither parse works, the value becomes 0 and is written out as "0", not
                     // left unchanged.
-                    if (!float.TryParse(arg, out num2))
+                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out num2))
                     {
                         num2 = 0f;
                     }
@@ -58,9 +59,9 @@ namespace Brimedor.CSV
                 }
                 // Scales a percentage to a fraction, so 100 becomes 1.
                 num2 *= 0.01f;
-                // The result is formatted with the current culture, so the decimal separator
-                // follows the machine's locale.
-                return num2.ToString();
+                // The result is formatted with the invariant culture, so the decimal separator
+                // is always '.'.
+                return num2.ToString(CultureInfo.InvariantCulture);
             }
             return csvParamValue;
         }
@@ -98,12 +99,12 @@ namespace Brimedor.CSV
             List<SortedDictionary<int, SortedDictionary<int, string>>> list = new List<SortedDictionary<int, SortedDictionary<int, string>>>();
             Dictionary<int, int> startAndEndIndexesOfTable = CSVUtilities.GetStartAndEndIndexesOfTable(tableSeperatorChars, csvDict);
             // With no separator rows, the whole sheet is returned as a single table after logging
-            // an error. The loop below then adds nothing, so the count check below still fails for
-            // this case.
+            // an error, without going through the loop or the count check below.
             if (startAndEndIndexesOfTable.Count == 0)
             {
                 Log.Error("CSV", ErrorCode.InvalidValue, "No indexes found, attempting to parse the table as normal. Does this table contain the seperater chars: " + tableSeperatorChars, null);
                 list.Add(csvDict);
+                return list;
             }
             foreach (KeyValuePair<int, int> current in startAndEndIndexesOfTable)
             {
@@ -235,8 +236,8 @@ namespace Brimedor.CSV
         {
             // Cuts dataPath at its last "Assets", leaving the project root with a trailing slash.
             string text = UnityEngine.Application.dataPath.Substring(0, UnityEngine.Application.dataPath.LastIndexOf("Assets"));
-            // This path leaves the project root, so the cache lives beside the project folder.
-            return text + "/../Brimedor/Cache/Rules/Json/";
+            // The cache lives inside the project root, beside the Assets folder.
+            return text + "Brimedor/Cache/Rules/Json/";
         }
 
         public static string GetTemplateFolder()
