@@ -244,7 +244,7 @@ public class EffectRegistry : Singleton<EffectRegistry> {
 
         // Each item is checked against every name, so the cost grows with the item count times the
         // name count. For example, 49 items and 3 names take up to 147 string comparisons.
-        return Items.FindAll(desc => names.Contains(desc.name));
+        return Items.FindAll(desc => desc != null && names.Contains(desc.name));
     }
 
     /// <summary>
@@ -255,7 +255,7 @@ public class EffectRegistry : Singleton<EffectRegistry> {
         if(names == null || names.Count == 0)
             return null;
 
-        return Items.FindAll(desc => names.Contains(desc.name));
+        return Items.FindAll(desc => desc != null && names.Contains(desc.name));
     }
 }
 }
