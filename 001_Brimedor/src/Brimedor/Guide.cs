@@ -178,7 +178,7 @@ namespace Brimedor {
 				context.Rule.Position == GuidePosition.TopLeft);
 			right.SetActive(context.Rule.Position == GuidePosition.BottomRight ||
 				context.Rule.Position == GuidePosition.TopRight,
-				context.Rule.Position == GuidePosition.BottomRight);
+				context.Rule.Position == GuidePosition.TopRight);
 
 			left.UpdateText(context.Rule.Textkey);
 			right.UpdateText(context.Rule.Textkey);
