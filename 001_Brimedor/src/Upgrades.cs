@@ -193,7 +193,7 @@ public class Upgrades : Singleton<Upgrades> {
     /// </summary>
     /// <param name="data"></param>
     public void CheckForCompletion(Upgrade data) {
-        if (IsCompleted(data)) {
+        if (IsCompleted(data) && !completedUpgrades.Contains(data)) {
             completedUpgrades.Add(data);
             NotifyUpgradeCompleted(data);
         }

@@ -51,6 +51,7 @@ namespace Brimedor
 
         public void UpdateUpgrade(Upgrade upgrade)
         {
+            var wasActive = IsActive;
             // The bar is visible only while the upgrade is running.
             SetActive(upgrade != null && upgrade.Started);
 
@@ -62,7 +63,7 @@ namespace Brimedor
                 checkedForCompletion = false;
                 Update(progress, Singleton<Upgrades>.Instance.FormatedProgressString(upgrade));
             }
-            else if (upgrade.Completed && !checkedForCompletion && Content.activeInHierarchy)
+            else if (upgrade.Completed && !checkedForCompletion && wasActive)
             {
                 checkedForCompletion = true;
                 Singleton<Upgrades>.Instance.CheckForCompletion(upgrade);
