@@ -104,7 +104,7 @@ public class ProjectileRegistry : Singleton<ProjectileRegistry> {
         if(names == null || names.Length == 0)
             return null;
 
-        return Items.FindAll(desc => names.Contains(desc.Name));
+        return Items.FindAll(desc => desc != null && names.Contains(desc.Name));
     }
 
     /// <summary>
@@ -114,7 +114,7 @@ public class ProjectileRegistry : Singleton<ProjectileRegistry> {
         if(names == null || names.Count == 0)
             return null;
 
-        return Items.FindAll(desc => names.Contains(desc.Name));
+        return Items.FindAll(desc => desc != null && names.Contains(desc.Name));
     }
 }
 }
