@@ -207,7 +207,7 @@ public class ShopSpriteRegistry : Singleton<ShopSpriteRegistry> {
 
         // Every item is tested against every name. For example, 41 items and 5 names take up to
         // 205 comparisons.
-        return Items.FindAll(desc => names.Contains(desc.Name));
+        return Items.FindAll(desc => desc != null && names.Contains(desc.Name));
     }
 
     /// <summary>
@@ -218,7 +218,7 @@ public class ShopSpriteRegistry : Singleton<ShopSpriteRegistry> {
         if(names == null || names.Count == 0)
             return null;
 
-        return Items.FindAll(desc => names.Contains(desc.Name));
+        return Items.FindAll(desc => desc != null && names.Contains(desc.Name));
     }
 }
 }
