@@ -20,6 +20,12 @@ namespace Brimedor.StateMachine
 			}
 		}
 
+		[UsedImplicitly]
+		public void OnDestroy()
+		{
+			FSMService.StateChanged -= ActivateContent;
+		}
+
 		private void ActivateContent(FSMDesc fsmDesc, StateDesc stateDesc)
 		{
 			// The content is shown only when there is a state to return to.
