@@ -85,11 +85,21 @@ namespace Brimedor.Tutorial
 				StartViewPoint = new Vector3(StartViewPoint.x, StartViewPoint.y, 0);
 				startPosition = tutorialCamera.ViewportToWorldPoint(StartViewPoint);
 			}
+			else
+			{
+				StartViewPoint = tutorialCamera.WorldToViewportPoint(startPosition);
+				StartViewPoint = new Vector3(StartViewPoint.x, StartViewPoint.y, 0);
+			}
 			if(endCamera != null)
 			{
 				EndViewPoint = endCamera.WorldToViewportPoint(endPosition);
 				EndViewPoint = new Vector3(EndViewPoint.x, EndViewPoint.y, 0);
 				endPosition = tutorialCamera.ViewportToWorldPoint(EndViewPoint);
+			}
+			else
+			{
+				EndViewPoint = tutorialCamera.WorldToViewportPoint(endPosition);
+				EndViewPoint = new Vector3(EndViewPoint.x, EndViewPoint.y, 0);
 			}
 			StartPosition = startPosition;
 			EndPosition = endPosition;
@@ -145,6 +155,8 @@ namespace Brimedor.Tutorial
 		/// </summary>
 		public void Hide()
 		{
+			IsActive = false;
+			startTime = -1;
 			StartPosition = Vector3.zero;
 			EndPosition = Vector3.zero;
 			StartCamera = null;
