@@ -62,8 +62,8 @@ namespace Brimedor.Tutorial {
     private void StopTutorial() {
       if (!Running) return;
       DoStopTutorial();
-      // The panel may already be gone when gameplay ends, so Clear is guarded, while
-      // ClearAllTutorial below uses the panel without a check.
+      // The panel may already be gone when gameplay ends, so Clear is guarded, as is the panel
+      // use in ClearAllTutorial below.
       if (Singleton<TutorialPanel>.HasInstance()){
         Singleton<TutorialPanel>.Instance.Clear();
       }
@@ -207,7 +207,7 @@ namespace Brimedor.Tutorial {
 
     /// <summary>
     /// Walks the selectable upgrade rules in order, skipping null rules and names in except, and
-    /// returns the first one whose cost is above the current mojo. It returns null when none is.
+    /// returns the first one whose cost is at or below the current mojo. It returns null when none is.
     /// </summary>
     protected static string FindAffordableTroll(params string[] except) {
       var mojo = PausableSingleton<Stage>.Instance.Mojo.Value;
@@ -215,7 +215,7 @@ namespace Brimedor.Tutorial {
         if (rule == null) continue;
         if (except != null && except.Length > 0 && except.Contains(rule.UpgradedEntityName)) continue;
         int cost = UnitService.GetCost(rule);
-        if (cost > mojo) {
+        if (cost <= mojo) {
           return rule.UpgradedEntityName;
         }
       }
@@ -279,7 +279,9 @@ namespace Brimedor.Tutorial {
 
 
     protected void ClearAllTutorial() {
-      Singleton<TutorialPanel>.Instance.HideInteractionArea();
+      if (Singleton<TutorialPanel>.HasInstance()) {
+        Singleton<TutorialPanel>.Instance.HideInteractionArea();
+      }
       TutorialController.EndForcing();
       HideHandDrag();
       HideHandTap();
