@@ -396,6 +396,26 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
+		public void ATipShownWhileTheLastOneClosesStaysOpen()
+		{
+			var text = new GameObject("Text", typeof(Polyglot.LocalizedText));
+			var content = new TextContent { Content = text };
+			SetSerialized(content, "text", text.GetComponent<Polyglot.LocalizedText>());
+			var tips = new GameObject("Tips");
+			Add<Tutorial.TutorialTips>(tips, "textContent", content, "animator", tips.AddComponent<Animator>());
+
+			Tutorial.TutorialController.ShowTips("TIP_A");
+			global::Player.Boot.Run(0.1, () => false);
+			Tutorial.TutorialController.CloseTips();
+			Tutorial.TutorialController.CloseTips();
+			global::Player.Boot.Run(0.2, () => false);
+			Tutorial.TutorialController.ShowTips("TIP_B");
+			global::Player.Boot.Run(1, () => false);
+
+			Assert.True(Tutorial.TutorialTips.Instance.IsOpen);
+		}
+
+		[Fact]
 		public void DuringAForcedStepOnlyTheForcedEntityReacts()
 		{
 			Rules.VillageEntities.Remove("Forest");

@@ -61,6 +61,7 @@ namespace UnityEngine
 			}
 			return Coroutine.Start(this, routine, null);
 		}
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }

@@ -9,6 +9,7 @@ namespace Brimedor.Tutorial
 	{
 		[SerializeField] private TextContent textContent;
 		[SerializeField] private Animator animator;
+		private Coroutine closeRoutine;
 
 		public bool IsOpen
 		{
@@ -21,6 +22,11 @@ namespace Brimedor.Tutorial
 		/// <param name="text">Text.</param>
 		public void Show(string text)
 		{
+			if(closeRoutine != null)
+			{
+				StopCoroutine(closeRoutine);
+				closeRoutine = null;
+			}
 			textContent.Key = text;
 			textContent.SetActive(true);
 
@@ -36,8 +42,13 @@ namespace Brimedor.Tutorial
 			{
 				return;
 			}
-			// Lets the close animation play before the text is deactivated.
-			StartCoroutine(Close());
+			// Lets the close animation play before the text is deactivated; a close already
+			// pending is replaced, so Show always stops the one that runs.
+			if(closeRoutine != null)
+			{
+				StopCoroutine(closeRoutine);
+			}
+			closeRoutine = StartCoroutine(Close());
 		}
 
 		IEnumerator Close()
