@@ -50,13 +50,11 @@ namespace Brimedor.UI
 		/// </summary>
 		protected override void Awake()
 		{
-			// Only toggles in the serialized list at Awake get listeners; toggles registered later
-			// are tracked but never trigger OnToggle.
+			// Toggles in the serialized list at Awake get listeners here; toggles registered later
+			// get theirs in RegisterToggle.
 			for (var i = 0; i < toggles.Count; i++)
 			{
-				var toggle = toggles[i];
-				// The local copy gives each closure its own toggle rather than the loop variable.
-				toggle.onValueChanged.AddListener(on => OnToggle(toggle, on));
+				AddToggleListener(toggles[i]);
 			}
 
 			if (defaultToggle)
@@ -141,6 +139,26 @@ namespace Brimedor.UI
 				return;
 			}
 			toggles.Remove(toggle);
+			UnityAction<bool> listener;
+			if (listeners.TryGetValue(toggle, out listener))
+			{
+				toggle.onValueChanged.RemoveListener(listener);
+				listeners.Remove(toggle);
+			}
+		}
+
+		/// <summary>
+		/// Attaches the group listener to a toggle once.
+		/// </summary>
+		void AddToggleListener(Toggle toggle)
+		{
+			if (listeners.ContainsKey(toggle))
+			{
+				return;
+			}
+			UnityAction<bool> listener = on => OnToggle(toggle, on);
+			listeners.Add(toggle, listener);
+			toggle.onValueChanged.AddListener(listener);
 		}
 
 		/// <summary>
@@ -154,6 +172,7 @@ namespace Brimedor.UI
 				return;
 			}
 			toggles.Add(toggle);
+			AddToggleListener(toggle);
 		}
 
 		/// <summary>
@@ -226,5 +245,8 @@ namespace Brimedor.UI
 		/// <summary> Toggles in the group.</summary>
 		[SerializeField]
 		List<Toggle> toggles = new List<Toggle>();
+
+		/// <summary> Listeners attached to each toggle by the group.</summary>
+		readonly Dictionary<Toggle, UnityAction<bool>> listeners = new Dictionary<Toggle, UnityAction<bool>>();
 	}
 }
