@@ -75,9 +75,9 @@ namespace Brimedor.Village
 			base.Open();
 			object obj = FSMStack.GetContext(Scene.State);
 			MissingCurrencyContext missingResource = obj as MissingCurrencyContext;
-			// Only a null context is caught here; a context of another type leaves missingResource
-			// null and reaches UpdateLayout.
-			if (obj == null)
+			// A null context or a context of another type leaves missingResource null and is
+			// caught here before UpdateLayout.
+			if (missingResource == null)
 			{
 				Log.ErrorNullRef("MissingResource", "MissingCurrencyContext", this);
 				return;
