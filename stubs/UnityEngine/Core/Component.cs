@@ -65,5 +65,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
+		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 	}
 }

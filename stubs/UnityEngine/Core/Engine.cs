@@ -257,6 +257,10 @@ namespace UnityEngine
 		{
 			s_Invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
 		}
+		internal static bool IsInvoking(MonoBehaviour mb, string method)
+		{
+			return s_Invokes.Exists(i => i.target == (object)mb && i.method == method);
+		}
 		static void ProcessInvokes()
 		{
 			foreach (Invocation i in s_Invokes.ToArray())

@@ -30,7 +30,7 @@ namespace Brimedor.Village
         
         void Show()
         {
-            if (!content.activeSelf) {
+            if (!content.activeSelf && !IsInvoking("Play")) {
                 // A random delay up to one second staggers icons so they do not all open together.
                 Invoke("Play", Random.Range(0, 1f));
             }
