@@ -41,9 +41,8 @@ namespace Brimedor.Village.UI
             object context = FSMStack.GetContext(Scene.State);
 
             Achievements.Achievement achievementContext = context as Achievements.Achievement;
-            // achievementContext can still be null when the context is another type, so the close
-            // button enables for that case.
-            if (context == null)
+            // achievementContext is null when the context is missing or of another type.
+            if (achievementContext == null)
             {
                 Log.ErrorNullRef("AchievementCollectPanel", "AchievementContext", this);
                 return;
