@@ -88,7 +88,9 @@ namespace Brimedor.Village.UI {
 				// are read as value, delta, value, delta.
 				text = text.Replace("{1}", "{2} (+{3})").Replace("{0}", "{0} (+{1})");
 				text = text.Replace("{1:P0}", "{2:P0} (+{3:P0})").Replace("{0:P0}", "{0:P0} (+{1:P0})");
-				this.desc.text = string.Format(RemoveAll(text), upgrade.UpgradeLocalizationValues).Replace(" %", "%");
+				if(this.desc != null) {
+					this.desc.text = string.Format(RemoveAll(text), upgrade.UpgradeLocalizationValues).Replace(" %", "%");
+				}
 
 				if(this.valueDesc != null) {
 					// Only the current values {0} and {2} stay visible here; the bonuses go to
