@@ -405,7 +405,7 @@ public class Upgrades : Singleton<Upgrades> {
     /// <returns></returns>
     public bool CanUnlock(Upgrade upgrade) {
         // Level 0 means not yet unlocked. Unlocking is the upgrade from 0 to 1.
-        return upgrade.Level == 0 && CanUpgrade(upgrade);
+        return upgrade != null && upgrade.Level == 0 && CanUpgrade(upgrade);
     }
 
     public bool CanUpgradeWithWorker(Upgrade upgrade)

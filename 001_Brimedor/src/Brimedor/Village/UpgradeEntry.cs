@@ -67,7 +67,7 @@ public class UpgradeEntry : BehaviourExt
             {
                 Log.ErrorNullRef("UpgradeEntry", "UpgradeData for "+(UpgradeRule != null ? UpgradeRule.Name : "UpgradeRule (null)"), this);
             }
-            // UpdateLayout runs even when upgrade is null, and UpdatePreview reads upgrade.Level.
+            // UpdateLayout runs even when upgrade is null; the entry is then laid out as level 0.
             UpdateLayout();
         }
     }
@@ -111,7 +111,7 @@ public class UpgradeEntry : BehaviourExt
         RequiredUpgrade required = Upgrades.Instance.RequiredUpgrade(Upgrade);
         // This is the first completed upgrade of the same type; it blocks new work when no worker
         // of that type is free.
-        var finished = Singleton<Upgrades>.Instance.CompletedUpgrades.FirstOrDefault(up => up != null && up.Type == Upgrade.Type);
+        var finished = Singleton<Upgrades>.Instance.CompletedUpgrades.FirstOrDefault(up => up != null && Upgrade != null && up.Type == Upgrade.Type);
 
         // The "collect first" hint shows only when all workers are busy and no other action
         // applies.
@@ -186,7 +186,7 @@ public class UpgradeEntry : BehaviourExt
         preview.UpgradeRule = UpgradeRule;
         // The preview's own level comes from Upgrades by rule name, while the prefab level comes
         // from upgrade.Level.
-        preview.Create(Singleton<Upgrades>.Instance.UpgradeLevel(UpgradeRule.Name), PlayerEntityService.PrefabLevel(upgradeRule, upgrade.Level));
+        preview.Create(Singleton<Upgrades>.Instance.UpgradeLevel(UpgradeRule.Name), PlayerEntityService.PrefabLevel(upgradeRule, upgrade != null ? upgrade.Level : 0));
     }
 
     void OnCollectClick()
