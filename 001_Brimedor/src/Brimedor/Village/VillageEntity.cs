@@ -177,8 +177,8 @@ namespace Brimedor.Village {
 		}
 
 		/// <summary>
-		/// A campaign is treated as coming soon based on its first chapter only. This assumes a
-		/// campaign rule with at least one chapter.
+		/// A campaign is treated as coming soon based on its first chapter only. A campaign without
+		/// a campaign rule is not coming soon; otherwise this assumes at least one chapter.
 		/// </summary>
 		public bool ComingSoon {
 			get {
@@ -186,7 +186,11 @@ namespace Brimedor.Village {
 					return true;
 				}
 				if (IsCampaign) {
-					CampaignChapterRule chapterRule = CampaignRule.Chapters[0];
+					CampaignRule campaignRule = CampaignRule;
+					if (campaignRule == null) {
+						return false;
+					}
+					CampaignChapterRule chapterRule = campaignRule.Chapters[0];
 					return chapterRule != null && chapterRule.ComingSoon;
 				}
 				if (IsBuilding) { // Is building / Upgrade
