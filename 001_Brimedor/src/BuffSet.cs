@@ -250,8 +250,7 @@ public class BuffSet
     }
 
     /// <summary>
-    /// Stops every stored visual for each expired name; the stored lists are never emptied here, so
-    /// the same entries are stopped again on later expiries of that name.
+    /// Stops every stored visual for each expired name and empties the stored list for that name.
     /// </summary>
     private void StopAllExpiredVisualEffects()
     {
@@ -266,6 +265,7 @@ public class BuffSet
             {
                 entries[j].Stop();
             }
+            entries.Clear();
         }
     }
 
@@ -662,6 +662,7 @@ public class BuffSet
             }
 
             damage -= buff.Shield;
+            buff.Shield = 0;
             ExpireBuff(buff.Name);
         }
 
