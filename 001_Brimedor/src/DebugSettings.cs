@@ -393,13 +393,12 @@ public class DebugSettings : ServiceSingleton<DebugSettings>
         get { return IsDebug && StartPushData != null ? StartPushData.Type : PushType.None; }
         set
         {
-            // The getter returns null while IsDebug is false, so each call here stores a fresh
-            // PushData, replacing any saved one.
-            if (StartPushData == null)
+            // The getter returns null while IsDebug is false, so the stored data is checked here.
+            if (Data.StartPushData == null)
             {
                 StartPushData = new PushData();
             }
-            StartPushData.Type = value;
+            Data.StartPushData.Type = value;
             SetDirty();
         }
     }
@@ -409,13 +408,12 @@ public class DebugSettings : ServiceSingleton<DebugSettings>
         get { return IsDebug && StartPushData != null ? StartPushData.UpgradeName : string.Empty; }
         set
         {
-            // Same as StartPushType: a fresh PushData replaces the stored one whenever the getter
-            // returns null.
-            if (StartPushData == null)
+            // Same as StartPushType: a fresh PushData is stored only when none is.
+            if (Data.StartPushData == null)
             {
                 StartPushData = new PushData();
             }
-            StartPushData.UpgradeName = value;
+            Data.StartPushData.UpgradeName = value;
             SetDirty();
         }
     }
