@@ -89,6 +89,10 @@ public class DefaultProjectile : Projectile {
 
 			DamageBonus = caster.Unit.DamageBonus;
 			CriticalChance = caster.Unit.CriticalChance;
+		} else {
+			Attacker = null;
+			DamageBonus = caster.DamageBonus;
+			CriticalChance = caster.CriticalChance;
 		}
 
 		MoveFacing = spawn.Facing;
@@ -258,10 +262,11 @@ public class DefaultProjectile : Projectile {
 		// Nearest enemies in the travel direction come first, so the charge limit cuts off the
 		// farther ones.
 		enemies.Sort(SortUnitFacing);
+		enemies.RemoveAll(unitsHit.Contains);
 
 		if (enemies.Count > chargesLeft)
 			enemies.RemoveRange(chargesLeft, enemies.Count - chargesLeft);
-		// Charges are spent for each enemy kept, including ones already hit on an earlier frame.
+		// Charges are spent for each enemy kept; ones already hit on an earlier frame are skipped.
 		chargesLeft -= enemies.Count;
 
 		for (int i = 0; i < enemies.Count; i++) {
