@@ -62,11 +62,11 @@ public class FirebreathParticlesAnimation : PausableBehaviour
 			bool stop = true;
 			for(int iSystem = 0; iSystem < Systems.Length; iSystem++)
 			{
-				// stop becomes true only when every system is still alive, so the object is
-				// destroyed as soon as any system has died.
-				stop &= Systems[iSystem].IsAlive();
+				// stop stays true only when every system has died, so the object is
+				// destroyed once all systems have finished.
+				stop &= !Systems[iSystem].IsAlive();
 			}
-			if(!stop)
+			if(stop)
 			{
                 PoolService.Destroy(gameObject);
 			}
