@@ -23,6 +23,13 @@ public class FoodProgressbarState : ProgressbarState
 
     private void OnMojoChanged(int collectedMojo)
     {
+        // A destroyed label means the owning bar is gone; stop listening.
+        if (foodLabel == null)
+        {
+            StageStats.CollectedMojoChanged -= OnMojoChanged;
+            return;
+        }
+
         if (IsContentActive)
         {
             int first = 0;
