@@ -86,7 +86,7 @@ public class GameState {
 	/// every spawn that is already due.
 	/// </summary>
 	public SpawnTime PopSpawn() {
-		var spawnTime = GeneratedLevel.Spawns.ElementAt(nextSpawnIndex);
+		var spawnTime = GeneratedLevel.Spawns.ElementAtOrDefault(nextSpawnIndex);
 		if (spawnTime == null) {
 			return null;
 		}
