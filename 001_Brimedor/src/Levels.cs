@@ -557,7 +557,7 @@ public class Levels : Singleton<Levels>
             default:
                 // Non-campaign titles number the level by its count of previous levels plus one:
                 // two predecessors give 3.
-                text.UpdateLayout(levelRule.NameLocalizationKey, levelRule.PrevLevels.Count + 1);
+                text.UpdateLayout(levelRule.NameLocalizationKey, (levelRule.PrevLevels != null ? levelRule.PrevLevels.Count : 0) + 1);
                 break;
         }
     }
