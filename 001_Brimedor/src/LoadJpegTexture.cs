@@ -38,7 +38,7 @@ public class LoadJpegTexture : BehaviourExt
 
     public void Load(string path)
     {
-        if (!Application.isPlaying)
+        if (Application.isPlaying || Application.isEditor)
         {
             StartCoroutine(LoadTexture(false, path));
         }
