@@ -16,6 +16,7 @@ public class LoadTextureWhileEnabled : MonoBehaviour
     public string resourcePath;
     public string highresPathExtension = "_x2";
     private bool initialized;
+    private bool counted;
     public int maxLowresScreenSize = 1024;
     bool forceLowres = false;
     private RawImage image;
@@ -82,6 +83,7 @@ public class LoadTextureWhileEnabled : MonoBehaviour
         {
             resourcesLoaded.Add(resourcePath, 1);
         }
+        counted = true;
 
         if (texture != null)
         {
@@ -124,8 +126,9 @@ public class LoadTextureWhileEnabled : MonoBehaviour
 
     void UnloadTexture()
     {
-        if (resourcesLoaded.ContainsKey(resourcePath))
+        if (counted && resourcesLoaded.ContainsKey(resourcePath))
         {
+            counted = false;
             resourcesLoaded[resourcePath]--;
             // Only the instance whose decrement reaches zero unloads; other instances still
             // holding the texture keep showing it.
