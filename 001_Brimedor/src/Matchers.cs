@@ -251,6 +251,10 @@ public static class Matchers
                     // Width becomes the cell distance from the source, while x still starts at the
                     // back-range edge, so the stretch does not line up when BackRange is non-zero.
                     width = index;
+                    if (source.Facing != Facing.Right)
+                    {
+                        x = source.Position.x - backDistance - index;
+                    }
                     break;
                 }
             }
