@@ -37,11 +37,10 @@ public class PauseButton : AbstractButton
         // The button can only be pressed while the play state is current.
         Interactable = play.IsCurrentState;
 
-        // Escape is handled only during play; the inner check picks between opening the pause
-        // scene and closing a dialog popup.
-        if (Input.GetKeyDown(KeyCode.Escape) && play.IsCurrentState)
+        // Escape opens the pause scene during play and otherwise closes a dialog popup.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (pause.IsCurrentState)
+            if (play.IsCurrentState)
             {
                 SceneService.LoadPause(this, null, null);
             }
