@@ -9,12 +9,8 @@ public class PrefabCache : ServiceSingleton<PrefabCache> {
 	private List<string> loadingPrefabs = new List<string>();
 
 	public void ClearAll() {
-		var enumerator = cache.GetEnumerator();
-		while (enumerator.MoveNext()) {
-			Resources.UnloadAsset(enumerator.Current.Value);
-		}
-
 		cache.Clear();
+		Resources.UnloadUnusedAssets();
 	}
 
 	public GameObject GetPrefab(string prefabName) {
