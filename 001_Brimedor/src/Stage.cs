@@ -586,15 +586,15 @@ public class Stage : PausableSingleton<Stage> {
                 var starScore = totalTrollsLost == 0 ? 3 : totalTrollsLost <= 3 ?  2 : 1;
                 // Scenario levels are not recorded as completed, but they still report stars to
                 // the server.
-                if (LevelRule != null && LevelRule.Type != LevelType.Scenario) {
-                    Levels.Complete(LevelRule.Name, starScore);
-                }
                 LoginServer.Execute("Stage/End", new EndStageRequest {
                     ArmySpells = armySpellsToLog,
                     ArmyUnits = armyUnitsToLog,
                     Stars = starScore,
                 }, null);
                 EndLevel(reason, LevelVictory.Instance.Do(starScore, totalTrollsLost, false), levelState, starScore);
+                if (LevelRule != null && LevelRule.Type != LevelType.Scenario) {
+                    Levels.Complete(LevelRule.Name, starScore);
+                }
                 break;
             case LevelState.Defeat:
                 var armyRules2 = ArmyService.FindCurrentArmyData.Units
@@ -757,6 +757,7 @@ public class Stage : PausableSingleton<Stage> {
         var unitRule = UnitService.GetRule(rule);
         var level = Upgrades.Instance.UpgradeLevel(rule.UpgradedEntityName);
         var troll = CreateUnit<TrollAI, Troll>(unitRule, grid, Facing.Right, level);
+        trollCounts[unitRule] = trollCounts.TryGetValue(unitRule) + 1;
         troll.OnSpawn(idleTime, false);
         registry.Reserve(grid, troll);
         
