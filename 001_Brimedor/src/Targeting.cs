@@ -277,7 +277,7 @@ public static class Targeting
 
         if (targeting.Selection == TargetingSelectionType.Random)
         {
-            index = Random.Range(0, index);
+            index = Random.Range(0, index + 1);
         }
 
         // Unless the selection is Random, the last collected cell is used, which is the top-right
