@@ -171,8 +171,8 @@ public class Templates : Singleton<Templates> {
             }
             else
             {
-                // This branch runs only when Count is 0, so First() throws on an empty dictionary.
-                tileMapName = weightRules.First().Key;
+                // This branch runs only when Count is 0, so there is no entry and tileMapName becomes null.
+                tileMapName = weightRules.FirstOrDefault().Key;
             }
         }
 
@@ -743,9 +743,9 @@ public class Templates : Singleton<Templates> {
 
         var selectedEnemyNames = new List<string>();
         int totalWeight = 0;
-        // This goes over the original weights, so zero and negative entries are written back into
-        // the dictionary too, each with a random bonus of 0..RandomWeight-1 added.
-        foreach (var pair in enemyWeightRule.EnemyWeights) {
+        // This goes over the positive weights only, each with a random bonus of 0..RandomWeight-1
+        // added.
+        foreach (var pair in enemyWeights.ToList()) {
             int curWeight = pair.Value + Random.Range(0, enemyWeightRule.RandomWeight);
             enemyWeights[pair.Key] = curWeight;
             totalWeight += curWeight;
