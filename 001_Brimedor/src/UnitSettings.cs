@@ -238,6 +238,8 @@ public class UnitSettings : BehaviourExt, IAlpha
     /// </summary>
     public void UpdateMaterials(UnitRule rule)
     {
+        offsetMaterial = null;
+
         for (int i = 0; i < Renderers.Count; i++)
         {
             SetSharedMaterial(i, rule);
