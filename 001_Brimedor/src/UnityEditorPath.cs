@@ -7,10 +7,18 @@ public class UnityEditorPath
 {
     public UnityEditorPath(string assetPath) 
     {
-        // Splits on both '/' and '.'. For "Assets/UI/Logo.png" the parts are Assets, UI, Logo,
-        // png, giving Folders "Assets/UI/", Filename "Logo" and Extension "png". A name with an
-        // extra dot loses the text before its last dot.
-        string[] pathParts = assetPath.Split(new char[] { '/', '.' });
+        // Splits on '/' and then splits the last part at its last '.'. For "Assets/UI/Logo.png"
+        // the parts are Assets, UI, Logo, png, giving Folders "Assets/UI/", Filename "Logo" and
+        // Extension "png".
+        string[] pathParts = assetPath.Split('/');
+        string lastPart = pathParts[pathParts.Length - 1];
+        int dotIndex = lastPart.LastIndexOf('.');
+        if (dotIndex >= 0)
+        {
+            System.Array.Resize(ref pathParts, pathParts.Length + 1);
+            pathParts[pathParts.Length - 2] = lastPart.Substring(0, dotIndex);
+            pathParts[pathParts.Length - 1] = lastPart.Substring(dotIndex + 1);
+        }
 
         AssetPath = assetPath;
         Folders = GetFolderPath(pathParts);
