@@ -866,8 +866,7 @@ public class Upgrades : Singleton<Upgrades> {
             ISortOrder yEntity = PlayerEntityService.SortableEntity(y);
 
             // If neither rule has a sortable entity, they are ordered by the player's current
-            // level, lower level first. Equal levels fall through to the entity checks below and
-            // end as -1.
+            // level, lower level first. Equal levels are ordered by name.
             if (xEntity == null && yEntity == null) {
                 Upgrade xUpgrade = Singleton<Upgrades>.Instance.Upgrade(x.Name);
                 Upgrade yUpgrade = Singleton<Upgrades>.Instance.Upgrade(y.Name);
@@ -885,6 +884,8 @@ public class Upgrades : Singleton<Upgrades> {
                 if (levelComparison != 0) {
                     return levelComparison;
                 }
+
+                return string.Compare(x.Name, y.Name, StringComparison.Ordinal);
             }
 
             // A rule with a sortable entity comes before one without.
