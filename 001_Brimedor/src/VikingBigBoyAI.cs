@@ -140,15 +140,20 @@ public class VikingBigBoyAI : VikingAI {
   int FindClosestLaneWithFriends() {
     List<Viking> friends = PausableSingleton<Stage>.Instance.Registry.FindVikings().ToList();
     if (friends.Count > 0) {
-      // Starts at int.MaxValue so the first viking always wins. This unit is counted too, so its
-      // own lane wins when no other is closer.
+      // Starts at int.MaxValue so the first other viking always wins. This unit is skipped.
       int bestLane = int.MaxValue;
       for (int i = 0; i < friends.Count; ++i) {
         Viking f = friends[i];
+        if (object.ReferenceEquals(f, Unit)) {
+          continue;
+        }
         if (Mathf.Abs(f.Grid.y - Unit.Grid.y) < Mathf.Abs(bestLane - Unit.Grid.y)) {
           // Floored to a lane index, e.g. y 2.7 gives lane 2.
           bestLane = Mathf.FloorToInt(f.Grid.y);
         }
+      }
+      if (bestLane == int.MaxValue) {
+        return Mathf.FloorToInt(Unit.Grid.y);
       }
       return bestLane;
     } else {
