@@ -30,6 +30,10 @@ public class VikingRamBokkAI : VikingAI {
         if (knockback.IsReady && knockback.IsValid()) {
           knockback.Cast();
         }
+        if (meleeAttack.IsValid()) {
+          state = AIState.Transition;
+          StartPausableCoroutine(SwitchState());
+        }
         break;
     }
     base.Advance();
