@@ -59,6 +59,8 @@ public class VillageButtonMarker : BehaviourExt
 			return;
 
 		CurrencyChanged(0, 0);
+		// Upgrade events are not received while disabled, so the badge is brought up to date here.
+		UpgradesChanged(null);
 	}
 
 	private void AchievementCollected(AchievementLevelRule obj)
@@ -79,9 +81,12 @@ public class VillageButtonMarker : BehaviourExt
 	[UsedImplicitly]
 	public void OnDisable()
 	{
-		// Only the currency handler is removed here, so the upgrade and achievement handlers stay
-		// attached while the object is disabled.
+		// The static handlers are removed here and added again in OnEnable.
 		Currencies.CurrencyChanged -= CurrencyChanged;
+		Upgrades.UpgradeCompleted -= UpgradesChanged;
+		Upgrades.UpgradeCollected -= UpgradesChanged;
+		Achievements.Updated -= AchievementsChanged;
+		Achievements.Collected -= AchievementCollected;
 	}
 
 	private void OnStateChanged(FSMDesc fsm, StateDesc state)
