@@ -96,6 +96,17 @@ namespace Brimedor.Tests
 		}
 
 		[Fact]
+		public void ACampaignSavedWithoutItsLevelNamesTakesThemFromItsChapters()
+		{
+			var campaigns = new RuleDictionary<CampaignRule>();
+			campaigns["Forest"] = new CampaignRule { Chapters = new List<CampaignChapterRule> {
+				new CampaignChapterRule { LevelNames = new List<string> { "Forest1_1", "Forest1_2" } }, new CampaignChapterRule { LevelNames = new List<string> { "Forest2_1" } } } };
+			var loaded = RoundTrip(campaigns);
+			loaded.PostProcessRules();
+			Assert.Equal(new[] { "Forest1_1", "Forest1_2", "Forest2_1" }, loaded["Forest"].LevelNames);
+		}
+
+		[Fact]
 		public void PushTimeIsAnOffsetOrATimeOfDay()
 		{
 			var now = new DateTime(2026, 12, 14, 15, 30, 0);

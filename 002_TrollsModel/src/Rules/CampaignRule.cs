@@ -21,9 +21,8 @@ namespace TrollsModel.Rules
 		public void PostProcess()
 		{
 			PostProcessUtil.PostProcess(this, "");
-			// Campaign-level LevelNames are rebuilt only when both lists exist. A loaded null
-			// LevelNames stays null even if chapters have levels.
-			if (Chapters != null && LevelNames != null)
+			// Campaign-level LevelNames are rebuilt from the chapters whenever chapters exist.
+			if (Chapters != null)
 			{
 				PostProcessStages();
 			}
