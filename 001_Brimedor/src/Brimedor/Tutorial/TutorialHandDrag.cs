@@ -74,7 +74,7 @@ namespace Brimedor.Tutorial
 		/// <summary>
 		/// Maps each world point through its own camera into viewport space, drops the depth to
 		/// zero, then re-projects it through the tutorial camera. With a null camera the point is
-		/// kept as given and its view point keeps the previous value.
+		/// kept as given and its view point is taken through the tutorial camera.
 		/// </summary>
 		private void ComputeRelativePositions(Vector3 startPosition, Vector3 endPosition, Camera startCamera, Camera endCamera)
 		{
@@ -88,11 +88,21 @@ namespace Brimedor.Tutorial
 				StartViewPoint = new Vector3(StartViewPoint.x, StartViewPoint.y, 0);
 				startPosition = tutorialCamera.ViewportToWorldPoint(StartViewPoint);
 			}
+			else
+			{
+				StartViewPoint = tutorialCamera.WorldToViewportPoint(startPosition);
+				StartViewPoint = new Vector3(StartViewPoint.x, StartViewPoint.y, 0);
+			}
 			if(endCamera != null)
 			{
 				EndViewPoint = endCamera.WorldToViewportPoint(endPosition);
 				EndViewPoint = new Vector3(EndViewPoint.x, EndViewPoint.y, 0);
 				endPosition = tutorialCamera.ViewportToWorldPoint(EndViewPoint);
+			}
+			else
+			{
+				EndViewPoint = tutorialCamera.WorldToViewportPoint(endPosition);
+				EndViewPoint = new Vector3(EndViewPoint.x, EndViewPoint.y, 0);
 			}
 			StartPosition = startPosition;
 			EndPosition = endPosition;
