@@ -20,6 +20,11 @@ public class ArmySelectionBackButton : AbstractButton
 		}
 	}
 
+	public void OnDestroy()
+	{
+		FSMService.StateChanged -= ActivateContent;
+	}
+
 	private void ActivateContent(FSMDesc fsmDesc, StateDesc stateDesc)
 	{
 		// The back content is shown only when there is a state to go back to and the top of the
