@@ -75,7 +75,7 @@ namespace Brimedor {
         /// </summary>
         public static List<NamedSprite> FindByNames(params string[] names) {
             if (names == null || names.Length == 0) return null;
-            return Items.FindAll(desc => names.Contains(desc.Name));
+            return Items.FindAll(desc => desc != null && names.Contains(desc.Name));
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Brimedor {
         /// </summary>
         public static List<NamedSprite> FindByNames(List<string> names) {
             if (names == null || names.Count == 0) return null;
-            return Items.FindAll(desc => names.Contains(desc.Name));
+            return Items.FindAll(desc => desc != null && names.Contains(desc.Name));
         }
     }
 }
