@@ -23,6 +23,15 @@ public class BossProgressbarState : ProgressbarState
 
     private void InstanceOnVikingKilledEvent(Viking viking)
     {
+        // A destroyed slider means the owning bar is gone; stop listening.
+        if (slider == null)
+        {
+            Stage.LevelEndedEvent -= InstanceOnLevelEndedEvent;
+            Stage.VikingSpawned -= InstanceOnVikingSpawned;
+            Stage.VikingKilledEvent -= InstanceOnVikingKilledEvent;
+            return;
+        }
+
         // Only the tracked boss resets the bar; other kills are ignored.
         if (BossViking != null && BossViking == viking)
         {
