@@ -23,7 +23,7 @@ namespace Brimedor.CSV
 			Array
 		}
 
-		public CSVParam(UnityNewtonsoft.Json.JParam jParam)
+		public CSVParam(Newtonsoft.Json.JParam jParam)
 		{
 			Value = jParam.Name;
 			this.Name = jParam.Name;

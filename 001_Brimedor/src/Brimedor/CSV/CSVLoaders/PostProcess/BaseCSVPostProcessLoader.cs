@@ -8,7 +8,6 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
     using UnityEditor;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
-    using UnityNewtonsoft.Json;
     using Object = UnityEngine.Object;
 
     /// <summary>

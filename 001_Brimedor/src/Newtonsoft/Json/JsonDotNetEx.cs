@@ -5,8 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityNewtonsoft.Json;
-namespace UnityNewtonsoft.Json
+namespace Newtonsoft.Json
 {
     public static class JsonDotNetEx
     {

@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json.Linq;
 using Brimedor.CSV;
 using Brimedor;
-namespace UnityNewtonsoft.Json
+namespace Newtonsoft.Json
 {
     public class JParam
     {
