@@ -334,7 +334,7 @@ public class AI : PausableCoroutineBehaviour
 		{
 			String actionTypeName = ActiveAI.Abilities[index];
 
-			ability = abilities.Find(spell1 => spell1.Rule.Name == actionTypeName);
+			ability = abilities.Find(spell => spell.Rule.Name == actionTypeName);
 			if (ability == null || ability.Disabled || !ability.IsReady || !ability.IsValid())
 			{
                 continue;

@@ -109,7 +109,7 @@ public class BouncingProjectile : Projectile
         );
 
         // Bounces look only forward: nothing behind the projectile and up to ten units ahead.
-        TargetingRule bouncRule = new TargetingRule()
+        TargetingRule bounceRule = new TargetingRule()
         {
             BackRange = 0,
             FrontRange = 10
@@ -117,7 +117,7 @@ public class BouncingProjectile : Projectile
 
         bounceMatcher = Matchers.CreateRangeMatcher(
             Source,
-            bouncRule,
+            bounceRule,
             EnemySide,
             TargetingSelectionType.One
         );

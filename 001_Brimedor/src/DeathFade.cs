@@ -14,10 +14,10 @@ public class DeathFade : MonoBehaviour {
     /// </summary>
     public void OnDie(DeathArgs args) {
         if (args.Death == TrollsModel.Rules.Death.Regular) {
-            var fdScript = gameObject.AddComponent<FadeInOut>();
+            var fade = gameObject.AddComponent<FadeInOut>();
             // FadeDelay is copied when the fade component is added, so later edits don't affect
             // it.
-            fdScript.Delay = FadeDelay;
+            fade.Delay = FadeDelay;
         } else
         {
             PoolService.Destroy(gameObject);

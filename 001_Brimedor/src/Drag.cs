@@ -212,12 +212,12 @@ public class Drag : Singleton<Drag> {
     /// grid highlights hidden.
     /// </summary>
     private void UpdateDraggedTroll() {
-        bool validTarroll = ValidTargetForTroll;
+        bool validTarget = ValidTargetForTroll;
 
         TargetingFlag targetingFlag = draggedSpecialAbility != null ? draggedSpecialAbility.VisualFlags : TargetingFlag.DragTroll;
         Vector3 pos = MouseTargetingToWorld(targetingFlag);
 
-        if (validTarroll) {
+        if (validTarget) {
             if (fx != null) {
                 fx.transform.position = pos;
                 RenderUtils.SetColor(fx, Color.white);

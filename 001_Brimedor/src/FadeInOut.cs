@@ -88,10 +88,10 @@ public class FadeInOut : PausableCoroutineBehaviour
     public void OnEnable()
     {
         // Runs on every enable, so an object reused from the pool fades again.
-        StartPausableCoroutine(DoFadeOut());
+        StartPausableCoroutine(DoFade());
     }
 
-    IEnumerator DoFadeOut()
+    IEnumerator DoFade()
     {
         float time = 0;
         // Delay is counted by deltaTime frames, so the first fade step starts on the frame after

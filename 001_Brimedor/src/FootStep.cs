@@ -13,7 +13,7 @@ public class FootStep
     public FootstepDesc Desc;
     public float[]      StepTimes;
     
-    private readonly List<bool> stepIndex = new List<bool>();
+    private readonly List<bool> stepPlayed = new List<bool>();
 
     /// <summary>
     /// The played-flag list grows lazily by one entry per call, so indices must be queried in order
@@ -21,10 +21,10 @@ public class FootStep
     /// </summary>
     public bool IsIndexPlayed(int i)
     {
-        if (i < stepIndex.Count)
-            return stepIndex[i];
+        if (i < stepPlayed.Count)
+            return stepPlayed[i];
 
-        stepIndex.Add(false);
+        stepPlayed.Add(false);
         return false;
     }
 
@@ -40,9 +40,9 @@ public class FootStep
 
     public void Reset()
     {
-        for (var i = 0; i < stepIndex.Count; i++)
+        for (var i = 0; i < stepPlayed.Count; i++)
         {
-            stepIndex[i] = false;
+            stepPlayed[i] = false;
         }
     }
     
@@ -55,7 +55,7 @@ public class FootStep
             // The comparison is strict, so a step at time 0 only fires once the time goes past 0.
             if (!IsIndexPlayed(i) && stepNormalizedTime > stepTime)
             {
-                stepIndex[i] = true;
+                stepPlayed[i] = true;
                 PlaySound();
             }
         }

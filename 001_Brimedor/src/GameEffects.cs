@@ -281,13 +281,12 @@ public class GameEffects : PausableSingleton<GameEffects>
 
         if (spawn.Viking != null)
         {
-            // The viking spawns around the target's position, even though the parameter is named
-            // sourcePosition.
+            // The viking spawns around the target's position.
             SpawnViking(source, spawn, target.Position);
         }
     }
 
-    private void SpawnViking(IEffectSource source, ApplySpawnRule spawn, Vector2 sourcePosition)
+    private void SpawnViking(IEffectSource source, ApplySpawnRule spawn, Vector2 position)
     {
         SpawnVikingRule spawnViking = spawn.Viking;
         string unitName = spawnViking.Name;
@@ -301,7 +300,7 @@ public class GameEffects : PausableSingleton<GameEffects>
 
         // Random.Range with float arguments includes both ends; MinXOffset equal to MaxXOffset
         // gives a fixed offset.
-        Vector2 spawnPosition = new Vector2(sourcePosition.x + UnityEngine.Random.Range(spawnViking.MinXOffset, spawnViking.MaxXOffset), sourcePosition.y + UnityEngine.Random.Range(spawnViking.MinYOffset, spawnViking.MaxYOffset));
+        Vector2 spawnPosition = new Vector2(position.x + UnityEngine.Random.Range(spawnViking.MinXOffset, spawnViking.MaxXOffset), position.y + UnityEngine.Random.Range(spawnViking.MinYOffset, spawnViking.MaxYOffset));
         
         // Clamped to the playfield rows so a random offset cannot place the unit outside a lane.
         spawnPosition =  PausableSingleton<Stage>.Instance.ClampY(spawnPosition);

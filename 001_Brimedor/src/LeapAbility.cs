@@ -41,9 +41,9 @@ public class LeapAbility : Ability
 	/// </summary>
 	protected override void DoCast()
 	{
-		Troll vikingUnit = this.Unit as Troll;
-		if (vikingUnit != null)
-			PausableSingleton<Stage>.Instance.Registry.Reserve(Args.Grid, vikingUnit);
+		Troll troll = this.Unit as Troll;
+		if (troll != null)
+			PausableSingleton<Stage>.Instance.Registry.Reserve(Args.Grid, troll);
 
 		base.DoCast();
 	}

@@ -52,11 +52,11 @@ public class LokiVisual : Visual
         model.transform.parent = projectile.transform;
         while (!ability.FinishedAction)
         {
-            var normColId = ability.Args.Float;
+            var t = ability.Args.Float;
             // Parabola over normalized progress t in 0..1: 0 at both ends, MaxHeight at t = 0.5,
             // as 4 * H * (0.5 - 0.25) = H.
-            var z = 4 * MaxHeight * (normColId - (normColId * normColId));
-            model.transform.localPosition = Vector3.up * z;
+            var height = 4 * MaxHeight * (t - (t * t));
+            model.transform.localPosition = Vector3.up * height;
             TransformHelper.SetXY(projectile.transform, ability.Args.Position);
             yield return null;
         }

@@ -35,9 +35,9 @@ public class MoveToPointAbility : Ability
 	{
 		// Reserves here rather than in IsValid, because a different ability may claim the cell
 		// after the check.
-		Troll vikingUnit = this.Unit as Troll;
-		if (vikingUnit != null)
-			PausableSingleton<Stage>.Instance.Registry.Reserve(Args.Grid, vikingUnit);
+		Troll troll = this.Unit as Troll;
+		if (troll != null)
+			PausableSingleton<Stage>.Instance.Registry.Reserve(Args.Grid, troll);
 
 		StartPausableCoroutine(Action());
 	}
