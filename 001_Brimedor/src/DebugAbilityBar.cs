@@ -105,9 +105,9 @@ public class DebugAbilityBar : BehaviourExt
         // Time since the last cast drives the fade; the bar hides once the curve reaches zero.
         color.a = this.alpha.Evaluate(UnityEngine.Time.time - this.startTime);
         this.text.color = color;
-        bool flag = DebugSettings.Instance.AbilityBars && color.a > 0f;
-        this.content.SetActive(flag);
-        if (!flag)
+        bool visible = DebugSettings.Instance.AbilityBars && color.a > 0f;
+        this.content.SetActive(visible);
+        if (!visible)
         {
             return;
         }

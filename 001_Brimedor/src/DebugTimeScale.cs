@@ -26,9 +26,9 @@ public class DebugTimeScale : MonoBehaviour {
         slider.onValueChanged.AddListener(UpdateTimeScale);
     }
 
-    private void UpdateTimeScale(float arg0) {
+    private void UpdateTimeScale(float value) {
         // The whole-number slider keeps the cast value between 0 and Steps.Length - 1.
-        stepIndex = (int) arg0;
+        stepIndex = (int) value;
         UpdateTimescale();
 
         if (text != null) {

@@ -54,8 +54,8 @@ public class FieldInput : Singleton<FieldInput> {
     public void OnHover(bool isDown) {
         if (GridHover != null) {
             // Unlike drag, hover sends the unrounded grid position and ignores the state checks.
-            Vector2 worldPos = Layout.Instance.MouseToGrid();
-            GridHover(worldPos);
+            Vector2 gridPos = Layout.Instance.MouseToGrid();
+            GridHover(gridPos);
         }
     }
 

@@ -58,7 +58,7 @@ public class GridHighlights : Singleton<GridHighlights> {
 		}
 		HideHighlights();
         // Highlights are cleared at both level start and end so none stays over a new field.
-        Stage.LevelEndedEvent += (dummy1, dummy2) => { HideHighlights(); };
+        Stage.LevelEndedEvent += (_, __) => { HideHighlights(); };
         Stage.LevelStartedEvent += (desc) => { HideHighlights(); };
 	}
 
@@ -67,8 +67,8 @@ public class GridHighlights : Singleton<GridHighlights> {
 			// The bars follow the ability being dragged, using the unrounded grid position of the
 			// pointer.
 			TargetingFlag flags = Drag.Instance.DraggedAbilityVisualFlags;
-			Vector2 vector2 = Layout.Instance.MouseToGrid();
-			UpdateHighlights( vector2.x, vector2.y, flags );
+			Vector2 gridPosition = Layout.Instance.MouseToGrid();
+			UpdateHighlights( gridPosition.x, gridPosition.y, flags );
 		} else {
 			HideHighlights();
 		}

@@ -59,7 +59,7 @@ public class Layout : Singleton<Layout> {
 
 	public Vector3 CameraOrigin { get; private set; }
 
-	private void OnSizeChanged( Vector2 vector2 ) {
+	private void OnSizeChanged( Vector2 size ) {
 		UpdateLayout();
 	}
 
@@ -96,7 +96,7 @@ public class Layout : Singleton<Layout> {
     /// </summary>
     private bool HeightAligned(Vector2 fieldSize) {
         Vector2 referenceResolution = canvasScaler.referenceResolution;
-        float tabletAnalog = (float) Screen.width/Screen.height;
+        float aspectRatio = (float) Screen.width/Screen.height;
         float worldCanvasHeight = referenceResolution.y - ( guiPaddingTop + guiPaddingBottom );
         // Reference-canvas units per world unit, e.g. canvas height 640 less 140 padding over
         // field height 5 gives 100.
@@ -109,23 +109,23 @@ public class Layout : Singleton<Layout> {
         float requiredWorldWidth = guiLeft + worldRightPadding + fieldSize.x;
         // Width follows from height and screen aspect, e.g. height 6 on a 16:9 screen gives about
         // 10.67.
-        worldWidth = worldHeight * tabletAnalog;
+        worldWidth = worldHeight * aspectRatio;
         return requiredWorldWidth <= worldWidth;
     }
 
     private void WidthAligned(Vector2 fieldSize) {
 	    Vector2 referenceResolution = canvasScaler.referenceResolution;
-		float tabletAnalog = (float) Screen.width/Screen.height;
+		float aspectRatio = (float) Screen.width/Screen.height;
 		// Canvas width is reference height times aspect, since the height is the fixed reference
 		// side.
-		float worldCanvasWidth = referenceResolution.y * tabletAnalog - ( guiPaddingLeft + guiPaddingRight );
+		float worldCanvasWidth = referenceResolution.y * aspectRatio - ( guiPaddingLeft + guiPaddingRight );
         float widthToWorld = worldCanvasWidth / fieldSize.x;
         float guiLeft = guiPaddingLeft / widthToWorld;
         worldRightPadding = guiPaddingRight / widthToWorld;
         worldWidth = guiLeft + worldRightPadding + fieldSize.x;
         worldBottomPadding = guiPaddingBottom / widthToWorld;
         // Height follows from width so the view keeps the screen aspect.
-        worldHeight = worldWidth / tabletAnalog;
+        worldHeight = worldWidth / aspectRatio;
     }
 
     private void UpdateGridLayout() {
