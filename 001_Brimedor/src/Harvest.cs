@@ -8,12 +8,12 @@ using UnityEngine;
 public class Harvest : Singleton<Harvest> {
 	public CurrencyValue HarvestUpgrade(Upgrade upgrade, Action<PlayerResponse> callback = null) {
 		// The amount is read before the server call, so the caller gets the pre-harvest value.
-		var tempUpgrade = upgrade.HarvestAmount; // Fix for BWPAY-2072
+		var harvestAmount = upgrade.HarvestAmount; // Fix for BWPAY-2072
 		// Empty buildings send no request, and the callback is then never invoked.
-		if (tempUpgrade.Value > 0) {
+		if (harvestAmount.Value > 0) {
 			LoginServer.Execute("Upgrades/Harvest", new UpgradeRequest { UpgradeId = upgrade.Id }, callback);
 		}
-		return tempUpgrade;
+		return harvestAmount;
 	}
 
 	public int CanHarvest(Currency currencyType) {
@@ -35,11 +35,11 @@ public class Harvest : Singleton<Harvest> {
 	public int HarvestAll(Currency type) {
 		int harvested = 0;
 
-		foreach (var ure in BuildingService.Instance.UnlockedUpgradeRules) {
-			if (ure == null) { continue; }
-			var upgrade = Upgrades.Instance.Upgrade(ure);
+		foreach (var upgradeRule in BuildingService.Instance.UnlockedUpgradeRules) {
+			if (upgradeRule == null) { continue; }
+			var upgrade = Upgrades.Instance.Upgrade(upgradeRule);
 			if (upgrade == null) {
-				Log.Error("BuildingService", ErrorCode.UpgradeRuleNotFound, $"Unable to find upgrade for '{ure.Name}'");
+				Log.Error("BuildingService", ErrorCode.UpgradeRuleNotFound, $"Unable to find upgrade for '{upgradeRule.Name}'");
 				continue;
 			}
 			if (IsCurrencyMine(upgrade, type)) {

@@ -6,15 +6,15 @@ using UnityEngine;
 /// </summary>
 public static class HockeyAppUtil {
 	private static void ShowFeedbackAndroid() {
-		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		// Get previously fetched activity from UnityPlayer.
-		AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		
 
-		AndroidJavaClass mJC = new AndroidJavaClass("net.hockeyapp.unity.HockeyUnityPlugin");
+		AndroidJavaClass hockeyPlugin = new AndroidJavaClass("net.hockeyapp.unity.HockeyUnityPlugin");
 		// The plugin is called with a fixed app ID string, not the appID field of
 		// HockeyAppWindows.
-		mJC.CallStatic("startFeedbackForm", new object[] { "your-hockey-app-id", currentActivity });
+		hockeyPlugin.CallStatic("startFeedbackForm", new object[] { "your-hockey-app-id", currentActivity });
 	}
 
 	/**

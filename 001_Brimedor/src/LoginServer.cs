@@ -85,9 +85,9 @@ public class LoginServer : ServiceSingleton<LoginServer>
 		// The callback only records the result; checks happen after the yield so any failure
 		// leaves Account null and LoggedIn false.
 		yield return RestTools.Post<AccountResponse>(RestTools.BaseUrl, "LoginPlayer", CreatePlayerLoginRequest(),
-			(s, response) =>
+			(err, response) =>
 			{
-				error = s;
+				error = err;
 				accountResponse = response;
 			});
 
@@ -300,17 +300,17 @@ public class LoginServer : ServiceSingleton<LoginServer>
 		Execute("SetAccountName", new SetAccountNameRequest
 		{
 			AccountName = accountName
-		}, option => Callback(accountName));
+		}, response => Callback(accountName));
 	}
 
 	/// <summary>
 	/// The argument is the requested name, not a server reply; it is stored as AccountName and
 	/// PlayerName only after the server answers without error.
 	/// </summary>
-	private void Callback(string playerResponse)
+	private void Callback(string accountName)
 	{
-		if (!string.IsNullOrEmpty(playerResponse))
-			Account.AccountName = Account.PlayerName = playerResponse;
+		if (!string.IsNullOrEmpty(accountName))
+			Account.AccountName = Account.PlayerName = accountName;
 	}
 
 	public void UploadSaveGame(string base64EncodedSaveGame)
