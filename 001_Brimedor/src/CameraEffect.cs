@@ -34,7 +34,7 @@ public class CameraEffect : PausableSingleton<CameraEffect>
 
             if (normalizeTime < 1f)
             {
-                float f = (float)smoothStep(normalizeTime);
+                float f = smoothStep(normalizeTime);
                 Vector3 newPos = Vector3.Lerp(fromPos, toPos, f);
                 camTransform.position = newPos;
             }

@@ -21,7 +21,7 @@ public class DebugAnimation : MonoBehaviour
 	{
 		foreach(Action action in Actions)
 		{
-			AnimationState state = GetComponent<Animation>()[action.Clip.name] as AnimationState;
+			AnimationState state = GetComponent<Animation>()[action.Clip.name];
 			state.enabled = true;
 			state.speed = action.Speed;
 			state.weight = action.Weight;

@@ -83,7 +83,7 @@ public class DebugReservedGrid : Singleton<DebugReservedGrid>
 		int nr = 0;
 
 		foreach (var grid in grids) {
-			var pos = (Vector2)grid;
+			var pos = grid;
 
 			// The 0.45 half-size leaves a 0.1 gap between adjacent tiles so each one stays
 			// distinct.

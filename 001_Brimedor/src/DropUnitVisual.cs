@@ -25,7 +25,7 @@ public class DropUnitVisual : Visual
         if (pausableAnimation == null)
         {
             Log.WarnNullRef("Anim", "pausableAnimation", this);
-            pausableAnimation = GetComponent<PausableAnimation>() as PausableAnimation;
+            pausableAnimation = GetComponent<PausableAnimation>();
         }
     }
     void Start()
