@@ -300,9 +300,7 @@ public class AI : PausableCoroutineBehaviour
         }
 
 		// Returns the first ability whose Rule.Name matches, or null; an empty tag throws instead.
-		Ability spell = abilities.Find(match => abilityTag.Equals(match.Rule.Name));
-
-		return spell;
+		return abilities.Find(match => abilityTag.Equals(match.Rule.Name));
 	}
 
 	/// <summary>

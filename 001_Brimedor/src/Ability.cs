@@ -197,12 +197,10 @@ public abstract class Ability : PausableCoroutineBehaviour
 				return Unit.HealthPercent <= condition.Value;
 
 			case AbilityConditionType.Buffed:
-				bool result = Unit.Buffs.HasBuff(condition.BuffName);
-				return result;
+				return Unit.Buffs.HasBuff(condition.BuffName);
 	
 			case AbilityConditionType.NotBuffed:
-				bool result2 = !Unit.Buffs.HasBuff(condition.BuffName);
-				return result2;
+				return !Unit.Buffs.HasBuff(condition.BuffName);
 
 			// Unknown condition types block the ability.
 			default:

@@ -243,9 +243,7 @@ public class BuffSet
         if (parent == null)
             parent = Unit.Transform;
 
-        var visualEffect = PoolService.GetVisualEffect(effectObject, parent, default(Vector3));
-
-        return visualEffect;
+        return PoolService.GetVisualEffect(effectObject, parent, default(Vector3));
 
     }
 
@@ -510,10 +508,9 @@ public class BuffSet
             if (string.IsNullOrEmpty(expiredBuffName))
                 continue;
 
-            var name = expiredBuffName;
             // Removes only the first buff with the name; duplicate names in the queue find nothing
             // after the first and are skipped.
-            var expiredBuff = buffs.FirstOrDefault(entry => entry.Name == name);
+            var expiredBuff = buffs.FirstOrDefault(entry => entry.Name == expiredBuffName);
             if (expiredBuff == null)
                 continue;
 

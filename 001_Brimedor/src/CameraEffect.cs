@@ -35,8 +35,7 @@ public class CameraEffect : PausableSingleton<CameraEffect>
             if (normalizeTime < 1f)
             {
                 float f = smoothStep(normalizeTime);
-                Vector3 newPos = Vector3.Lerp(fromPos, toPos, f);
-                camTransform.position = newPos;
+                camTransform.position = Vector3.Lerp(fromPos, toPos, f);
             }
             else
             {

@@ -57,8 +57,7 @@ public class DeathAnimation : PausableCoroutineBehaviour
         if (attachmentPoint == null)
             attachmentPoint = unit.Transform;
 
-        BaseVisualEffect effect = PoolService.GetVisualEffect(effectPrefab, null, attachmentPoint.position);
-        return effect;
+        return PoolService.GetVisualEffect(effectPrefab, null, attachmentPoint.position);
     }
 
     public void OnDie(DeathArgs args)

@@ -147,8 +147,7 @@ public class FadeInOut : PausableCoroutineBehaviour
                 int iMaterial = 0;
                 while (iMaterial < materials.Count)
                 {
-                    Material material = materials[iMaterial];
-                    PoolService.Destroy(material);
+                    PoolService.Destroy(materials[iMaterial]);
 
                     ++iMaterial;
                 }

@@ -33,8 +33,7 @@ public class FootStep
         var currLevel = Stage.Instance.GeneratedLevel;
         if (currLevel != null)
         {
-            var currLevelGround = currLevel.Ground;
-            Sound.Instance.Play(Desc.FindAudioItem(currLevelGround));
+            Sound.Instance.Play(Desc.FindAudioItem(currLevel.Ground));
         }
     }
 

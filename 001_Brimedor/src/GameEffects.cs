@@ -364,8 +364,7 @@ public class GameEffects : PausableSingleton<GameEffects>
                 {
                     // Uses the x of the unit's projectile point with the unit's own y, so the
                     // projectile stays level with its lane.
-                    Vector2 spawnPoint = new Vector2(source.Unit.ProjectilePoint.position.x, source.Unit.Position.y);
-                    spawnPosition = spawnPoint;
+                    spawnPosition = new Vector2(source.Unit.ProjectilePoint.position.x, source.Unit.Position.y);
                 }
                 else
                 {

@@ -197,8 +197,7 @@ public class LabelCounter : BehaviourExt {
 	public void SetActive( bool isActive ) {
 		// Toggles only fadeObjects, while IsActive reads this object's own active flag.
 		for ( int i = 0; i < fadeObjects.Length; ++i ) {
-			GameObject gameObject = fadeObjects[i];
-			gameObject.SetActive( isActive );
+			fadeObjects[i].SetActive( isActive );
 		}
 	}
 }

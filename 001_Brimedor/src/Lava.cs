@@ -122,9 +122,7 @@ public class Lava : Singleton<Lava>
 	{
 		if (lava == null)
 		{
-			Object loadedResource = Resources.Load(lavaPrefabPath, typeof(GameObject));
-
-			lava = Instantiate(loadedResource) as GameObject;
+			lava = Instantiate(Resources.Load(lavaPrefabPath, typeof(GameObject))) as GameObject;
             if (lava != null)
             {
                 mesh = lava.GetComponent<MeshFilter>().mesh;

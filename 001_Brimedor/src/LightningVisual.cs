@@ -26,8 +26,7 @@ public class LightningVisual : Visual
             clouds = (GameObject) PoolService.Instantiate(Clouds);
             // The cloud layer sits at the world Y of a point CloudScreenHeight of the way up the
             // screen; 0.5 puts it at mid-screen height.
-            var vector = new Vector2(Camera.main.pixelWidth, Camera.main.pixelHeight*CloudScreenHeight);
-            cloudHeight = Camera.main.ScreenToWorldPoint(vector).y;
+            cloudHeight = Camera.main.ScreenToWorldPoint(new Vector2(Camera.main.pixelWidth, Camera.main.pixelHeight*CloudScreenHeight)).y;
             clouds.transform.position = new Vector3(0, cloudHeight, 0);
         }
     }

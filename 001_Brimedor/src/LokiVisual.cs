@@ -21,9 +21,8 @@ public class LokiVisual : Visual
         // Loki is placed at a fixed grid spot; the same pos feeds both XY and Z sorting so depth
         // matches position.
         var pos = new Vector2(1, -1);
-        var vec = pos;
 
-        TransformHelper.SetXY(loki.transform, vec);
+        TransformHelper.SetXY(loki.transform, pos);
         TransformHelper.SetZ(loki.transform, ZSorter.GetZ(pos.y, 5, (int)pos.x));
         animation = loki.GetComponentInChildren<PausableAnimation>();
     }
