@@ -65,8 +65,7 @@ public class DebugCollision : Singleton<DebugCollision>
     [System.Diagnostics.Conditional("DEBUG")]
     private void Clear()
     {
-        var mesh = filter.mesh;
-        mesh.Clear();
+        filter.mesh.Clear();
     }
 
     [System.Diagnostics.Conditional("DEBUG")]

@@ -70,8 +70,7 @@ public class DebugTargeting : Singleton<DebugTargeting>
 	[Conditional("DEBUG")]
 	private void Clear()
 	{
-		var mesh = filter.mesh;
-		mesh.Clear();
+		filter.mesh.Clear();
 		entries.Clear();
 	}
 

@@ -15,8 +15,7 @@ public class DestroyPanel : MonoBehaviour
     public void OnEnable()
     {
         // Per-name destroy counts, rebuilt into rows each time the panel is enabled.
-        var ok = PoolService.DestroyCount;
-        var list = ok.ToList();
+        var list = PoolService.DestroyCount.ToList();
         list.Sort(SortByValue);
 
         // Clears the old rows first so they do not pile up.

@@ -101,8 +101,7 @@ public static class FSMStack
       return null;
     }
 
-    Entry e = Stack.Last();
-    return e;
+    return Stack.Last();
   }
 
   public static bool Contains(FSMState fsmState)

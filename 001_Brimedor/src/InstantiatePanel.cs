@@ -13,8 +13,7 @@ public class InstantiatePanel : MonoBehaviour {
 	public void OnEnable() {
 		// The counts are sorted in ascending order of value, but the sorted list is not used; grid
 		// is emptied of its children.
-		SortedDictionary<string, int> counts = PoolService.InstantiateCount;
-        List<KeyValuePair<string, int>> stats = counts.ToList();
+        List<KeyValuePair<string, int>> stats = PoolService.InstantiateCount.ToList();
         stats.Sort(SortByValue);
         TransformHelper.DestroyChildren(grid);
     }
