@@ -382,9 +382,7 @@ public class GameProgress : DatabaseStoredSettings<GameProgress, GameProgressDat
     {
         var campaignRule = Rules.Campaigns.TryGetValue(campaignName);
         // Returns the last level, in campaign order, that is completed, or null if none is.
-        var result = campaignRule.LevelNames.FindLast(Levels.IsCompleted);
-
-        return result;
+        return campaignRule.LevelNames.FindLast(Levels.IsCompleted);
     }
 
     /// <summary>
@@ -429,8 +427,7 @@ public class GameProgress : DatabaseStoredSettings<GameProgress, GameProgressDat
             return 0;
         }
 
-        var result = Singleton<GameProgress>.Instance.Data.LevelTypeWinCounts.TryGetValue(levelType);
-        return result;
+        return Singleton<GameProgress>.Instance.Data.LevelTypeWinCounts.TryGetValue(levelType);
     }
 
     public static void IncreaseWinCount(LevelType levelType)

@@ -43,8 +43,7 @@ public class Harvest : Singleton<Harvest> {
 				continue;
 			}
 			if (IsCurrencyMine(upgrade, type)) {
-				var val = Harvest.Instance.HarvestUpgrade(upgrade);
-				harvested += val.Value;
+				harvested += Harvest.Instance.HarvestUpgrade(upgrade).Value;
 			}
 		}
 		return harvested;
@@ -91,8 +90,7 @@ public class Harvest : Singleton<Harvest> {
 	public int Storage(Currency currency) {
 		// Mojo has no storage cap.
 		if (currency == Currency.Mojo) { return int.MaxValue; }
-		List<int> amounts = StorageAmounts(currency);
-		return amounts.FindSum();
+		return StorageAmounts(currency).FindSum();
 	}
 
 	private List<int> StorageAmounts(Currency currency) {
@@ -120,8 +118,7 @@ public class Harvest : Singleton<Harvest> {
 		if (amountLeftOver <= 0) {
 			return 0;
 		}
-		var time = amountLeftOver / perSecond;
-		return time;
+		return amountLeftOver / perSecond;
 	}
 
 	/// <summary>

@@ -526,8 +526,7 @@ public class Levels : Singleton<Levels>
         CampaignRule campaign = GetCampaign(level);
         if (campaign != null)
         {
-            var chapter = FindRuleByName(campaign.Chapters, level.SubGroupName);
-            return chapter;
+            return FindRuleByName(campaign.Chapters, level.SubGroupName);
         }
         return null;
     }
@@ -569,8 +568,7 @@ public class Levels : Singleton<Levels>
         // matched by sprite name; no match gives null.
         string path = "Campaigns/" + background.Sprite;
         Sprite[] sprites = Resources.LoadAll<Sprite>(path);
-        Sprite spriteObject = sprites.FindFirstOrDefault(s => s.name == spriteName);
-        return spriteObject;
+        return sprites.FindFirstOrDefault(s => s.name == spriteName);
     }
 
     public static int ForestProgress

@@ -107,8 +107,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
     {
         CancelAll();
 
-        List<PushMessageRule> pushMessagesToSchedule = FindPushMessagesToSchedule(true);
-        DoAction(pushMessagesToSchedule);
+        DoAction(FindPushMessagesToSchedule(true));
     }
 
     private List<PushMessageRule> FindPushMessagesToSchedule(bool onStart)
@@ -124,8 +123,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
 
             // Categories.Add runs right after the check, so a later rule in the same category
             // fails CanUsePush.
-            bool canUsePush = CanUsePush(pushMessageRule);
-            if (canUsePush)
+            if (CanUsePush(pushMessageRule))
             {
                 // Block multiple pushes that are in same category, also check that this push is only
                 // added if it has not been specified before.
@@ -153,12 +151,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
             return false;
         }
         var conditions = pushMessageRule.Conditions;
-        return conditions == null || conditions.All(conditionRule =>
-        {
-            bool valid = Tutorials.CheckCondition(conditionRule);
-
-            return valid;
-        });
+        return conditions == null || conditions.All(conditionRule => Tutorials.CheckCondition(conditionRule));
     }
 
     private void CancelAll()
@@ -209,8 +202,7 @@ public class LocalPushService : ServiceSingleton<LocalPushService>
             return;
         }
 
-        List<PushMessageRule> pushMessagesToSchedule = FindPushMessagesToSchedule(false);
-        DoAction(pushMessagesToSchedule, debugImmediate);
+        DoAction(FindPushMessagesToSchedule(false), debugImmediate);
     }
 
     /// <summary>

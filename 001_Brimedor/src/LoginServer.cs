@@ -56,7 +56,7 @@ public class LoginServer : ServiceSingleton<LoginServer>
 
 	private PlayerLoginRequest CreatePlayerLoginRequest()
 	{
-		var request = new PlayerLoginRequest
+		return new PlayerLoginRequest
 		{
 			ClientVersion = Brimedor.ClientVersion.CurrentString,
 			FacebookId = SocialUtil.FacebookId,
@@ -67,7 +67,6 @@ public class LoginServer : ServiceSingleton<LoginServer>
 			DeviceModel = DeviceModel,
 			DeviceGeneration = DeviceGeneration
 		};
-		return request;
 	}
 
 	/// <summary>
