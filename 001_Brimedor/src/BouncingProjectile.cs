@@ -161,7 +161,7 @@ public class BouncingProjectile : Projectile
 
     protected override float GetZ(float gridX, float gridY)
     {
-        return ZSorter.GetZ(gridY, 1, sortOrder);
+        return ZSorter.GetZ(gridY, (int)UnitLayer.Projectile, sortOrder);
     }
 
     protected override void PausableUpdate()

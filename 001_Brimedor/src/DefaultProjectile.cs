@@ -164,7 +164,7 @@ public class DefaultProjectile : Projectile {
 	}
 
 	protected override float GetZ(float gridX, float gridY) {
-		return ZSorter.GetZ(gridY, 1f, sortOrder);
+		return ZSorter.GetZ(gridY, (int)UnitLayer.Projectile, sortOrder);
 	}
 
 	protected override void PausableUpdate() {

@@ -117,7 +117,7 @@ public class SeekingProjectile : Projectile
 
     protected override float GetZ(float gridX, float gridY)
     {
-        return ZSorter.GetZ(gridY, 1, this.sortOrder);
+        return ZSorter.GetZ(gridY, (int)UnitLayer.Projectile, this.sortOrder);
     }
 
     protected override void PausableUpdate()
