@@ -13,7 +13,6 @@ public static class GemCost {
 	private static int GemsPerDay => Rules.Settings.TimeConversion.GemsPerDay;
 	private static int GemsPerWeek => Rules.Settings.TimeConversion.GemsPerWeek;
 
-	// See FwS-1055
 	public static int SecondsToGems(int seconds) {
 		if (seconds <= 0) { return 0; }
 		if (seconds <= SecondsPerMinute) { return GemsPerMinute; }

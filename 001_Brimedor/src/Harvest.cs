@@ -8,7 +8,7 @@ using UnityEngine;
 public class Harvest : Singleton<Harvest> {
 	public CurrencyValue HarvestUpgrade(Upgrade upgrade, Action<PlayerResponse> callback = null) {
 		// The amount is read before the server call, so the caller gets the pre-harvest value.
-		var harvestAmount = upgrade.HarvestAmount; // Fix for BWPAY-2072
+		var harvestAmount = upgrade.HarvestAmount;
 		// Empty buildings send no request, and the callback is then never invoked.
 		if (harvestAmount.Value > 0) {
 			LoginServer.Execute("Upgrades/Harvest", new UpgradeRequest { UpgradeId = upgrade.Id }, callback);
