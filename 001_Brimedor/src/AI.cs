@@ -300,9 +300,7 @@ public class AI : PausableCoroutineBehaviour
         }
 
 		// Returns the first ability whose Rule.Name matches, or null; an empty tag throws instead.
-		Ability spell = abilities.Find(match => abilityTag.Equals(match.Rule.Name));
-
-		return spell;
+		return abilities.Find(match => abilityTag.Equals(match.Rule.Name));
 	}
 
 	/// <summary>
@@ -334,7 +332,7 @@ public class AI : PausableCoroutineBehaviour
 		{
 			String actionTypeName = ActiveAI.Abilities[index];
 
-			ability = abilities.Find(spell1 => spell1.Rule.Name == actionTypeName);
+			ability = abilities.Find(spell => spell.Rule.Name == actionTypeName);
 			if (ability == null || ability.Disabled || !ability.IsReady || !ability.IsValid())
 			{
                 continue;

@@ -34,9 +34,8 @@ public class CameraEffect : PausableSingleton<CameraEffect>
 
             if (normalizeTime < 1f)
             {
-                float f = (float)smoothStep(normalizeTime);
-                Vector3 newPos = Vector3.Lerp(fromPos, toPos, f);
-                camTransform.position = newPos;
+                float f = smoothStep(normalizeTime);
+                camTransform.position = Vector3.Lerp(fromPos, toPos, f);
             }
             else
             {

@@ -21,9 +21,8 @@ public class LokiVisual : Visual
         // Loki is placed at a fixed grid spot; the same pos feeds both XY and Z sorting so depth
         // matches position.
         var pos = new Vector2(1, -1);
-        var vec = pos;
 
-        TransformHelper.SetXY(loki.transform, vec);
+        TransformHelper.SetXY(loki.transform, pos);
         TransformHelper.SetZ(loki.transform, ZSorter.GetZ(pos.y, 5, (int)pos.x));
         animation = loki.GetComponentInChildren<PausableAnimation>();
     }
@@ -52,11 +51,11 @@ public class LokiVisual : Visual
         model.transform.parent = projectile.transform;
         while (!ability.FinishedAction)
         {
-            var normColId = ability.Args.Float;
+            var t = ability.Args.Float;
             // Parabola over normalized progress t in 0..1: 0 at both ends, MaxHeight at t = 0.5,
             // as 4 * H * (0.5 - 0.25) = H.
-            var z = 4 * MaxHeight * (normColId - (normColId * normColId));
-            model.transform.localPosition = Vector3.up * z;
+            var height = 4 * MaxHeight * (t - (t * t));
+            model.transform.localPosition = Vector3.up * height;
             TransformHelper.SetXY(projectile.transform, ability.Args.Position);
             yield return null;
         }
