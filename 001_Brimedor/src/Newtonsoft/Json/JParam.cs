@@ -27,8 +27,8 @@ namespace Newtonsoft.Json
             // sets InternalType.
             if (Name.Contains("[") && !Name.Contains("[]"))
             {
-                int num = Name.IndexOf("[");
-                if (Name.Length > num + 1 && char.IsLetter(Name[num + 1]) && !GetBitmaskValues(Name))
+                int bracketIndex = Name.IndexOf("[");
+                if (Name.Length > bracketIndex + 1 && char.IsLetter(Name[bracketIndex + 1]) && !GetBitmaskValues(Name))
                 {
                     Log.Error("CSV", ErrorCode.InvalidValue, "Failed to parse bitmask type inside of square brackets: " + Name, null);
                 }
@@ -79,16 +79,16 @@ namespace Newtonsoft.Json
 
         private bool GetBitmaskValues(string value)
         {
-            string value2;
-            if (!CSVUtilities.GetIndexedString(value, out value2))
+            string typeName;
+            if (!CSVUtilities.GetIndexedString(value, out typeName))
             {
                 Log.Error("CSV", ErrorCode.InvalidValue, "Could not get bitmask value: " + value, null);
                 return false;
             }
-            string typeNameFromAll = CSVUtilities.GetTypeNameFromAll(value2);
+            string typeNameFromAll = CSVUtilities.GetTypeNameFromAll(typeName);
             if (string.IsNullOrEmpty(typeNameFromAll))
             {
-                Log.Error("CSV", ErrorCode.InvalidValue, "Could not find type '" + value2 + "' in any assembly, including dlls from the root Plugins folder.", null);
+                Log.Error("CSV", ErrorCode.InvalidValue, "Could not find type '" + typeName + "' in any assembly, including dlls from the root Plugins folder.", null);
                 return false;
             }
             this.InternalType = Type.GetType(typeNameFromAll);
@@ -111,9 +111,8 @@ namespace Newtonsoft.Json
             {
                 return this.AbsolutePath;
             }
-            string text = this.AbsolutePath;
             // Inserts right after '[', for example "items[].x" with 2 gives "items[2].x".
-            return text.Insert(this._openingArrayBracketIndex + 1, index.ToString());
+            return this.AbsolutePath.Insert(this._openingArrayBracketIndex + 1, index.ToString());
         }
 
         private bool ToJsonWithCSVValue(out string json, ICSVTable csv, string csvParamName, string csvParamValue)
@@ -121,14 +120,14 @@ namespace Newtonsoft.Json
             json = string.Empty;
             if (csvParamName.Contains("."))
             {
-                int num = csvParamName.LastIndexOf(".");
-                int num2 = num + 1;
-                if (num2 >= csvParamName.Length)
+                int lastDotIndex = csvParamName.LastIndexOf(".");
+                int nameStart = lastDotIndex + 1;
+                if (nameStart >= csvParamName.Length)
                 {
                     Log.Error("CSV", ErrorCode.InvalidValue, "Param Route cannot end with a '.' char: " + csvParamName, null);
                     return false;
                 }
-                csvParamName = csvParamName.Substring(num2);
+                csvParamName = csvParamName.Substring(nameStart);
             }
             // Values that start with a digit are left unquoted as numbers. An empty value throws.
             // The key is written with a space before its closing quote.

@@ -60,64 +60,62 @@ namespace Newtonsoft.Json
 
         public static List<KeyValuePair<string, JParam>> ToJParams(this JToken value, string parentJsonFile)
         {
-            JToken jToken = value.SelectToken("_parameters");
-            JToken jToken2 = value.SelectToken("_destination");
-            if (jToken == null)
+            JToken parameters = value.SelectToken("_parameters");
+            JToken destination = value.SelectToken("_destination");
+            if (parameters == null)
             {
                 return null;
             }
-            List<KeyValuePair<string, JParam>> list = new List<KeyValuePair<string, JParam>>();
+            List<KeyValuePair<string, JParam>> jParams = new List<KeyValuePair<string, JParam>>();
             // Every parameter value must be a string. An entry is "file:path1,path2" or just paths
             // when "_destination" sets the file.
-            Dictionary<string, string> dictionary = jToken.ToObject<Dictionary<string, string>>();
-            List<string> list2 = new List<string>(dictionary.Keys);
-            foreach (string current in list2)
+            Dictionary<string, string> dictionary = parameters.ToObject<Dictionary<string, string>>();
+            List<string> parameterIds = new List<string>(dictionary.Keys);
+            foreach (string parameterId in parameterIds)
             {
-                if (!string.IsNullOrEmpty(dictionary[current]))
+                if (!string.IsNullOrEmpty(dictionary[parameterId]))
                 {
                     string relativePath = string.Empty;
-                    string text = string.Empty;
-                    int num = 0;
-                    if (jToken2 != null)
+                    string paths = string.Empty;
+                    int pathsStart = 0;
+                    if (destination != null)
                     {
                         // parentJsonFile is reused, so a value taken from a prefix carries over to
                         // later entries that have no prefix.
-                        parentJsonFile = jToken2.Value<string>();
+                        parentJsonFile = destination.Value<string>();
                     }
                     else
                     {
-                        string text2 = dictionary[current];
-                        num = (text2.IndexOf(":") + 1);
-                        if (num > 1)
+                        pathsStart = dictionary[parameterId].IndexOf(":") + 1;
+                        if (pathsStart > 1)
                         {
-                            parentJsonFile = dictionary[current].Substring(0, num - 1);
+                            parentJsonFile = dictionary[parameterId].Substring(0, pathsStart - 1);
                         }
                     }
-                    text = dictionary[current].Substring(num);
-                    if (!text.Contains(","))
+                    paths = dictionary[parameterId].Substring(pathsStart);
+                    if (!paths.Contains(","))
                     {
                         // relativePath is only set in the single-path branch. Comma lists keep an
                         // empty parent path, so each entry's path is built as "." followed by the
                         // entry.
-                        relativePath = JsonDotNetEx.Path(jToken.Parent);
-                        JsonDotNetEx.AddJParamToCollection(list, current, text, relativePath, parentJsonFile);
+                        relativePath = JsonDotNetEx.Path(parameters.Parent);
+                        JsonDotNetEx.AddJParamToCollection(jParams, parameterId, paths, relativePath, parentJsonFile);
                     }
                     else
                     {
-                        string[] array = text.Split(new char[]
+                        string[] relativePaths = paths.Split(new char[]
                         {
                             ','
                         });
-                        string[] array2 = array;
-                        for (int i = 0; i < array2.Length; i++)
+                        for (int i = 0; i < relativePaths.Length; i++)
                         {
-                            string relativePath2 = array2[i];
-                            JsonDotNetEx.AddJParamToCollection(list, current, relativePath2, relativePath, parentJsonFile);
+                            string path = relativePaths[i];
+                            JsonDotNetEx.AddJParamToCollection(jParams, parameterId, path, relativePath, parentJsonFile);
                         }
                     }
                 }
             }
-            return list;
+            return jParams;
         }
 
         private static void AddJParamToCollection(List<KeyValuePair<string, JParam>> jParams, string parametersID, string relativePath, string parentPath, string parentJsonFile)
@@ -163,31 +161,30 @@ namespace Newtonsoft.Json
 
         public static void MergeInto(this JContainer container, JToken token)
         {
-            foreach (JProperty current in token.Children<JProperty>())
+            foreach (JProperty jProperty in token.Children<JProperty>())
             {
-                JProperty jProperty = current;
                 // SelectToken treats the name as a path, so names with '.' or '[' may resolve to
                 // nested tokens.
-                JToken jToken = container.SelectToken(jProperty.Name);
-                if (jToken == null)
+                JToken existing = container.SelectToken(jProperty.Name);
+                if (existing == null)
                 {
                     // Adding a property that still belongs to token may copy it, since
                     // JContainer.Add copies tokens that already have a parent.
-                    container.Add(current);
+                    container.Add(jProperty);
                 }
                 else
                 {
-                    JObject jObject = jToken as JObject;
-                    if (jObject == null)
+                    JObject existingObject = existing as JObject;
+                    if (existingObject == null)
                     {
                         // Non-object values are overwritten, not merged. This cast requires the
                         // found token's parent to be a property.
-                        JProperty jProperty2 = (JProperty)jToken.Parent;
-                        jProperty2.Value = jProperty.Value;
+                        JProperty existingProperty = (JProperty)existing.Parent;
+                        existingProperty.Value = jProperty.Value;
                     }
                     else
                     {
-                        jObject.MergeInto(jProperty.Value);
+                        existingObject.MergeInto(jProperty.Value);
                     }
                 }
             }
