@@ -20,7 +20,7 @@ namespace UnityEngine
 				s_Values = new Dictionary<string, object>();
 				if (File.Exists(FilePath))
 					foreach (JProperty p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
-						s_Values[p.Name] = p.Value.Type == JTokenType.Integer ? (object)(int)p.Value : (string)p.Value;
+						s_Values[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : (string)p.Value;
 				return s_Values;
 			}
 		}

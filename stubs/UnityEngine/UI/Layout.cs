@@ -53,12 +53,12 @@ namespace UnityEngine.UI
 
 	public static class LayoutUtility
 	{
-		public static float GetMinSize(RectTransform rect, int axis) { return GetProperty(rect, axis == 0 ? (Func<ILayoutElement, float>)(e => e.minWidth) : e => e.minHeight); }
+		public static float GetMinSize(RectTransform rect, int axis) { return GetProperty(rect, axis == 0 ? e => e.minWidth : e => e.minHeight); }
 		public static float GetPreferredSize(RectTransform rect, int axis)
 		{
-			return Mathf.Max(GetMinSize(rect, axis), GetProperty(rect, axis == 0 ? (Func<ILayoutElement, float>)(e => e.preferredWidth) : e => e.preferredHeight));
+			return Mathf.Max(GetMinSize(rect, axis), GetProperty(rect, axis == 0 ? e => e.preferredWidth : e => e.preferredHeight));
 		}
-		public static float GetFlexibleSize(RectTransform rect, int axis) { return GetProperty(rect, axis == 0 ? (Func<ILayoutElement, float>)(e => e.flexibleWidth) : e => e.flexibleHeight); }
+		public static float GetFlexibleSize(RectTransform rect, int axis) { return GetProperty(rect, axis == 0 ? e => e.flexibleWidth : e => e.flexibleHeight); }
 
 		// The enabled element of highest priority with a value (>= 0) decides; ties take the largest value.
 		static float GetProperty(RectTransform rect, Func<ILayoutElement, float> property)

@@ -200,7 +200,7 @@ namespace UnityEngine.UI
 				if (m_Text == value)
 					return;
 				value = (value ?? string.Empty).Replace("\0", string.Empty);
-				var validator = onValidateInput ?? (m_CharacterValidation != CharacterValidation.None ? Validate : (OnValidateInput)null);
+				var validator = onValidateInput ?? (m_CharacterValidation != CharacterValidation.None ? Validate : null);
 				int count = m_CharacterLimit > 0 ? Math.Min(m_CharacterLimit, value.Length) : value.Length;
 				if (validator == null)
 					m_Text = value.Substring(0, count);
