@@ -244,19 +244,19 @@ namespace Brimedor.CSV
 				return false;
 			}
 			csvDict.Clear();
-			int col = 0;
+			int row = 0;
 			while (values != null)
 			{
-				// Lines whose first field starts with "#" are skipped and do not advance col.
+				// Lines whose first field starts with "#" are skipped and do not advance row.
 				if (!values[0].StartsWith(ExclusionChars))
 				{
-					if (!AddCSV(values, col, csvDict))
+					if (!AddCSV(values, row, csvDict))
 					{
 						return false;
 					}
-					// col advances even when AddCSV removed an all-empty line, so keys can have
+					// row advances even when AddCSV removed an all-empty line, so keys can have
 					// gaps, e.g. 0 and 2.
-					++col;
+					++row;
 				}
 
 				values = reader.ReadCSV(Separator);
@@ -265,7 +265,7 @@ namespace Brimedor.CSV
 		}
 
 
-		private bool AddCSV(List<string> values, int col, SortedDictionary<int, SortedDictionary<int, string>> csvDict, bool removeEmptyRows = true)
+		private bool AddCSV(List<string> values, int row, SortedDictionary<int, SortedDictionary<int, string>> csvDict, bool removeEmptyRows = true)
 		{
 			if (values.Count < 1)
 			{
@@ -275,13 +275,13 @@ namespace Brimedor.CSV
 			// Set Row Values
 			try
 			{
-				// Add throws on an existing col; that is caught and reported as a failed load.
-				csvDict.Add(col, new SortedDictionary<int, string>());
+				// Add throws on an existing row; that is caught and reported as a failed load.
+				csvDict.Add(row, new SortedDictionary<int, string>());
 				bool hasEmpty = true;
-				for (int row = 0; row < values.Count; ++row)
+				for (int column = 0; column < values.Count; ++column)
 				{
-					csvDict[col].Add(row, values[row]);
-					if (!string.IsNullOrEmpty(values[row]))
+					csvDict[row].Add(column, values[column]);
+					if (!string.IsNullOrEmpty(values[column]))
 					{
 						hasEmpty = false;
 					}
@@ -289,7 +289,7 @@ namespace Brimedor.CSV
 				// A line whose fields are all null or empty is dropped after being built.
 				if (removeEmptyRows && hasEmpty)
 				{
-					csvDict.Remove(col);
+					csvDict.Remove(row);
 				}
 			}
 			catch (Exception ex)

@@ -278,16 +278,16 @@ namespace Brimedor.CSV.CSVLoaders
         {
             // A leading "NULL" cell marks the whole list as empty; any values after it are
             // discarded too.
-            List<string> enemies = table.Values<string>(id, atIndex);
+            List<string> values = table.Values<string>(id, atIndex);
 
-            if (enemies.Count > 0)
+            if (values.Count > 0)
             {
-                if (enemies[0] == "NULL")
+                if (values[0] == "NULL")
                 {
-                    enemies.Clear();
+                    values.Clear();
                 }
             }
-            return enemies;
+            return values;
         }
     }
 }

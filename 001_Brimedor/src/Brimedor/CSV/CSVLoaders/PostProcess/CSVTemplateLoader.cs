@@ -48,15 +48,15 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
 			foreach (var template in json)
 			{
 				// The top-level key names the template; only the value is inspected.
-				string templateContent = template.Key;
-				JToken temp = template.Value;
+				string templateName = template.Key;
+				JToken templateValue = template.Value;
 
-				JToken csvSource = temp.SelectToken("_source");
+				JToken csvSource = templateValue.SelectToken("_source");
 				if (csvSource == null)
 				{ // Abort template
 					// Entries with no usable "_source" are plain JSON and are recorded rather than
 					// dropped.
-					PureJSONEntries.Add(templateContent);
+					PureJSONEntries.Add(templateName);
 					continue;
 				}
 
@@ -65,7 +65,7 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
 
 				if (csvSourceValue == null)
 				{ // Abort template
-					PureJSONEntries.Add(templateContent);
+					PureJSONEntries.Add(templateName);
 					continue;
 				}
 
@@ -73,7 +73,7 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
 
 				if (string.IsNullOrEmpty(csvSourceValue))
 				{ // Abort template
-					PureJSONEntries.Add(templateContent);
+					PureJSONEntries.Add(templateName);
 					continue;
 				}
 				
@@ -100,7 +100,7 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
 						if (string.IsNullOrEmpty(source))
 						{ // Line is empty continue, to the next row
 							Log.Error("CSV", ErrorCode.CSV, "Could not reload values, 'one' of the sources was null for entry: "
-								+ templateContent + " in: " + path.AssetPath, null);
+								+ templateName + " in: " + path.AssetPath, null);
 							continue;
 						}
 
