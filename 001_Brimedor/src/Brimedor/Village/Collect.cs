@@ -47,9 +47,9 @@ namespace Brimedor.Village
 
         private void OnClick()
         {
-            const bool bypassTransition = false;
+            const bool entityUpgrade = false;
             // Starts the collect scene first and marks the upgrade collected afterwards.
-            SceneService.LoadCollect(Singleton<AvailableUpgradePanel>.Instance, Upgrade, bypassTransition);
+            SceneService.LoadCollect(Singleton<AvailableUpgradePanel>.Instance, Upgrade, entityUpgrade);
             Singleton<Upgrades>.Instance.CollectUpgrade(Upgrade);
         }
     }

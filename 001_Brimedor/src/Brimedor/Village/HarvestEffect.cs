@@ -15,7 +15,7 @@ namespace Brimedor.Village
         [System.NonSerialized] bool isActivated;
         [Audio, SerializeField] string gainSound;
 
-        Vector3[] currentVelocities;
+        Vector3[] startPositions;
         ParticleSystem.Particle[] particles;
         int previousNumParticlesAlive;
 
@@ -47,7 +47,7 @@ namespace Brimedor.Village
             particleSystem.GetParticles(particles);
             // A zero vector marks a particle whose start position has not been captured yet; see
             // the check in LateUpdate.
-            currentVelocities = new Vector3[count];
+            startPositions = new Vector3[count];
             IsActivated = true;
         }
 
@@ -65,20 +65,20 @@ namespace Brimedor.Village
                 float lifetime = particles[i].startLifetime;
                 // Time the particle has lived so far: startLifetime minus remaining lifetime. With
                 // a 2s life and 1.5s left this is 0.5.
-                float normalizedTime =  Mathf.Abs(lifetime - particles[i].lifetime);
+                float age =  Mathf.Abs(lifetime - particles[i].lifetime);
                 // Particles drift on their own physics until the delay has passed, then get
                 // steered.
-                if (normalizedTime < delay) { continue; }
+                if (age < delay) { continue; }
 
                 // Captures the particle's position on its first steered frame as the Lerp start
                 // point; a particle sitting exactly at the origin would be captured again every
                 // frame.
-                if (currentVelocities[i] == Vector3.zero) { currentVelocities[i] = particles[i].position; }
+                if (startPositions[i] == Vector3.zero) { startPositions[i] = particles[i].position; }
 
                 particles[i].velocity = Vector3.zero;
                 // Curve input runs 0 to 1 over the time left after the delay. Example: delay 0.5,
                 // lifetime 2, age 1.25 gives 0.5.
-                particles[i].position = Vector3.Lerp(currentVelocities[i], TargetPosition, position.Evaluate((normalizedTime - delay) / (lifetime - delay)));
+                particles[i].position = Vector3.Lerp(startPositions[i], TargetPosition, position.Evaluate((age - delay) / (lifetime - delay)));
             }
             particleSystem.SetParticles(particles, numParticlesAlive);
 

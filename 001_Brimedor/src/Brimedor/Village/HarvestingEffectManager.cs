@@ -92,10 +92,10 @@ namespace Brimedor.Village
             return StartCoroutine(PutHarvestNumber(newHarvestNumber, animatedDigit.FadeTime));
         }
 
-        IEnumerator PutHarvestNumber(GameObject damageNumber, float fadeTime)
+        IEnumerator PutHarvestNumber(GameObject harvestNumber, float fadeTime)
         {
             yield return new WaitForSeconds(fadeTime);
-            PoolService.Put(harvestNumberPrefab, damageNumber);
+            PoolService.Put(harvestNumberPrefab, harvestNumber);
         }
 
         void HarvestGold(Transform behind, Transform fromLocation, int value)

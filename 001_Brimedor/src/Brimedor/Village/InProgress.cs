@@ -62,8 +62,8 @@ namespace Brimedor.Village
             // speed-up that could be afforded.
             SpeedUpIfWeCanAfford(Upgrade, () =>
             {
-                const bool bypassTransition = false;
-                SceneService.LoadCollect(Singleton<AvailableUpgradePanel>.Instance, Upgrade, bypassTransition);
+                const bool entityUpgrade = false;
+                SceneService.LoadCollect(Singleton<AvailableUpgradePanel>.Instance, Upgrade, entityUpgrade);
             });
         }
 

@@ -34,10 +34,10 @@ namespace Brimedor.Village
 		{
 			// Keys derive from the upper-cased location name; for a location named Foo they are
 			// FOO_TITLE, FOO_LOADING and FOO_NO_OFFER.
-			string lowerString = Enum.GetName(typeof(LocationType), Location).ToUpper();
-			title.Key = lowerString + "_TITLE";
-			loading.Key = lowerString + "_LOADING";
-			noOffer.UpdateLayout(lowerString + "_NO_OFFER");
+			string keyPrefix = Enum.GetName(typeof(LocationType), Location).ToUpper();
+			title.Key = keyPrefix + "_TITLE";
+			loading.Key = keyPrefix + "_LOADING";
+			noOffer.UpdateLayout(keyPrefix + "_NO_OFFER");
 		}
 
 		protected override void Initialize()

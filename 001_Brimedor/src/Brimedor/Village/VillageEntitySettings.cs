@@ -168,16 +168,16 @@ namespace Brimedor.Village {
         /// </summary>
         public void UpdateResourceStorage(Upgrade upgrade)
         {
-            BuildingLevelRule level = BuildingService.LevelRule(upgrade);
-            if (upgrade != null && level != null && upgrade.Level > 0)
+            BuildingLevelRule levelRule = BuildingService.LevelRule(upgrade);
+            if (upgrade != null && levelRule != null && upgrade.Level > 0)
             {
                 if (Harvest.Instance.IsCurrencyMine(upgrade))
                 {
-                    UpdateResourceStorage(upgrade.CurrencyAmount / (float)level.CurrencyCapacity);
+                    UpdateResourceStorage(upgrade.CurrencyAmount / (float)levelRule.CurrencyCapacity);
                 }
                 else if (Harvest.Instance.IsCurrencyStorage(upgrade))
                 {
-                    Dictionary<Currency, int> storage = level.Storage;
+                    Dictionary<Currency, int> storage = levelRule.Storage;
                     if (storage != null)
                     {
                         foreach (var pair in storage)

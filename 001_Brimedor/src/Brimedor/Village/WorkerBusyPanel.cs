@@ -51,15 +51,15 @@ namespace Brimedor.Village
 
 			// A completed upgrade of the type takes priority over one still in progress; only the
 			// first match is used and if none matches the panel is not filled.
-			var completedUpgradeExtension = Upgrades.Instance.CompletedUpgrades.Where(rule => rule.Type == Context);
-			foreach (var completedUpgrade in completedUpgradeExtension)
+			var completedUpgrades = Upgrades.Instance.CompletedUpgrades.Where(upgrade => upgrade.Type == Context);
+			foreach (var completedUpgrade in completedUpgrades)
 			{
 				Initialize(completedUpgrade);
 				return;
 			}
 
-			var upgradeExtension = Upgrades.Instance.InProgressUpgrades.Where(rule => rule.Type == Context);
-			foreach (var upgrade in upgradeExtension)
+			var inProgressUpgrades = Upgrades.Instance.InProgressUpgrades.Where(upgrade => upgrade.Type == Context);
+			foreach (var upgrade in inProgressUpgrades)
 			{
 				Initialize(upgrade);
 				return;
@@ -86,15 +86,15 @@ namespace Brimedor.Village
 				case UpgradeType.Unit:
 					// Warriors show the Barracks and magic shows the WizardTower as their source,
 					// at its current level.
-					Upgrade sourceRule = Upgrades.Instance.Upgrade("Barracks");
-					sourcePreview.UpgradeRule = sourceRule.Rule;
-					sourcePreview.Create(0, PlayerEntityService.PrefabLevel(sourceRule.Rule, sourceRule.Level), 0f);
+					Upgrade barracks = Upgrades.Instance.Upgrade("Barracks");
+					sourcePreview.UpgradeRule = barracks.Rule;
+					sourcePreview.Create(0, PlayerEntityService.PrefabLevel(barracks.Rule, barracks.Level), 0f);
 					break;
 				case UpgradeType.Spell:
 				case UpgradeType.Ultimate:
-					Upgrade magicRule = Upgrades.Instance.Upgrade("WizardTower");
-					sourcePreview.UpgradeRule = magicRule.Rule;
-					sourcePreview.Create(0, PlayerEntityService.PrefabLevel(magicRule.Rule, magicRule.Level), 0f);
+					Upgrade wizardTower = Upgrades.Instance.Upgrade("WizardTower");
+					sourcePreview.UpgradeRule = wizardTower.Rule;
+					sourcePreview.Create(0, PlayerEntityService.PrefabLevel(wizardTower.Rule, wizardTower.Level), 0f);
 					break;
 			}
 

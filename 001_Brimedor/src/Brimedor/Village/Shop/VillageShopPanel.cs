@@ -93,15 +93,15 @@ namespace Brimedor.Village.Shop
 			// Context must be set before Open; a null Context fails here.
 			title.Key = context.NameLocalizationKey;
 
-			DbOffer DbOffer = context.DbOffer;
+			DbOffer dbOffer = context.DbOffer;
 
-			UnityEngine.Debug.Log(RestTools.ToJson(DbOffer));
+			UnityEngine.Debug.Log(RestTools.ToJson(dbOffer));
 
-			DbOfferContent offerContent = DbOffer.Content;
+			DbOfferContent offerContent = dbOffer.Content;
 			List<DbOfferUpgrade> dbOfferUpgrades = offerContent.Upgrades;
 
 			bool workerOffered = false;
-			bool supplyOffered = false;
+			bool currencyOffered = false;
 			// Slots fill first with upgrades in order, then at most one currency fill-up, then at
 			// most one worker; any slots left are hidden.
 			for (var index = 0; index < offerContents.Count; index++)
@@ -117,10 +117,10 @@ namespace Brimedor.Village.Shop
 				}
 				else
 				{
-					if (!supplyOffered && offerContent.CurrencyValue.IsValid())
+					if (!currencyOffered && offerContent.CurrencyValue.IsValid())
 					{
 						offerContentPanel.UpdateLayout(offerContent.CurrencyValue, offerContent.CurrencyGemValue);
-						supplyOffered = true;
+						currencyOffered = true;
 					}
 					else if (!workerOffered && offerContent.Worker)
 					{
@@ -134,7 +134,7 @@ namespace Brimedor.Village.Shop
 				}
 			}
 
-			rebate.PercentValue = DbOffer.Rebate;
+			rebate.PercentValue = dbOffer.Rebate;
 			totalValue.Value = offerContent.TotalGemValue;
 
 			button.UpdateButton(context.Price);

@@ -224,10 +224,10 @@ namespace Brimedor.Village.UI
             for (var index = 0; index < achievements.Count; index++)
             {
                 var status = achievements[index];
-                var went = PoolService.Get(entryPrefab, entryContent);
-                went.SetActive(true);
-                went.transform.SetParent(entryContent, false);
-                var entry = went.GetComponent<AchievementEntry>();
+                var entryObject = PoolService.Get(entryPrefab, entryContent);
+                entryObject.SetActive(true);
+                entryObject.transform.SetParent(entryContent, false);
+                var entry = entryObject.GetComponent<AchievementEntry>();
                 entry.Achievement = status;
                 entry.UpdateLayout();
                 // status and entry are per-iteration locals, so each listener captures its own

@@ -9,19 +9,19 @@ namespace Brimedor.Village.UI
 	public class WaitForFinishOrSeconds : CustomYieldInstruction
 	{
 		private float endTime;
-		private readonly SkillsPanel statsPanel;
+		private readonly SkillsPanel skillsPanel;
 
-		public WaitForFinishOrSeconds(float seconds, SkillsPanel statsPanel)
+		public WaitForFinishOrSeconds(float seconds, SkillsPanel skillsPanel)
 		{
 			// Deadline is fixed at construction from scaled game time, so pausing time scale
 			// stretches the wait.
 			endTime = Time.time + seconds;
-			this.statsPanel = statsPanel;
+			this.skillsPanel = skillsPanel;
 		}
 
 		public override bool keepWaiting
 		{
-			get { return statsPanel.Finish == false && (Time.time < endTime); }
+			get { return skillsPanel.Finish == false && (Time.time < endTime); }
 		}
 	}
 

@@ -29,7 +29,7 @@ namespace Brimedor.Village.UI
 
 			// Previous stat entries go back to the pool before new ones are made; skipping this
 			// would stack duplicates.
-			PutStatUpgrades();
+			PutStats();
 			// Hidden until Show or PlayOpenAnimation runs, so freshly pooled stats never flash in.
 			Hide();
 
@@ -43,7 +43,7 @@ namespace Brimedor.Village.UI
 			CreateStats(currentUpgradeRule, level, onlyShowDelta, showBonusValue);
 		}
 
-		private void PutStatUpgrades()
+		private void PutStats()
 		{
 			for (int i = 0; i < stats.Count; ++i)
 			{
@@ -82,25 +82,25 @@ namespace Brimedor.Village.UI
 				return;
 			}
 
-			var upgrades = currentUpgradeRule.Stats;
-			if (upgrades == null)
+			var statRules = currentUpgradeRule.Stats;
+			if (statRules == null)
 			{
 				Log.WarnNullRef("UpgradePanel", "currentUpgradeRule.Upgrades");
 				return;
 			}
 
-			for (int i = 0; i < upgrades.Count; ++i)
+			for (int i = 0; i < statRules.Count; ++i)
 			{
-				var upgrade = upgrades[i];
+				var statRule = statRules[i];
 
 				// Level 1 always lists every stat; above it, a delta-only view drops stats not
 				// flagged ShowDelta.
-				if (onlyShowDelta && !upgrade.ShowDelta && level > 1)
+				if (onlyShowDelta && !statRule.ShowDelta && level > 1)
 				{
 					continue;
 				}
 
-				AddStat(upgrade, showBonusValue);
+				AddStat(statRule, showBonusValue);
 			}
 		}
 
