@@ -54,7 +54,7 @@ namespace Brimedor
 			{
 				// Only rules whose type shares a flag with this service's type and which are
 				// already unlocked are yielded.
-				return AbstractEntityService<TService, TRule>.IsUnlocked(this.Type());
+				return AbstractEntityService<TService, TRule>.UnlockedOfType(this.Type());
 			}
 		}
 		public IEnumerable<UpgradeRule> SelectableUpgradeRules
@@ -167,7 +167,7 @@ namespace Brimedor
 				return rule != null && (rule.Type & flag) != 0;
 			});
 		}
-		private static IEnumerable<UpgradeRule> IsUnlocked(UpgradeType flag)
+		private static IEnumerable<UpgradeRule> UnlockedOfType(UpgradeType flag)
 		{
 			return Rules.Upgrades.Values.Where(rule => {
 				return rule != null && ((rule.Type & flag) != 0 && Singleton<Upgrades>.Instance.IsUnlocked(rule));

@@ -92,24 +92,24 @@ namespace Brimedor
 		{
 			get
 			{
-				string text = (Singleton<LoginServer>.Instance.Account != null) ? Singleton<LoginServer>.Instance.Account.PlayerName : string.Empty;
+				string playerName = (Singleton<LoginServer>.Instance.Account != null) ? Singleton<LoginServer>.Instance.Account.PlayerName : string.Empty;
 				// An empty name or the default "Player" is replaced by two random parts, e.g.
 				// "Grim" + "nose" gives "Grimnose".
-				if(string.IsNullOrEmpty(text) || text == "Player")
+				if(string.IsNullOrEmpty(playerName) || playerName == "Player")
 				{
-					string[] array = {
+					string[] firstParts = {
 						"Bark", "Black", "Boil", "Brown", "Cross", "Dig", "Fast", "Flap", "Green", "Grey", "Grim", "Grunt", "Gargle", "Hag", "Hard", 
 						"Hex", "Hurt", "Jiggle", "Long", "Loop", "Mad", "Quick", "Short", "Scar", "Squint", "Slap", "Slow", "Smart", "Snag", "Squeak", 
 						"Smack", "Sneak", "Tough", "Troll", "Under", "Warp", "Wart", "Weird", "Wiggle", "Worm", "Wry"};
-					string[] array2 = {
+					string[] secondParts = {
 						"bark", "bat", "bear", "belt", "bird", "boil", "brush", "cut", "ear", "eye", "feet", "fart", "finger", "foot", "grin", "gut", "hand",
 						"nail", "nap", "nose", "pelt", "ring", "rock", "rune", "scar", "scream", "shout", "skin", "slap", "slate", "sling", "smile", "snail", 
 						"stomp", "stone", "tooth", "twig", "wart", "welt", "worm"};
 					// Random.Range with int bounds excludes the upper bound, so indices stay
 					// inside each array.
-					text = array[UnityEngine.Random.Range(0, array.Length)] + array2[UnityEngine.Random.Range(0, array2.Length)];
+					playerName = firstParts[UnityEngine.Random.Range(0, firstParts.Length)] + secondParts[UnityEngine.Random.Range(0, secondParts.Length)];
 				}
-				return text;
+				return playerName;
 			}
 		}
 

@@ -344,9 +344,9 @@ namespace Brimedor
       VillageCameraPanel.Instance.EntityScrolledTo = null;
     }
 
-    public static Coroutine SelectBuilding(MonoBehaviour behaviour, Upgrade rule)
+    public static Coroutine SelectBuilding(MonoBehaviour behaviour, Upgrade upgrade)
     {
-      return SceneService.LoadVillage(behaviour, null, () => VillageEntityPanel.Instance.SelectUpgrade(rule));
+      return SceneService.LoadVillage(behaviour, null, () => VillageEntityPanel.Instance.SelectUpgrade(upgrade));
     }
 
     public override IEnumerable<BuildingRule> All()

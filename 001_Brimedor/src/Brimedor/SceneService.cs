@@ -473,8 +473,8 @@ namespace Brimedor
 			};
 			// If the amount that can be harvested is below the missing value, the offer screen
 			// opens instead; equal counts as enough, so harvest is shown.
-			int hcb = Singleton<Harvest>.Instance.CanHarvest(currencyValue.Type);
-			if (hcb < currencyValue.Value)
+			int harvestable = Singleton<Harvest>.Instance.CanHarvest(currencyValue.Type);
+			if (harvestable < currencyValue.Value)
 			{
 				return LoadOffer(behaviour, context, pre, done);
 			}

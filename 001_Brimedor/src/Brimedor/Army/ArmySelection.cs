@@ -256,7 +256,7 @@ namespace Brimedor.Army
             UpdateBackground();
             UpdateTimeToPlay();
             UpdateSlots();
-            UpdateDebugText();
+            UpdateCost();
         }
 
         /// <summary>
@@ -313,7 +313,7 @@ namespace Brimedor.Army
             Background.sprite = Levels.LoadBackground(Stage.Instance.GeneratedLevel, "ArmySelection");
         }
 
-        private void UpdateDebugText()
+        private void UpdateCost()
         {
             GeneratedLevel generatedLevel = Stage.Instance.GeneratedLevel;
             if (generatedLevel == null)

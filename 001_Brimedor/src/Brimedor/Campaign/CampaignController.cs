@@ -112,20 +112,20 @@ namespace Brimedor.Campaign
 
 		private GameObject GetButtonPrefab(LevelContentType type)
 		{
-			GameObject newButton = null;
+			GameObject prefab = null;
 			switch (type)
 			{
 				case LevelContentType.Special:
-					newButton = specialButtonPrefab;
+					prefab = specialButtonPrefab;
 					break;
 				case LevelContentType.Boss:
-					newButton = bossButtonPrefab;
+					prefab = bossButtonPrefab;
 					break;
 				default:
-					newButton = levelButtonPrefab;
+					prefab = levelButtonPrefab;
 					break;
 			}
-			return newButton;
+			return prefab;
 		}
 
 		private void Put(CampaignSettings settings)

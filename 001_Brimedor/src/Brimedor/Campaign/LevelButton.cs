@@ -119,9 +119,9 @@ namespace Brimedor.Campaign
         /// The argument is the delay in seconds; stars are forced to zero for a just unlocked
         /// level.
         /// </summary>
-        IEnumerator WaitAndUnlockEffect(int i)
+        IEnumerator WaitAndUnlockEffect(int delaySeconds)
         {
-            yield return new WaitForSeconds(i);
+            yield return new WaitForSeconds(delaySeconds);
             ToggleIcons(!Level.Available, Level.Available && !Level.Golden, Level.Golden, 0);
 
             BaseVisualEffect effect = PoolService.GetVisualEffect(unlocked, null, Transform.position);       

@@ -12,10 +12,10 @@ namespace Brimedor.Debug
     {
         protected override string UpdateText(VillageBuildingEntity entity)
         {
-            var twoRule = BuildingService.LevelRule(entity.Upgrade);
-            if (twoRule == null)
+            var levelRule = BuildingService.LevelRule(entity.Upgrade);
+            if (levelRule == null)
                 return string.Empty;
-            var storage = twoRule.Storage;
+            var storage = levelRule.Storage;
             if (storage == null)
                 return string.Empty;
             StringBuilder sb = new StringBuilder(10);

@@ -44,13 +44,13 @@ namespace Brimedor.Debug
             AddDropdown("Tutorials", tutorialNames, Callback, selectedTutorial);
             playButton = AddButton(null, "Play", PlayTutorial, !string.IsNullOrEmpty(selectedTutorial));
 
-            string[] l = System.Enum.GetNames(typeof(LocationType));
+            string[] locationNames = System.Enum.GetNames(typeof(LocationType));
             // The loop index is cast to LocationType, which assumes enum values start at 0 and run
             // without gaps.
-            for(int i = 0; i < l.Length; i++)
+            for(int i = 0; i < locationNames.Length; i++)
             {
                 var tutorial = Tutorials.FindCurrentTutorial((LocationType)i);
-                AddLabel(l[i], tutorial != null ? tutorial.Name : "(null)");
+                AddLabel(locationNames[i], tutorial != null ? tutorial.Name : "(null)");
                 bool viewed = Singleton<GameProgress>.Instance.IsLocationViewed((LocationType)i);
                 AddLabel("Viewed", viewed? "true": "false");
             }

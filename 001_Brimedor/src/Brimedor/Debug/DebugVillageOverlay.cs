@@ -46,11 +46,11 @@ namespace Brimedor.Debug
         /// </summary>
         private static void RemoveDebugVillageText<T>(VillageBuildingEntity building, List<T> texts, GameObject prefab) where T : DebugVillageText
         {
-            var age = texts.FindFirstOrDefault(count => count.VillageBuildingEntity == building);
-            if (age != null)
+            var text = texts.FindFirstOrDefault(count => count.VillageBuildingEntity == building);
+            if (text != null)
             {
-                PoolService.Put(prefab, age.GameObject);
-                texts.Remove(age);
+                PoolService.Put(prefab, text.GameObject);
+                texts.Remove(text);
             }
         }
 

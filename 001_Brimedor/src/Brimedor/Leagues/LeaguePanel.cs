@@ -208,11 +208,11 @@ namespace Brimedor.Leagues
 			// Returns any old rows to the pool before asking for new ones, so rows are reused
 			// instead of piling up.
 			PoolService.PutAndClear(leaguePlayerPrefab, players);
-			var leagueGroup = Singleton<League>.Instance.Players;
+			var leaguePlayers = Singleton<League>.Instance.Players;
 
-			for (var i = 0; i < leagueGroup.Count; i++)
+			for (var i = 0; i < leaguePlayers.Count; i++)
 			{
-				var leaguePlayer = leagueGroup[i];
+				var leaguePlayer = leaguePlayers[i];
 				CreatePlayer(leaguePlayer);
 			}
 		}

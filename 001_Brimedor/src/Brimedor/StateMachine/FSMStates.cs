@@ -42,8 +42,8 @@ public class FSMStates {
 		// "Grid->Idle,Drag,".
 		sb.Append( FSM.Name );
 		sb.Append( "->" );
-		foreach ( StateDesc stateName in States) {
-			sb.Append( stateName.Name );
+		foreach ( StateDesc state in States) {
+			sb.Append( state.Name );
 			sb.Append( "," );
 		}
 		return sb.ToString();

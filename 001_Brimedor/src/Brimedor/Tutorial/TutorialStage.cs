@@ -457,8 +457,8 @@ namespace Brimedor.Tutorial {
 
       var list = army.Spells;
       for (var i = 0; i < list.Count; i++) {
-        string troll = list[i];
-        UpgradeRule rule = Singleton<SpellService>.Instance.UpgradeRule(troll);
+        string spellName = list[i];
+        UpgradeRule rule = Singleton<SpellService>.Instance.UpgradeRule(spellName);
         bool canAfford = PausableSingleton<Stage>.Instance.CanAfford(rule);
         Progress progress = GameState.GetRechargeProgress(rule);
         if (canAfford && progress.Done) {
