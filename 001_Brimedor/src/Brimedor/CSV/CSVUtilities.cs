@@ -37,31 +37,30 @@ namespace Brimedor.CSV
             // Only the text before the first '%' is parsed, and only when the value starts with a
             // digit. For example "25%" becomes 0.25, and "12.5%" fails the int parse, falls back
             // to float and gives 0.125.
-            int num = csvParamValue.IndexOf("%");
-            if (num != -1 && char.IsNumber(csvParamValue[0]))
+            int percentIndex = csvParamValue.IndexOf("%");
+            if (percentIndex != -1 && char.IsNumber(csvParamValue[0]))
             {
-                string arg = csvParamValue.Substring(0, num);
-                float num2;
-                int num3;
-                bool flag = int.TryParse(arg, out num3);
-                if (!flag)
+                string arg = csvParamValue.Substring(0, percentIndex);
+                float fraction;
+                int wholePercent;
+                if (!int.TryParse(arg, out wholePercent))
                 {
                     // If neither parse works, the value becomes 0 and is written out as "0", not
                     // left unchanged.
-                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out num2))
+                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out fraction))
                     {
-                        num2 = 0f;
+                        fraction = 0f;
                     }
                 }
                 else
                 {
-                    num2 = (float)num3;
+                    fraction = wholePercent;
                 }
                 // Scales a percentage to a fraction, so 100 becomes 1.
-                num2 *= 0.01f;
+                fraction *= 0.01f;
                 // The result is formatted with the invariant culture, so the decimal separator
                 // is always '.'.
-                return num2.ToString(CultureInfo.InvariantCulture);
+                return fraction.ToString(CultureInfo.InvariantCulture);
             }
             return csvParamValue;
         }
@@ -78,11 +77,10 @@ namespace Brimedor.CSV
         /// </summary>
         public static bool ContainsAny(string value, params string[] chars)
         {
-            string[] array = chars;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < chars.Length; i++)
             {
-                string value2 = array[i];
-                if (value.Contains(value2))
+                string part = chars[i];
+                if (value.Contains(part))
                 {
                     return true;
                 }
@@ -150,11 +148,11 @@ namespace Brimedor.CSV
         public static SortedDictionary<int, SortedDictionary<int, string>> RemoveUntilIndexOf(string firstRowChars, SortedDictionary<int, SortedDictionary<int, string>> csvDict)
         {
             SortedDictionary<int, SortedDictionary<int, string>> sortedDictionary = CSVUtilities.CopyCSV(csvDict);
-            int num = 0;
+            int firstColumn = 0;
             foreach (int current in csvDict.Keys)
             {
                 // Throws if a row has no column 0. If no row matches, the result is empty.
-                if (csvDict[current][num].Contains(firstRowChars))
+                if (csvDict[current][firstColumn].Contains(firstRowChars))
                 {
                     if (CSVUtilities.IsCSVLoggingVerbose)
                     {
@@ -179,20 +177,19 @@ namespace Brimedor.CSV
                 return list;
             }
             string[] files = Directory.GetFiles(folderPath, "*.*", depth);
-            string[] array = files;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < files.Length; i++)
             {
-                string text = array[i];
-                int num = text.LastIndexOf("/");
-                int num2 = text.LastIndexOf("\\");
+                string filePath = files[i];
+                int lastSlash = filePath.LastIndexOf("/");
+                int lastBackslash = filePath.LastIndexOf("\\");
                 // Takes the last separator of either style so the file name itself is left out of
                 // the "disabled" check.
-                int startIndex = (num > num2) ? num : num2;
-                if (!text.Substring(0, startIndex).ToLowerInvariant().Contains("Disabled".ToLowerInvariant()))
+                int startIndex = (lastSlash > lastBackslash) ? lastSlash : lastBackslash;
+                if (!filePath.Substring(0, startIndex).ToLowerInvariant().Contains("Disabled".ToLowerInvariant()))
                 {
-                    if (text.EndsWith(extension))
+                    if (filePath.EndsWith(extension))
                     {
-                        list.Add(text.Replace("\\", "/"));
+                        list.Add(filePath.Replace("\\", "/"));
                     }
                 }
             }
@@ -213,18 +210,17 @@ namespace Brimedor.CSV
                 return null;
             }
             string[] files = Directory.GetFiles(folderPath, "*.*", depth);
-            string[] array = files;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < files.Length; i++)
             {
-                string text = array[i];
-                int num = text.LastIndexOf("/");
-                int num2 = text.LastIndexOf("\\");
-                int startIndex = (num > num2) ? num : num2;
-                if (!text.Substring(0, startIndex).ToLowerInvariant().Contains("Disabled".ToLowerInvariant()))
+                string filePath = files[i];
+                int lastSlash = filePath.LastIndexOf("/");
+                int lastBackslash = filePath.LastIndexOf("\\");
+                int startIndex = (lastSlash > lastBackslash) ? lastSlash : lastBackslash;
+                if (!filePath.Substring(0, startIndex).ToLowerInvariant().Contains("Disabled".ToLowerInvariant()))
                 {
-                    if (text.EndsWith(value))
+                    if (filePath.EndsWith(value))
                     {
-                        result = text.Replace("\\", "/");
+                        result = filePath.Replace("\\", "/");
                         break;
                     }
                 }
@@ -235,15 +231,15 @@ namespace Brimedor.CSV
         public static string GetRuleFolder()
         {
             // Cuts dataPath at its last "Assets", leaving the project root with a trailing slash.
-            string text = UnityEngine.Application.dataPath.Substring(0, UnityEngine.Application.dataPath.LastIndexOf("Assets"));
+            string projectRoot = UnityEngine.Application.dataPath.Substring(0, UnityEngine.Application.dataPath.LastIndexOf("Assets"));
             // The cache lives inside the project root, beside the Assets folder.
-            return text + "Brimedor/Cache/Rules/Json/";
+            return projectRoot + "Brimedor/Cache/Rules/Json/";
         }
 
         public static string GetTemplateFolder()
         {
-            string text = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets"));
-            return text + "Assets/Rules/Templates/";
+            string projectRoot = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets"));
+            return projectRoot + "Assets/Rules/Templates/";
         }
 
         /// <summary>
@@ -285,17 +281,17 @@ namespace Brimedor.CSV
             }
             // Only the text before the first '_' names the type, for example "UnitRules_Trolls"
             // gives UnitRules. Enum.Parse is case-sensitive here.
-            string[] array = filename.Split(new char[]
+            string[] parts = filename.Split(new char[]
             {
                 '_'
             });
             try
             {
-                type = (SpreadsheetType)Enum.Parse(typeof(SpreadsheetType), array[0]);
+                type = (SpreadsheetType)Enum.Parse(typeof(SpreadsheetType), parts[0]);
             }
             catch
             {
-                Log.Error("CSV", ErrorCode.InvalidValue, "Not a valid rulefile: " + array[0], null);
+                Log.Error("CSV", ErrorCode.InvalidValue, "Not a valid rulefile: " + parts[0], null);
                 return false;
             }
             return true;
@@ -354,8 +350,8 @@ namespace Brimedor.CSV
                 name = CSVUtilities.RemoveRuleIgnorePrefixes(name);
             }
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            string text = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets"));
-            stringBuilder.Append(text);
+            string projectRoot = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets"));
+            stringBuilder.Append(projectRoot);
             stringBuilder.Append("Assets/Rules/Templates/");
             stringBuilder.Append(name);
             stringBuilder.Append("Template");
@@ -394,12 +390,12 @@ namespace Brimedor.CSV
             string[] ignoreRulePrefixes = CSVRuleConfig.IgnoreRulePrefixes;
             for (int i = 0; i < ignoreRulePrefixes.Length; i++)
             {
-                string text = ignoreRulePrefixes[i];
-                if (name.StartsWith(text))
+                string prefix = ignoreRulePrefixes[i];
+                if (name.StartsWith(prefix))
                 {
                     // Replace removes every occurrence of the prefix, not only the leading one.
                     // Only the first matching prefix is used.
-                    return name.Replace(text, string.Empty);
+                    return name.Replace(prefix, string.Empty);
                 }
             }
             return name;
@@ -421,42 +417,42 @@ namespace Brimedor.CSV
 
         public static string GetJSONFilepath(SpreadsheetType type, bool withApplicationPath = false, bool templateVersion = false)
         {
-            string text = string.Empty;
+            string root = string.Empty;
             if (!withApplicationPath)
             {
-                text = "Assets/";
+                root = "Assets/";
             }
             else
             {
-                text = Application.dataPath + "/";
+                root = Application.dataPath + "/";
             }
             // Troll and Viking unit rules share one file. Only troll rules have a template, and it
             // sits outside Resources.
             if (templateVersion && type == SpreadsheetType.TrollUnitRules)
             {
-                return text + "Rules/UnitRulesTemplate.json";
+                return root + "Rules/UnitRulesTemplate.json";
             }
             if (type == SpreadsheetType.TrollUnitRules)
             {
-                return text + "Resources/Rules/UnitRules.json";
+                return root + "Resources/Rules/UnitRules.json";
             }
             if (type == SpreadsheetType.VikingUnitRules)
             {
-                return text + "Resources/Rules/UnitRules.json";
+                return root + "Resources/Rules/UnitRules.json";
             }
-            return text + "Resources/Rules/" + type.ToString() + ".json";
+            return root + "Resources/Rules/" + type.ToString() + ".json";
         }
 
         public static string CSVDictToString(SortedDictionary<int, SortedDictionary<int, string>> csvDict)
         {
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
             stringBuilder.AppendLine(".........[Start]...........");
-            foreach (KeyValuePair<int, SortedDictionary<int, string>> current in csvDict)
+            foreach (KeyValuePair<int, SortedDictionary<int, string>> row in csvDict)
             {
-                stringBuilder.Append("[" + current.Key + "]");
-                foreach (KeyValuePair<int, string> current2 in current.Value)
+                stringBuilder.Append("[" + row.Key + "]");
+                foreach (KeyValuePair<int, string> cell in row.Value)
                 {
-                    stringBuilder.Append(" " + current2.Value);
+                    stringBuilder.Append(" " + cell.Value);
                 }
                 stringBuilder.AppendLine(".");
             }
@@ -468,11 +464,11 @@ namespace Brimedor.CSV
         {
             // Splits "file:path" at the first ':'. A missing ':' or a leading ':' (empty file)
             // returns false and leaves the refs as they were.
-            int num = str.IndexOf(":") + 1;
-            if (num > 1)
+            int pathStart = str.IndexOf(":") + 1;
+            if (pathStart > 1)
             {
-                file = str.Substring(0, num - 1);
-                path = str.Substring(num);
+                file = str.Substring(0, pathStart - 1);
+                path = str.Substring(pathStart);
                 return true;
             }
             return false;
@@ -491,13 +487,13 @@ namespace Brimedor.CSV
             {
                 return -1;
             }
-            int num = str.IndexOf("]");
-            if (num == -1)
+            int closeIndex = str.IndexOf("]");
+            if (closeIndex == -1)
             {
                 Log.Error("CSV", ErrorCode.InvalidValue, "Invalid indexer - no closing bracket ']'", null);
-                return num;
+                return closeIndex;
             }
-            if (num == indexOf + 1)
+            if (closeIndex == indexOf + 1)
             {
                 if (errorWithoutIndex)
                 {
@@ -505,7 +501,7 @@ namespace Brimedor.CSV
                 }
                 return -1;
             }
-            string value = str.Substring(indexOf + 1, num - indexOf - 1);
+            string value = str.Substring(indexOf + 1, closeIndex - indexOf - 1);
             int result;
             if (int.TryParse(value, out result))
             {
@@ -518,20 +514,20 @@ namespace Brimedor.CSV
         {
             // Gives the text inside the first "[...]". For example "Flags[Mask]" gives "Mask",
             // while "[]" or a missing ']' gives false.
-            int num = value.IndexOf("[") + 1;
-            int num2 = value.IndexOf("]");
-            if (num2 == -1)
+            int start = value.IndexOf("[") + 1;
+            int length = value.IndexOf("]");
+            if (length == -1)
             {
                 unindexedValue = string.Empty;
                 return false;
             }
-            num2 -= num;
-            if (num2 <= 0)
+            length -= start;
+            if (length <= 0)
             {
                 unindexedValue = string.Empty;
                 return false;
             }
-            unindexedValue = value.Substring(num, num2);
+            unindexedValue = value.Substring(start, length);
             return true;
         }
 
@@ -544,10 +540,10 @@ namespace Brimedor.CSV
             foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 // GetTypes can throw if an assembly has types that fail to load.
-                Type[] array = assembly.GetTypes();
-                for (int i = 0; i < array.Length; i++)
+                Type[] types = assembly.GetTypes();
+                for (int i = 0; i < types.Length; i++)
                 {
-                    Type type = array[i];
+                    Type type = types[i];
                     if (type.Name.EndsWith(typeName))
                     {
                         return type.AssemblyQualifiedName;
@@ -556,12 +552,12 @@ namespace Brimedor.CSV
             }
             string folderPath = Application.dataPath + "/Plugins";
             List<string> list = CSVUtilities.FindFilesInDirectories(folderPath, ".dll", SearchOption.AllDirectories);
-            using (List<string>.Enumerator enumerator2 = list.GetEnumerator())
+            using (List<string>.Enumerator enumerator = list.GetEnumerator())
             {
-                while (enumerator2.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    string current = enumerator2.Current;
-                    Type type = System.Reflection.Assembly.LoadFile(current).GetExportedTypes().FirstOrDefault((Type exportedType) => exportedType.Name.EndsWith(typeName));
+                    string dllPath = enumerator.Current;
+                    Type type = System.Reflection.Assembly.LoadFile(dllPath).GetExportedTypes().FirstOrDefault((Type exportedType) => exportedType.Name.EndsWith(typeName));
                     if (!(type == null))
                     {
                         return type.AssemblyQualifiedName;
@@ -581,9 +577,9 @@ namespace Brimedor.CSV
         {
             firstRowChars = firstRowChars.ToUpperInvariant();
             Dictionary<int, int> dictionary = new Dictionary<int, int>();
-            int num = -1;
-            int num2 = -1;
-            int num3 = -1;
+            int tableStart = -1;
+            int tableEnd = -1;
+            int previousRow = -1;
             if (csvDict.Count == 0)
             {
                 throw new InvalidOperationException("csvDict parameter was empty. This cannot be.");
@@ -594,35 +590,35 @@ namespace Brimedor.CSV
                 // must have a column 0.
                 if (csvDict[current][0].ToUpperInvariant().Contains(firstRowChars))
                 {
-                    if (num != -1)
+                    if (tableStart != -1)
                     {
                         // Back-to-back markers end the previous table on the row just before the
                         // new marker.
-                        num2 = num3;
-                        dictionary.Add(num, num2);
-                        num = -1;
-                        num2 = -1;
+                        tableEnd = previousRow;
+                        dictionary.Add(tableStart, tableEnd);
+                        tableStart = -1;
+                        tableEnd = -1;
                     }
-                    num = current;
+                    tableStart = current;
                 }
                 else if (string.IsNullOrEmpty(csvDict[current][0]))
                 {
                     // Empty rows outside a table are ignored and do not update the last-seen row.
-                    if (num == -1)
+                    if (tableStart == -1)
                     {
                         continue;
                     }
-                    num2 = current;
-                    dictionary.Add(num, num2);
-                    num = -1;
-                    num2 = -1;
+                    tableEnd = current;
+                    dictionary.Add(tableStart, tableEnd);
+                    tableStart = -1;
+                    tableEnd = -1;
                 }
-                num3 = current;
+                previousRow = current;
             }
             // A table still open at the end runs to the last row.
-            if (num != -1 && num2 == -1)
+            if (tableStart != -1 && tableEnd == -1)
             {
-                dictionary.Add(num, num3);
+                dictionary.Add(tableStart, previousRow);
             }
             return dictionary;
         }
@@ -636,8 +632,8 @@ namespace Brimedor.CSV
                 Log.Error("CSV", ErrorCode.InvalidValue, "Filename was invalid: '" + csvFileName + "' Invalid chars include: '/ \\ .'", null);
                 return result;
             }
-            string text = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets"));
-            result = CSVUtilities.FindFileInDirectories(csvFileName, text + "Assets/Rules/Spreadsheets/", "csv", SearchOption.AllDirectories);
+            string projectRoot = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets"));
+            result = CSVUtilities.FindFileInDirectories(csvFileName, projectRoot + "Assets/Rules/Spreadsheets/", "csv", SearchOption.AllDirectories);
             return result;
         }
 
