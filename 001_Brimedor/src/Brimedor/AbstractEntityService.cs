@@ -24,7 +24,7 @@ namespace Brimedor
 				var list = new List<Upgrade>();
 				// The enumerator is disposed when the loop ends; each selectable rule maps to
 				// exactly one Upgrade entry in the list.
-				using (var enumerator = this.SelectableUpgradeRules.GetEnumerator() as IEnumerator<UpgradeRule>)
+				using (var enumerator = this.SelectableUpgradeRules.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{

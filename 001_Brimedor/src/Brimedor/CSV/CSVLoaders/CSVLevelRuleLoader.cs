@@ -160,7 +160,7 @@ namespace Brimedor.CSV.CSVLoaders
                 thisLevel.GroupName = csv.Name;
                 thisLevel.ContentType = table.Value<LevelContentType>("Type", i);
                 thisLevel.AnalyticsId = table.Value<int>("AnalyticsId", i);
-                thisLevel.Tutorial = (bool)table.Value<bool>( "Tutorial", i );
+                thisLevel.Tutorial = table.Value<bool>( "Tutorial", i );
                 UnityEngine.Debug.Log(thisLevel.Name + " - " + RestTools.ToJson(thisLevel) );
 
                 // Starts empty so a level always has a non-null list even before LinkLevels runs.

@@ -127,7 +127,7 @@ namespace Brimedor.CSV.CSVLoaders
 
                 if (tutorial.Contains("SpeedUp"))
                 {
-                    levelRule.FreeSpeedup =(bool) tutorial.Value<bool>("SpeedUp", i);
+                    levelRule.FreeSpeedup = tutorial.Value<bool>("SpeedUp", i);
                 }
 
                 rule.Levels.Add(levelRule);

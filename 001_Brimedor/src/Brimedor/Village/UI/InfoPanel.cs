@@ -15,9 +15,9 @@ namespace Brimedor.Village.UI
 
         protected override void Initialize(UpgradeEntity upgrade)
         {
-            TrollsModel.Rules.UpgradeRule upgradeRule = (upgrade as UpgradeEntity).UpgradeRule;
+            TrollsModel.Rules.UpgradeRule upgradeRule = upgrade.UpgradeRule;
             // Levels below 1 are shown as level 1.
-            int upgradeLevel = Mathf.Clamp((upgrade as UpgradeEntity).Level, 1, int.MaxValue);
+            int upgradeLevel = Mathf.Clamp(upgrade.Level, 1, int.MaxValue);
 
             Initialize(upgradeRule, upgradeLevel, upgradeRule.NameLocalizationKey);
 
