@@ -178,7 +178,7 @@ namespace Brimedor
 		{
 			if (!string.IsNullOrEmpty (audioItemName))
 			{
-				var instance = AudioController.Play (audioItemName);
+				AudioController.Play (audioItemName);
 			}
 		}
 		/// <summary>
@@ -222,7 +222,7 @@ namespace Brimedor
 		{
 			if (!string.IsNullOrEmpty (audioItemName))
 			{
-				var isStop = AudioController.Stop (audioItemName);
+				AudioController.Stop (audioItemName);
 			}
 		}
 

@@ -37,7 +37,7 @@ namespace Brimedor.Analytic
 			}
 			else
 			{
-				AnalyticsResult result = UnityEngine.Analytics.Analytics.SetUserId(id);
+				UnityEngine.Analytics.Analytics.SetUserId(id);
 			}
 		}
 
@@ -49,14 +49,14 @@ namespace Brimedor.Analytic
 				// Any non-empty value other than exactly "Female" is reported as Male.
 				value = gender == "Female" ? Gender.Female : Gender.Male;
 			}
-			AnalyticsResult result = UnityEngine.Analytics.Analytics.SetUserGender(value);
+			UnityEngine.Analytics.Analytics.SetUserGender(value);
 		}
 
 		public static void SetAge(int age)
 		{
 			// Age becomes a birth year from today's year; for example age 30 in 2024 gives 1994,
 			// and it can be a year off near birthdays.
-			AnalyticsResult result = UnityEngine.Analytics.Analytics.SetUserBirthYear(DateTime.Today.AddYears(-age).Year);
+			UnityEngine.Analytics.Analytics.SetUserBirthYear(DateTime.Today.AddYears(-age).Year);
 		}
 
 		public static void LogEvent(string eventName)
@@ -129,7 +129,7 @@ namespace Brimedor.Analytic
 
 		private static void LogEvent(string eventName, Dictionary<string, object> parameters)
 		{
-			AnalyticsResult result = UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
+			UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
 		}
 
 		/// <summary>

@@ -417,7 +417,7 @@ namespace Brimedor.CSV
 			// The popped table is not used; popping only closes the current nesting level.
 			if (this._descendants.Count != 0)
 			{
-				var table = this._descendants.Pop();
+				this._descendants.Pop();
 			}
 			else
 			{

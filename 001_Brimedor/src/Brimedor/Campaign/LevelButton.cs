@@ -124,7 +124,7 @@ namespace Brimedor.Campaign
             yield return new WaitForSeconds(delaySeconds);
             ToggleIcons(!Level.Available, Level.Available && !Level.Golden, Level.Golden, 0);
 
-            BaseVisualEffect effect = PoolService.GetVisualEffect(unlocked, null, Transform.position);       
+            PoolService.GetVisualEffect(unlocked, null, Transform.position);       
 
             Sound.Instance.PlayUnlockLevel();
         }
