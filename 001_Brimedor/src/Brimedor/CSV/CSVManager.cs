@@ -184,9 +184,7 @@ namespace Brimedor.CSV
 			// Parse CSV raw dictionary to an organised strongly typed dictionary
 			CSVObject csvObject = new CSVObject(file, 0, 0);
 
-			ICSVTable csv = csvObject.Parse(csvDict);
-
-			return csv;
+			return csvObject.Parse(csvDict);
 		}
 
 		public bool LoadCSV(string file, out SortedDictionary<int, SortedDictionary<int, string>> csvDict)

@@ -84,8 +84,7 @@ namespace Brimedor.CSV.CSVLoaders
 
         private bool UpdatePowerCurvesFromCSV(ICSVTable csv, string name)
         {
-            RuleDictionary<UnitRule> units = Rules.Units;
-            if (units == null)
+            if (Rules.Units == null)
             {
                 Log.Error("CSV", ErrorCode.Null, "Game Rules are null. Cancelling csv import...");
                 return false;

@@ -279,8 +279,7 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
         public static List<KeyValuePair<string, string>> FindCSVJsonPaths(JObject json)
         {
             var found = new List<KeyValuePair<string, string>>();
-            IEnumerable<JToken> descedants = json.Descendants();
-            foreach (JToken token in descedants)
+            foreach (JToken token in json.Descendants())
             {
                 if (token == null) continue;
 

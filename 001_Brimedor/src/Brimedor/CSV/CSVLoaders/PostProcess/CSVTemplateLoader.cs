@@ -60,8 +60,7 @@ namespace Brimedor.CSV.CSVLoaders.PostProcess
 					continue;
 				}
 
-				string csvSourceValue;
-				csvSourceValue = csvSource.Value<string>();
+				string csvSourceValue = csvSource.Value<string>();
 
 				if (csvSourceValue == null)
 				{ // Abort template
