@@ -41,8 +41,7 @@ namespace Brimedor
             get { return Selectable.interactable; }
             set
             {
-                var target = Selectable;
-                target.interactable = value;
+                Selectable.interactable = value;
             }
         }
 

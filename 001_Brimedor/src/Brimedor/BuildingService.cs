@@ -30,14 +30,12 @@ namespace Brimedor
     /// <remarks>This function might be called from codition script.</remarks>
     private static bool BuildingLevelRuleExist(BuildingRule buildingRule)
     {
-      var buildingLevelRule = GetCurrentBuildingLevelRule(buildingRule.Name);
-      return buildingLevelRule != null;
+      return GetCurrentBuildingLevelRule(buildingRule.Name) != null;
     }
     
     public static bool BuildingLevelRuleExist(UpgradeRule upgradeRule)
     {
-      var buildingLevelRule = GetCurrentBuildingLevelRule(upgradeRule.UpgradedEntityName);
-      return buildingLevelRule != null;
+      return GetCurrentBuildingLevelRule(upgradeRule.UpgradedEntityName) != null;
     }
 
     /// <summary>
@@ -302,8 +300,7 @@ namespace Brimedor
         var upgrades = Upgrades.CurrentUpgrades;
        // Non-building upgrades and upgrades without rules drop out here, so the list can be
        // shorter than the current upgrades.
-       var list = upgrades.Select(LevelRule).Where(buildingLevelRule => buildingLevelRule != null).ToList();
-        return list;
+       return upgrades.Select(LevelRule).Where(buildingLevelRule => buildingLevelRule != null).ToList();
       }
     }
 

@@ -242,8 +242,7 @@ namespace Brimedor
 				Log.ErrorNullRef("Scene", "SceneToLoad");
 				return null;
 			}
-			AsyncOperation scene = SceneManager.LoadSceneAsync(sceneToLoad, LoadSceneMode.Additive);
-			return scene;
+			return SceneManager.LoadSceneAsync(sceneToLoad, LoadSceneMode.Additive);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneToLoad)
@@ -258,8 +257,7 @@ namespace Brimedor
 				Log.ErrorNullRef("Scene", "SceneToLoad");
 				return null;
 			}
-			AsyncOperation scene = SceneManager.LoadSceneAsync(sceneToLoad);
-			return scene;
+			return SceneManager.LoadSceneAsync(sceneToLoad);
 		}
 
 		/// <summary>
@@ -483,8 +481,7 @@ namespace Brimedor
 
 		public static Coroutine LoadHarvest(MonoBehaviour behaviour, MissingCurrencyContext context, Action pre = null, Action done = null)
 		{
-			CurrencyValue currencyValue = context.CurrencyValue;
-			switch (currencyValue.Type)
+			switch (context.CurrencyValue.Type)
 			{
 				case Currency.Supply:
 					return behaviour.StartCoroutine(supplyHarvest.LoadAsync(behaviour, context, pre, done));
@@ -496,8 +493,7 @@ namespace Brimedor
 
 		public static Coroutine LoadOffer(MonoBehaviour behaviour, MissingCurrencyContext context, Action pre = null, Action done = null)
 		{
-			CurrencyValue currencyValue = context.CurrencyValue;
-			switch (currencyValue.Type)
+			switch (context.CurrencyValue.Type)
 			{
 				case Currency.Supply:
 					return behaviour.StartCoroutine(supplyOffer.LoadAsync(behaviour, context, pre, done));

@@ -325,8 +325,7 @@ namespace Brimedor.Army
             // stage currency.
             if (generatedLevel.Type == LevelType.Campaign)
             {
-                DbStage dbStage = LoginServer.Stage;
-                cost.Update(Currency.Supply, dbStage.SupplyCost, true);
+                cost.Update(Currency.Supply, LoginServer.Stage.SupplyCost, true);
             }
             else
             {

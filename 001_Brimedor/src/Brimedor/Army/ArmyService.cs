@@ -33,9 +33,7 @@ namespace Brimedor.Army
                     return null;
                 }
 
-                var selection = Stage.Instance.GeneratedLevel.Army;
-
-                return selection;
+                return Stage.Instance.GeneratedLevel.Army;
             }
         }
 
@@ -123,8 +121,7 @@ namespace Brimedor.Army
             // written.
             if (ruleIndex >= 0 && ruleIndex < selection.Count)
             {
-                var temp = selection[slotIndex];
-                selection[ruleIndex] = temp;
+                selection[ruleIndex] = selection[slotIndex];
                 FireArmySelectionChanged(type, ruleIndex);
             }
 

@@ -153,8 +153,7 @@ namespace Brimedor.Debug
             try
             {
                 // A wrong type or a missing property lands in the catch and returns default(T).
-                var value = (T)info.GetValue(Singleton<DebugSettings>.Instance, null);
-                return value;
+                return (T)info.GetValue(Singleton<DebugSettings>.Instance, null);
             }
             catch (Exception)
             {

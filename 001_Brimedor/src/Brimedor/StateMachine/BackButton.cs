@@ -29,8 +29,7 @@ namespace Brimedor.StateMachine
 		private void ActivateContent(FSMDesc fsmDesc, StateDesc stateDesc)
 		{
 			// The content is shown only when there is a state to return to.
-			bool flag = FSMStack.Count > 1;
-			content.SetActive(flag);
+			content.SetActive(FSMStack.Count > 1);
 		}
 
 		protected override void OnClick()

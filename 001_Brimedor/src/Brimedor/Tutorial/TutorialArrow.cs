@@ -61,8 +61,7 @@ namespace Brimedor.Tutorial
 			// Z is reset to 0 so the arrow stays on the tutorial plane.
 			arrow.localPosition = new Vector3(pos.x, pos.y, 0);
 
-			Vector3 rot = CurrentPoint.eulerAngles;
-			arrow.eulerAngles = rot;
+			arrow.eulerAngles = CurrentPoint.eulerAngles;
 		}
 
 		public void Hide()

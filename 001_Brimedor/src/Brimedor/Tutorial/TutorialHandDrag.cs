@@ -169,9 +169,7 @@ namespace Brimedor.Tutorial
 
 			var distance = Vector2.Distance(a, b);
 			// The arrow length is the on-canvas distance, capped at 1500.
-			var sizeDelta = new Vector2(Mathf.Min(1500, distance), arrow.sizeDelta.y);
-
-			arrow.sizeDelta = sizeDelta;
+			arrow.sizeDelta = new Vector2(Mathf.Min(1500, distance), arrow.sizeDelta.y);
 		}
 
 		private void UpdateArrowRotation()

@@ -200,8 +200,7 @@ namespace Brimedor.UI
 		/// <returns></returns>
 		public int ActiveToggleIndex()
 		{
-			var active = toggles.FindIndex((Toggle x) => x.isOn);
-			return active;
+			return toggles.FindIndex((Toggle x) => x.isOn);
 		}
 
 		/// <summary>

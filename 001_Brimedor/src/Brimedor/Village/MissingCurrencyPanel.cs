@@ -90,8 +90,7 @@ namespace Brimedor.Village
 		protected virtual void UpdateLayout(MissingCurrencyContext context)
 		{
 			SetContentActive(ShopState.HasOffers);
-			CurrencyValue currencyValue = context.CurrencyValue;
-			UpdateContent(currencyValue, CurrencyValue.None);
+			UpdateContent(context.CurrencyValue, CurrencyValue.None);
 		}
 
 		protected void SetContentActive(ShopState shopState)

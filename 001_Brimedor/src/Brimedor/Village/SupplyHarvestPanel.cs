@@ -17,8 +17,7 @@ namespace Brimedor.Village
 
 		protected override void UpdateLayout(MissingCurrencyContext context)
 		{
-			CurrencyValue currencyValue = context.CurrencyValue;
-			UpdateContent(currencyValue, CurrencyValue.None);
+			UpdateContent(context.CurrencyValue, CurrencyValue.None);
 		}
 	}
 

@@ -114,9 +114,7 @@ namespace Brimedor.Village
 
 		private void CreateVillageEntities()
 		{
-			RuleDictionary<VillageEntityRule> villages = Rules.VillageEntities;
-
-			foreach (VillageEntityRule rule in villages.Values)
+			foreach (VillageEntityRule rule in Rules.VillageEntities.Values)
 			{
 				GameObject child = content.CreateUIChild(
 					rule.Name,

@@ -15,8 +15,7 @@ namespace Brimedor.Village {
 				return;
 			}
 
-			CampaignRule campRule = CampaignRule;
-			if (campRule == null) {
+			if (CampaignRule == null) {
 				Log.WarnNullRef ("Village", "CampaignRule (" + CampaignName + ")", this);
 				return;
 			}

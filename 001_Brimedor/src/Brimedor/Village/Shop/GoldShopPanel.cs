@@ -40,8 +40,7 @@ namespace Brimedor.Village.Shop
 			base.Open();
 			// The state context is taken as the background texture; anything that is not a
 			// RenderTexture turns it into null.
-			object obj = FSMStack.GetContext(Scene.State);
-			RenderTexture renderTexture = obj as RenderTexture;
+			RenderTexture renderTexture = FSMStack.GetContext(Scene.State) as RenderTexture;
 			DialogPanel.Background.texture = renderTexture;
 			SceneService.LoadCurrency(this);
 			UpdateLayout();

@@ -97,8 +97,7 @@ namespace Brimedor.Village.UI
             // Disabled first so repeated taps cannot collect twice.
             entry.CollectInteractable = false;
 
-            Achievements instance = Achievements.Instance;
-            instance.Collect(achievement, entry.Collect);
+            Achievements.Instance.Collect(achievement, entry.Collect);
 
             //resource
             CurrencyValue currency = Achievements.AchievementCurrency(achievement);
