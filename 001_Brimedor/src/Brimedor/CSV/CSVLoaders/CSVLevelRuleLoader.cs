@@ -160,7 +160,7 @@ namespace Brimedor.CSV.CSVLoaders
                 thisLevel.GroupName = csv.Name;
                 thisLevel.ContentType = table.Value<LevelContentType>("Type", i);
                 thisLevel.AnalyticsId = table.Value<int>("AnalyticsId", i);
-                thisLevel.Tutorial = (bool)table.Value<bool>( "Tutorial", i );
+                thisLevel.Tutorial = table.Value<bool>( "Tutorial", i );
                 UnityEngine.Debug.Log(thisLevel.Name + " - " + RestTools.ToJson(thisLevel) );
 
                 // Starts empty so a level always has a non-null list even before LinkLevels runs.
@@ -278,16 +278,16 @@ namespace Brimedor.CSV.CSVLoaders
         {
             // A leading "NULL" cell marks the whole list as empty; any values after it are
             // discarded too.
-            List<string> enemies = table.Values<string>(id, atIndex);
+            List<string> values = table.Values<string>(id, atIndex);
 
-            if (enemies.Count > 0)
+            if (values.Count > 0)
             {
-                if (enemies[0] == "NULL")
+                if (values[0] == "NULL")
                 {
-                    enemies.Clear();
+                    values.Clear();
                 }
             }
-            return enemies;
+            return values;
         }
     }
 }
