@@ -181,7 +181,7 @@ public class SeekingProjectile : Projectile
                 // second and ends after one second.
                 this.EffectTarget = new PositionEffectTarget(RectHelper.RandomValue(Stage.Instance.TotalField));
                 var velocity =  (EffectTarget.Position - Position).normalized * this.Rule.Speed;
-                this.velocity = Vector3.RotateTowards(this.velocity, velocity, Time.deltaTime * 3.1415927f, this.Rule.Speed);
+                this.velocity = Vector3.RotateTowards(this.velocity, velocity, Time.deltaTime * Mathf.PI, this.Rule.Speed);
                 if (this.stateTime > 1)
                 {
                     this.Impact();
