@@ -240,7 +240,7 @@ public class PausableAnimation : PausableBehaviour
 
 	private void UpdateWeights()
 	{
-		float num = 0f;
+		float usedWeight = 0f;
 		for (int i = 0; i < actions.Count; i++)
 		{
 			Action action = actions[i];
@@ -248,26 +248,26 @@ public class PausableAnimation : PausableBehaviour
 			{
 				// Current and stepped actions fade in and all others fade out, at 1/fadeLength per
 				// second.
-				float num2 = ((action != current && action != step) ? (-1f) : 1f);
+				float fadeDirection = ((action != current && action != step) ? (-1f) : 1f);
 				if (action == step)
 				{
 					// A step lasts a single frame: it is cleared right after receiving one frame
 					// of fade-in.
 					step = null;
 				}
-				action.StateWeight = Mathf.Clamp01(action.StateWeight + num2 * base.deltaTime / fadeLength);
-				num += action.StateWeight;
+				action.StateWeight = Mathf.Clamp01(action.StateWeight + fadeDirection * base.deltaTime / fadeLength);
+				usedWeight += action.StateWeight;
 			}
 		}
 		// Idle weight is whatever the other clips leave, e.g. 0.7 in use leaves 0.3 for idle and
 		// ready idle.
-		float num3 = Mathf.Clamp01(1f - num);
-		Action action2 = FindAction(Idle);
-		if (ReadyIdle && action2 != null)
+		float idleShare = Mathf.Clamp01(1f - usedWeight);
+		Action idleAction = FindAction(Idle);
+		if (ReadyIdle && idleAction != null)
 		{
 			// When plain idle is fully faded out and the unit is ready, ready idle takes over at
 			// once instead of fading in.
-			if (Mathf.Approximately(action2.StateWeight, 0f) && Ready)
+			if (Mathf.Approximately(idleAction.StateWeight, 0f) && Ready)
 			{
 				readyFade = 1f;
 			}
@@ -278,22 +278,22 @@ public class PausableAnimation : PausableBehaviour
 		}
 		// The idle share is split by readyFade, e.g. 0.3 with readyFade 0.25 gives idle 0.225 and
 		// ready idle 0.075.
-		float num4 = num3 * (1f - readyFade);
-		float num5 = num3 * readyFade;
+		float idleWeight = idleShare * (1f - readyFade);
+		float readyIdleWeight = idleShare * readyFade;
 		if ((bool)Idle)
 		{
-			Action action3 = action2;
+			Action action3 = idleAction;
 			if (action3 != null)
 			{
-				action3.StateWeight = num4;
+				action3.StateWeight = idleWeight;
 			}
 		}
 		if ((bool)ReadyIdle)
 		{
-			Action action4 = FindAction(ReadyIdle);
-			if (action4 != null)
+			Action readyIdleAction = FindAction(ReadyIdle);
+			if (readyIdleAction != null)
 			{
-				action4.StateWeight = num5;
+				readyIdleAction.StateWeight = readyIdleWeight;
 			}
 		}
 	}
@@ -419,8 +419,8 @@ public class PausableAnimation : PausableBehaviour
 		{
 			for (int i = 0; i < animations.PreviewAnimations.Count; i++)
 			{
-				string text = animations.PreviewAnimations[i];
-				AnimationClip clip = GetClip(text);
+				string clipName = animations.PreviewAnimations[i];
+				AnimationClip clip = GetClip(clipName);
 				if (clip != null)
 				{
 					previewAnimations.Add(clip);

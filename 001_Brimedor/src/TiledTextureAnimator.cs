@@ -107,19 +107,19 @@ public class TiledTextureAnimator : PausableCoroutineBehaviour
 				time = 1f / FrameRate;
 				sign = 1f;
 			}
-			int num = (int)(time * FrameRate);
+			int frame = (int)(time * FrameRate);
 			// Without Loop the animation ends once the frame leaves range.
-			if (!Loop && (num >= FrameCount || num < 0))
+			if (!Loop && (frame >= FrameCount || frame < 0))
 			{
 				break;
 			}
 			// Frames fill the sheet row by row from the top: with TileX 4 and TileY 2, frame 5 is
 			// column 1, row 0, giving offset (0.25, 0).
-			num %= FrameCount;
+			frame %= FrameCount;
 			Vector2 size = new Vector2(1f / (float)TileX, 1f / (float)TileY);
-			int num2 = num % TileX;
-			int num3 = TileY - 1 - num / TileX;
-			Vector2 mainTextureOffset = new Vector2((float)num2 * size.x, (float)num3 * size.y);
+			int column = frame % TileX;
+			int row = TileY - 1 - frame / TileX;
+			Vector2 mainTextureOffset = new Vector2((float)column * size.x, (float)row * size.y);
 			_material.mainTextureOffset = mainTextureOffset;
 			time += sign * Time.deltaTime;
 			yield return null;

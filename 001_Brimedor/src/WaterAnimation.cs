@@ -24,7 +24,7 @@ internal class WaterAnimation : MonoBehaviour
 		// The offset is applied from the start position each frame, so it never drifts.
 		base.transform.localPosition = startPos;
 		// Sways on local X by OffsetScale times a sine; Phase staggers instances.
-		float num = Mathf.Sin(Phase + time * TimeScale);
-		base.transform.Translate(num * OffsetScale, 0f, 0f);
+		float sway = Mathf.Sin(Phase + time * TimeScale);
+		base.transform.Translate(sway * OffsetScale, 0f, 0f);
 	}
 }
