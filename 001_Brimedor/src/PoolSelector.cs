@@ -36,9 +36,9 @@ public class PoolSelector : Singleton<PoolSelector>
         }
 	}
 
-    private void DrawPoolCount(PoolCount gameScene)
+    private void DrawPoolCount(PoolCount poolCount)
     {
-        if (GUILayout.Button("Load " + gameScene.Prefab.name, GUILayout.Height(50)))
+        if (GUILayout.Button("Load " + poolCount.Prefab.name, GUILayout.Height(50)))
         {
             PoolService.Instance.LoadNext = true;
         }

@@ -35,9 +35,9 @@ public class PositionRect : MonoBehaviour
         // Assumes this object has a RectTransform; the cast gives null otherwise.
         var rectTransform = transform as RectTransform;
         
-        Vector2 halfWidth = other.sizeDelta / 2f;
+        Vector2 halfSize = other.sizeDelta / 2f;
         rectTransform.localPosition = new Vector2(
-            halfWidth.x * anchor.x, halfWidth.y * anchor.y
+            halfSize.x * anchor.x, halfSize.y * anchor.y
             ) +
                             offset;
     }

@@ -42,10 +42,10 @@ public abstract class ProgressbarState
     
     public virtual void Start()
     {
-        FSMService.AddFlagChangedListener(ProgressbarFSMOnStateChanged);
+        FSMService.AddFlagChangedListener(OnFlagChanged);
     }
     
-    private void ProgressbarFSMOnStateChanged(FlagDesc currentFlag, bool toggle)
+    private void OnFlagChanged(FlagDesc currentFlag, bool toggle)
     {
         if (currentFlag != flag)
         {

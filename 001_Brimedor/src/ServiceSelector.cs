@@ -29,11 +29,11 @@ public class ServiceSelector : Singleton<ServiceSelector>
         GUILayout.EndArea();
     }
 
-    private void DrawService(IService gameScene)
+    private void DrawService(IService service)
     {
         // Toggling writes straight back to IsReady, so ticking here changes the service's ready
         // state.
-        gameScene.IsReady = GUILayout.Toggle(gameScene.IsReady, gameScene.Name, GUILayout.Height(50));
+        service.IsReady = GUILayout.Toggle(service.IsReady, service.Name, GUILayout.Height(50));
     }
 
     public void AddService(IService serviceSingleton)

@@ -76,19 +76,19 @@ public class SettingsPanel : UGUIComponentPanel<SettingsPanel>, ILocalize
         AddTitle("SETTINGS_PUSH_TITLE");
         // Each push toggle writes its own push type straight to local settings when it changes.
         AddToggle("SETTINGS_PUSH_COLLECTUPGRADE",
-                  (c) => Callback(TrollsModel.Push.PushType.CollectUpgrade, c),
+                  (c) => OnPushToggled(TrollsModel.Push.PushType.CollectUpgrade, c),
                   LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.CollectUpgrade));
         AddToggle("SETTINGS_PUSH_HARVESTSUPPLY",
-                  (c) => Callback(TrollsModel.Push.PushType.HarvestSupply, c),
+                  (c) => OnPushToggled(TrollsModel.Push.PushType.HarvestSupply, c),
                   LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.HarvestSupply));
         AddToggle("SETTINGS_PUSH_HARVESTGOLD",
-                  (c) => Callback(TrollsModel.Push.PushType.HarvestGold, c),
+                  (c) => OnPushToggled(TrollsModel.Push.PushType.HarvestGold, c),
                   LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.HarvestGold));
         AddToggle("SETTINGS_PUSH_HARVESTGEMS",
-                  (c) => Callback(TrollsModel.Push.PushType.HarvestGems, c),
+                  (c) => OnPushToggled(TrollsModel.Push.PushType.HarvestGems, c),
                   LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.HarvestGems));
         AddToggle("SETTINGS_PUSH_LEAGUE",
-                  (c) => Callback(TrollsModel.Push.PushType.CollectLeague, c),
+                  (c) => OnPushToggled(TrollsModel.Push.PushType.CollectLeague, c),
                   LocalSettings.Instance.IsPushEnabled(TrollsModel.Push.PushType.CollectLeague));
 
         AddSeparator();
@@ -101,16 +101,16 @@ public class SettingsPanel : UGUIComponentPanel<SettingsPanel>, ILocalize
         AddButton("FEEDBACK", "SEND FEEDBACK", HockeyAppUtil.ShowFeedback);
     }
 
-    private void Callback(TrollsModel.Push.PushType type, bool arg0)
+    private void OnPushToggled(TrollsModel.Push.PushType type, bool enabled)
     {
-        LocalSettings.Instance.SetPushEnabled(type, arg0);
+        LocalSettings.Instance.SetPushEnabled(type, enabled);
     }
 
     /// <summary>
     /// The prefab must hold a "Background" child with a Button and an Animator, plus a "Text" child
     /// under it; the label text is set from the raw value, not a localization key.
     /// </summary>
-    private Button AddCopyLabel(string labelKey, string textKey, UnityEngine.Events.UnityAction copy)
+    private Button AddCopyLabel(string labelKey, string valueText, UnityEngine.Events.UnityAction copy)
     {
         Transform obj = CreateItem(userIdPrefab).transform;
         Button button = obj.FindComponent<Button>("Background");
@@ -118,7 +118,7 @@ public class SettingsPanel : UGUIComponentPanel<SettingsPanel>, ILocalize
         UpdateLabelText(obj, labelKey);
         Transform background = button.transform;
         Text text = background.FindComponent<Text>("Text");
-        text.text = textKey;
+        text.text = valueText;
         
         Animator animator = obj.FindComponent<Animator>("Background");
         // Plays the "Copied" trigger after the copy listener added above has run.

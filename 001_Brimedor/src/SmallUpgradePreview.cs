@@ -22,9 +22,9 @@ public class SmallUpgradePreview
             set { image = value; }
         }
 
-        public void UpdateSprite(Sprite get)
+        public void UpdateSprite(Sprite sprite)
         {
-            Image.sprite = get;
+            Image.sprite = sprite;
         }
     }
 

@@ -141,13 +141,13 @@ public class UGUIComponentPanel<T> : Singleton<T> where T : class
     protected K CreateItem<K>(GameObject prefab) where K : Component
     {
         var go = (GameObject)Instantiate(prefab);
-        var obj = go.GetComponentInChildren<K>();
+        var component = go.GetComponentInChildren<K>();
         var tr = go.transform;
         tr.SetParent(Layout, false);
 
         items.Add(go);
 
-        return obj;
+        return component;
     }
 
     protected GameObject AddSeparator()
@@ -181,19 +181,19 @@ public class UGUIComponentPanel<T> : Singleton<T> where T : class
         UpdateComponentLabel(tr, labelKey);
 
         // Update the value
-        var value = TransformHelper.FindAnyChild(tr, "Text");
-        var localized = value.GetComponent<Polyglot.LocalizedText>();
+        var textChild = TransformHelper.FindAnyChild(tr, "Text");
+        var localized = textChild.GetComponent<Polyglot.LocalizedText>();
         if (localized)
         {
             localized.Key = textKey;
         }
         else
         {
-            var text = value.GetComponent<Text>();
+            var text = textChild.GetComponent<Text>();
             text.text = textKey;
         }
         
-        return value.GetComponent<Text>();
+        return textChild.GetComponent<Text>();
     }
 
     protected void AddItem(string labelKey, GameObject prefab)
@@ -209,18 +209,18 @@ public class UGUIComponentPanel<T> : Singleton<T> where T : class
     protected void AddSlider(string labelKey, UnityEngine.Events.UnityAction<float> callback, float defaultValue = 0, float minValue = 0, float maxValue = 1, bool wholeNumbers = false)
     {
         // Create the new item
-        var go = CreateItem<Slider>(SliderPrefab);
+        var slider = CreateItem<Slider>(SliderPrefab);
 
         // Update the initial value
-        go.minValue = minValue;
-        go.maxValue = maxValue;
-        go.wholeNumbers = wholeNumbers;
-        go.value = defaultValue;
+        slider.minValue = minValue;
+        slider.maxValue = maxValue;
+        slider.wholeNumbers = wholeNumbers;
+        slider.value = defaultValue;
         // The listener is added after the initial value, so setting the default does not invoke
         // the callback.
-        go.onValueChanged.AddListener(callback);
+        slider.onValueChanged.AddListener(callback);
 
-        UpdateLabelText(go, labelKey);
+        UpdateLabelText(slider, labelKey);
     }
 
     protected void AddIntInput(string labelKey, UnityEngine.Events.UnityAction<string> callback, string placeholder = "", bool interactable = true)
@@ -235,18 +235,18 @@ public class UGUIComponentPanel<T> : Singleton<T> where T : class
     protected InputField AddInput(string labelKey, UnityEngine.Events.UnityAction<string> callback, string placeholder = "", bool interactable = true)
     {
         // Create the new item
-        var go = CreateItem<InputField>(InputPrefab);
-        go.interactable = interactable;
-        go.onEndEdit.AddListener(callback);
+        var input = CreateItem<InputField>(InputPrefab);
+        input.interactable = interactable;
+        input.onEndEdit.AddListener(callback);
 
         // Update the initial value
-        var tr = go.transform;
+        var tr = input.transform;
         // Assumes the input object has a direct child named "Placeholder" with a Text component.
         tr.FindChild("Placeholder").GetComponent<Text>().text = placeholder;
 
-        UpdateLabelText(go, labelKey);
+        UpdateLabelText(input, labelKey);
 
-        return go;
+        return input;
     }
 
     protected void AddToggle(string labelKey, UnityEngine.Events.UnityAction<bool> callback, bool isToggled = false)

@@ -15,7 +15,7 @@ public class UIGenerateLevelPanel : MonoBehaviour
     void Start()
     {
         templatePanel.OnSelectedTemplateChanged.AddListener(OnValuesChanged);
-        powerlevelInputField.onEndEdit.AddListener(arg0 => OnValuesChanged());
+        powerlevelInputField.onEndEdit.AddListener(text => OnValuesChanged());
     }
 
     void OnValuesChanged()

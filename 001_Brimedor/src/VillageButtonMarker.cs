@@ -99,7 +99,7 @@ public class VillageButtonMarker : BehaviourExt
 			UpdateMarker(upgradeMarker, false);
 	}
 
-	private void CurrencyChanged(Currency currency, int i)
+	private void CurrencyChanged(Currency currency, int amount)
 	{
 		UpdateMarker(achievementMarker, Achievements.AnyAchievementsCollectable);
 	}

@@ -159,10 +159,10 @@ public class VillageEntityGizmo : BehaviourExt {
 		speedupButton.UpdateButton(upgrade);
 
 		UpgradeType upgradeType = VillageEntity.UpgradeType;
-		bool upgradeStarted = upgrade.Level > 0;
-		barracksButton.SetActive(upgradeStarted && upgradeType == UpgradeType.Unit);
-		wizardTowerButton.SetActive(upgradeStarted && (upgradeType & UpgradeType.Spell) != 0);
-		infoButton.SetActive(!started && upgradeStarted);
+		bool built = upgrade.Level > 0;
+		barracksButton.SetActive(built && upgradeType == UpgradeType.Unit);
+		wizardTowerButton.SetActive(built && (upgradeType & UpgradeType.Spell) != 0);
+		infoButton.SetActive(!started && built);
 
 		upgradeButton.SetActive(!started && EntityPanel<UpgradePanel>.CanOpen(VillageEntity));
 
