@@ -233,9 +233,9 @@ public class Registry
                     yield return rightmost;
                 break;
             default:
-                var unit2 = this.FindOneViking(matcher);
-                if (unit2)
-                    yield return unit2;
+                var firstViking = this.FindOneViking(matcher);
+                if (firstViking)
+                    yield return firstViking;
                 break;
         }
     }

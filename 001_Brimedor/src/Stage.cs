@@ -597,17 +597,17 @@ public class Stage : PausableSingleton<Stage> {
                 }
                 break;
             case LevelState.Defeat:
-                var armyRules2 = ArmyService.FindCurrentArmyData.Units
+                var defeatArmyRules = ArmyService.FindCurrentArmyData.Units
                     .Where(upgradeName => !string.IsNullOrEmpty(upgradeName))
                     .Select(Upgrades.UpgradeRule);
-                var armyUnitsToLog2 = armyRules2.Where(rule => rule != null).Select(rule => rule.Id).ToList();
-                var armySpellRules2 = ArmyService.FindCurrentArmyData.Spells
+                var defeatArmyUnitsToLog = defeatArmyRules.Where(rule => rule != null).Select(rule => rule.Id).ToList();
+                var defeatArmySpellRules = ArmyService.FindCurrentArmyData.Spells
                     .Where(upgradeName => !string.IsNullOrEmpty(upgradeName))
                     .Select(Upgrades.UpgradeRule);
-                var armySpellsToLog2 = armySpellRules2.Where(rule => rule != null).Select(rule => rule.Id).ToList();
+                var defeatArmySpellsToLog = defeatArmySpellRules.Where(rule => rule != null).Select(rule => rule.Id).ToList();
                 LoginServer.Execute("Stage/End", new EndStageRequest {
-                    ArmySpells = armySpellsToLog2,
-                    ArmyUnits = armyUnitsToLog2,
+                    ArmySpells = defeatArmySpellsToLog,
+                    ArmyUnits = defeatArmyUnitsToLog,
                     Stars = 0,
                 }, null);
                 EndLevel(reason, LevelDefeat.Instance.Do(false), levelState, 0);
@@ -682,8 +682,8 @@ public class Stage : PausableSingleton<Stage> {
     /// A victory plays the celebration first. A defeat with a reason object first focuses the
     /// camera on it. Surrender goes straight to the end action.
     /// </summary>
-    private IEnumerator FocusOnReasonForEnd(GameObject reasonObject, IEnumerator action, LevelState victory) {
-        if (victory == LevelState.Victory) {
+    private IEnumerator FocusOnReasonForEnd(GameObject reasonObject, IEnumerator action, LevelState state) {
+        if (state == LevelState.Victory) {
             RaveParty();
             yield return new WaitForSeconds(Constants.Instance.RavePartyDuration);
         } else if (reasonObject) {
@@ -716,13 +716,13 @@ public class Stage : PausableSingleton<Stage> {
         // Selling also shortens the recharge of that unit type in proportion to the health the
         // troll had left.
         var cooldown = Rules.Settings.Battle.CooldownSellFactor * healthPercent;
-        var unit = troll.UnitRule.Name;
-        global::GameState.ReduceRechargeTime(unit, cooldown);
+        var unitName = troll.UnitRule.Name;
+        global::GameState.ReduceRechargeTime(unitName, cooldown);
         Mojo.UpdateValueAndApparentDelta(refund);
         Sound.Instance.PlaySellTroll();
         MojoEffectManager.Instance.Harvest(troll.Position, refund);
         if (UnitSold != null) {
-            UnitSold(unit);
+            UnitSold(unitName);
         }
         DestroyUnit(troll);
     }
@@ -857,10 +857,10 @@ public class Stage : PausableSingleton<Stage> {
 
             if (unit is Troll) {
                 var unitRule = (unit as Troll).UnitRule;
-                var count2 = trollCounts.TryGetValue(unitRule);
+                var trollCount = trollCounts.TryGetValue(unitRule);
                 // A troll type with no entry yet starts from the default count, so the stored
                 // value can drop below zero.
-                trollCounts[unitRule] = count2 - 1;
+                trollCounts[unitRule] = trollCount - 1;
             }
         }
         

@@ -156,13 +156,13 @@ public class Templates : Singleton<Templates> {
                 // If every weight is zero or negative, sum is 0. Random.Range(0, 0) then returns
                 // 0, and no entry can exceed it, so tileMapName stays empty.
                 int random = Random.Range(0, sum);
-                int volidSum = 0;
+                int runningSum = 0;
 
                 foreach (var pair in weightRules)
                 {
                     if (pair.Value == 0) continue;
-                    volidSum += pair.Value;
-                    if (volidSum > random)
+                    runningSum += pair.Value;
+                    if (runningSum > random)
                     {
                         tileMapName = pair.Key;
                         break;

@@ -94,12 +94,12 @@ public class ToMeleeVisual : Visual
 		}
 		ToggleRenders(SwitchRenderers, false, "SwitchRenderers");
 		GetComponent<PausableAnimation>().Idle = MeleeIdle;
-		MoveVisual component = GetComponent<MoveVisual>();
-		component.Clip = MeleeWalk;
+		MoveVisual moveVisual = GetComponent<MoveVisual>();
+		moveVisual.Clip = MeleeWalk;
 		// The walk speed is kept unless a positive override is given.
 		if (MeleeWalkAnimatedSpeed > 0f)
 		{
-			component.AnimatedSpeed = MeleeWalkAnimatedSpeed;
+			moveVisual.AnimatedSpeed = MeleeWalkAnimatedSpeed;
 		}
 	}
 }

@@ -18,12 +18,12 @@ public class Troll : Unit
         {
             // Read fresh from the current level rule on every get; the field of the same name is
             // never used.
-            var incubatorLevelRule = UnitService.GetCurrentUnitLevelRule(UnitRule.Name);
-            if (incubatorLevelRule == null || incubatorLevelRule.Player == null)
+            var unitLevelRule = UnitService.GetCurrentUnitLevelRule(UnitRule.Name);
+            if (unitLevelRule == null || unitLevelRule.Player == null)
             {
                 return null;
             }
-            return incubatorLevelRule.Player.ActiveAbility;
+            return unitLevelRule.Player.ActiveAbility;
         }
     }
 

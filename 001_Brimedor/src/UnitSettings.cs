@@ -312,10 +312,10 @@ public class UnitSettings : BehaviourExt, IAlpha
         // Only change values on the cloned OffsetMaterial
         if (offsetMaterial == null)
         {
-            var helmetRend = Renderers.FindFirstOrDefault(rend => rend.CompareTag(texture.Tag));
-            if (helmetRend != null)
+            var taggedRend = Renderers.FindFirstOrDefault(rend => rend.CompareTag(texture.Tag));
+            if (taggedRend != null)
             {
-                offsetMaterial = helmetRend.material;
+                offsetMaterial = taggedRend.material;
             }
         }
 

@@ -47,7 +47,7 @@ public class Upgrades : Singleton<Upgrades> {
 
     #endregion
 
-    List<Upgrade> startedUpgrades = new List<Upgrade>();
+    List<Upgrade> foundCompletedUpgrades = new List<Upgrade>();
     List<Upgrade> completedUpgrades = new List<Upgrade>();
 
     #region Methods
@@ -224,12 +224,12 @@ public class Upgrades : Singleton<Upgrades> {
 
     IEnumerator CheckForCompletedUpgradesLoop() {
         while (true) {
-            // FindCompleted fills startedUpgrades with the completed items, which is the list that
-            // the loop below scans.
-            FindCompleted(startedUpgrades);
+            // FindCompleted fills foundCompletedUpgrades with the completed items, which is the list
+            // that the loop below scans.
+            FindCompleted(foundCompletedUpgrades);
 
-            for (int i = 0; i < startedUpgrades.Count; i++) {
-                var upgrade = startedUpgrades[i];
+            for (int i = 0; i < foundCompletedUpgrades.Count; i++) {
+                var upgrade = foundCompletedUpgrades[i];
                 // completedUpgrades is never cleared in this class, so each upgrade instance
                 // raises completion from this loop at most once.
                 if (completedUpgrades.Exists((x) => x.Equals(upgrade))) {
@@ -368,11 +368,11 @@ public class Upgrades : Singleton<Upgrades> {
         return upgrade.Level;
     }
 
-    public static UpgradeLevelRule FindNextUpgradeLevelRule(Upgrade currentUpgradeLevel) {
-        if (currentUpgradeLevel == null) {
+    public static UpgradeLevelRule FindNextUpgradeLevelRule(Upgrade upgrade) {
+        if (upgrade == null) {
             return null;
         }
-        return FindNextUpgradeLevelRule(currentUpgradeLevel.UpgradeName, currentUpgradeLevel.Level);
+        return FindNextUpgradeLevelRule(upgrade.UpgradeName, upgrade.Level);
     }
 
     public static UpgradeLevelRule FindNextUpgradeLevelRule(string upgradeName, int level) {
@@ -644,8 +644,8 @@ public class Upgrades : Singleton<Upgrades> {
     /// <param name="upgrade"></param>
     /// <param name="success"></param>
     public void SpeedupUpgrade(Upgrade upgrade, Action success = null) {
-        var canUpgrade = CanAffordToSpeedUp(upgrade);
-        if (!canUpgrade) {
+        var canAfford = CanAffordToSpeedUp(upgrade);
+        if (!canAfford) {
             return;
         }
         // A speedup is done by collecting early. The server decides whether the collection counts

@@ -16,8 +16,8 @@ public class VikingAI : AI {
     base.Advance();
 
     // One unit left of the game field's left edge.
-    var maxX = PausableSingleton<Stage>.Instance.GameField.xMin - 1;
-    bool leftOfGrid = Transform.position.x < maxX;
+    var leftOfGridX = PausableSingleton<Stage>.Instance.GameField.xMin - 1;
+    bool leftOfGrid = Transform.position.x < leftOfGridX;
     if (leftOfGrid) {
       // Units past that line leave the pool; under god mode the stage is also told to destroy the
       // unit.
@@ -27,7 +27,7 @@ public class VikingAI : AI {
       }
     }
 
-    UpdatePulse(maxX);
+    UpdatePulse(leftOfGridX);
   }
 
   private void UpdatePulse(float leftOfGridX) {

@@ -143,13 +143,13 @@ public class VikingBigBoyAI : VikingAI {
       // Starts at int.MaxValue so the first other viking always wins. This unit is skipped.
       int bestLane = int.MaxValue;
       for (int i = 0; i < friends.Count; ++i) {
-        Viking f = friends[i];
-        if (object.ReferenceEquals(f, Unit)) {
+        Viking friend = friends[i];
+        if (object.ReferenceEquals(friend, Unit)) {
           continue;
         }
-        if (Mathf.Abs(f.Grid.y - Unit.Grid.y) < Mathf.Abs(bestLane - Unit.Grid.y)) {
+        if (Mathf.Abs(friend.Grid.y - Unit.Grid.y) < Mathf.Abs(bestLane - Unit.Grid.y)) {
           // Floored to a lane index, e.g. y 2.7 gives lane 2.
-          bestLane = Mathf.FloorToInt(f.Grid.y);
+          bestLane = Mathf.FloorToInt(friend.Grid.y);
         }
       }
       if (bestLane == int.MaxValue) {
