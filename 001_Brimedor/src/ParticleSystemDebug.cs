@@ -10,23 +10,23 @@ public class ParticleSystemDebug : MonoBehaviour
 
     private void LateUpdate()
     {
-        foreach (var systemi in Systems) //Go through each particle system in the array
+        foreach (var system in Systems) //Go through each particle system in the array
         {
             // A new buffer is allocated per system each frame, sized to its current live count.
-            var parts = new ParticleSystem.Particle[systemi.particleCount]; //New Particle array with length of the total amount of particles from the current system
-            systemi.GetParticles(parts); //Get all the individual particles from the current particle system 
-            for (var partCount = 0; partCount < parts.Length; partCount++) //Go through all the current system's particles
+            var parts = new ParticleSystem.Particle[system.particleCount]; //New Particle array with length of the total amount of particles from the current system
+            system.GetParticles(parts); //Get all the individual particles from the current particle system 
+            for (var index = 0; index < parts.Length; index++) //Go through all the current system's particles
             {
-                var part = parts[partCount];
+                var part = parts[index];
                 if (part.position.x > Block.position.x) //If the particle position's x-coord is higher than the block's x-coord, then KILL!!!
                 {
                     // A negative lifetime makes the system discard the particle when it is written
                     // back.
                     part.lifetime = -1;
                 }
-                parts[partCount] = part;
+                parts[index] = part;
             }
-            systemi.SetParticles(parts, parts.Length); //Sets the system's particles to ALL the currently alive particles
+            system.SetParticles(parts, parts.Length); //Sets the system's particles to ALL the currently alive particles
         }
     }
 

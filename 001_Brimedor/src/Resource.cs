@@ -61,16 +61,16 @@ public class Resource {
         UpdateApparent(Apparent + delta, immediate);
     }
 
-    private void FireApparentChanged(int food, bool immediate) {
+    private void FireApparentChanged(int value, bool immediate) {
         // The delegate is copied to a local so that a handler unsubscribing during the call cannot
         // null it between the check and the invoke.
         System.Action<int, bool> h = ApparentChanged;
-        if (h != null) h(food, immediate);
+        if (h != null) h(value, immediate);
     }
 
-    private void FireChanged(int food) {
+    private void FireChanged(int value) {
         System.Action<int> h = Changed;
-        if (h != null) h(food);
+        if (h != null) h(value);
     }
 
     public event System.Action<int, bool> ApparentChanged;

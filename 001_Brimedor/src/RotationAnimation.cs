@@ -7,7 +7,7 @@ public class RotationAnimation : PausableBehaviour
     [SerializeField]
     private Vector3 rotationPerSec;
 
-    private float timeDelta;
+    private float elapsedTime;
     private void Start()
     {
     }
@@ -18,7 +18,7 @@ public class RotationAnimation : PausableBehaviour
     /// </summary>
     protected override void PausableUpdate()
     {
-        timeDelta += Time.deltaTime;
-        transform.localRotation = Quaternion.Euler(startRotation + timeDelta * rotationPerSec);
+        elapsedTime += Time.deltaTime;
+        transform.localRotation = Quaternion.Euler(startRotation + elapsedTime * rotationPerSec);
     }
 }

@@ -7,10 +7,10 @@ using UnityEngine;
 /// </summary>
 public class StateAttribute : PropertyAttribute
 {
-    public StateAttribute(string ns=null, string p=null)
+    public StateAttribute(string ns=null, string field=null)
     {
         Namespace = ns;
-        Field = p;
+        Field = field;
     }
 
     public string Namespace {
