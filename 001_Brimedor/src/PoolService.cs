@@ -92,7 +92,7 @@ public class PoolService : Singleton<PoolService>
 		if (instance == null)
 		{
 			Count(InstantiateCount, prefab);
-			instance = (GameObject)Object.Instantiate(prefab, parent, false);
+			instance = Object.Instantiate(prefab, parent, false);
 		}
 		else
 		{

@@ -44,9 +44,9 @@ public class Templates : Singleton<Templates> {
                 Log.Error("CreateLevel", ErrorCode.CreateLevelError, "TileMap '" + levelTemplateRule.TileMap + "' in template " + template.Name
                                                                      + " not found when generating level " + levelRule.Name + ".");
             }
-        } else if ((object)levelTemplateRule.TileMapWeights != null && levelTemplateRule.TileMapWeights.Count > 0) {
+        } else if (levelTemplateRule.TileMapWeights != null && levelTemplateRule.TileMapWeights.Count > 0) {
             TileMapRule tileMapRule = this.SelectTileMap(template, levelTemplateRule);
-            if ((object)tileMapRule != null) {
+            if (tileMapRule != null) {
                 template.TileMap = tileMapRule;
             } else {
                 Log.Error("CreateLevel", ErrorCode.TileMapRuleMissing, "selecting tileMap based on weights failed in " + template.Name

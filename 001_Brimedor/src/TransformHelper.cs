@@ -33,7 +33,7 @@ public static class TransformHelper
 
 	public static GameObject InstantiateChild(this Transform parent, GameObject prefab)
 	{
-		return (GameObject)Object.Instantiate(prefab, parent, false);
+		return Object.Instantiate(prefab, parent, false);
 	}
 
 	public static T InstantiateChild<T>(this Transform parent, GameObject prefab) where T : Component

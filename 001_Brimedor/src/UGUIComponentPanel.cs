@@ -125,7 +125,7 @@ public class UGUIComponentPanel<T> : Singleton<T> where T : class
     /// </summary>
     protected GameObject CreateItem(GameObject prefab)
     {
-        var go = (GameObject)Instantiate(prefab);
+        var go = Instantiate(prefab);
         var tr = go.transform;
         tr.SetParent(Layout, false);
 
@@ -140,7 +140,7 @@ public class UGUIComponentPanel<T> : Singleton<T> where T : class
     /// </summary>
     protected K CreateItem<K>(GameObject prefab) where K : Component
     {
-        var go = (GameObject)Instantiate(prefab);
+        var go = Instantiate(prefab);
         var component = go.GetComponentInChildren<K>();
         var tr = go.transform;
         tr.SetParent(Layout, false);

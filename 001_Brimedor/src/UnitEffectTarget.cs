@@ -45,6 +45,6 @@ public class UnitEffectTarget : IEffectTarget
 
     public override string ToString()
     {
-        return "{Target: Unit=" + (HasTarget ? ((BehaviourExt)Unit).Name : "null") + "}";
+        return "{Target: Unit=" + (HasTarget ? Unit.Name : "null") + "}";
     }
 }

@@ -52,7 +52,7 @@ public class UnitListEffectTarget : IEffectTarget
 
         foreach (Unit unit in Units)
         {
-            sb.Append(((BehaviourExt)unit).Name).Append(", ");
+            sb.Append(unit.Name).Append(", ");
         }
 
         // Removes the trailing ", ". This is safe because the list is never empty.
