@@ -315,8 +315,7 @@ public static class Matchers
 
     private static SquareUnitMatcher CreateBoundsMatcher(IEffectSource source, Rect bounds, UnitSide side, TargetingSelectionType selection, List<string> categories, IEnumerable<Unit> ignoreUnits)
     {
-        var result = new SquareUnitMatcher(source, bounds, side, selection, categories, ignoreUnits);
-        return result;
+        return new SquareUnitMatcher(source, bounds, side, selection, categories, ignoreUnits);
     }
 
     private static SquareEntityMatcher CreateEntityBoundsMatcher(IEffectSource source, Rect bounds, bool inGrid, TargetingSelectionType selection)

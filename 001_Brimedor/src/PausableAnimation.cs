@@ -282,10 +282,9 @@ public class PausableAnimation : PausableBehaviour
 		float readyIdleWeight = idleShare * readyFade;
 		if ((bool)Idle)
 		{
-			Action action3 = idleAction;
-			if (action3 != null)
+			if (idleAction != null)
 			{
-				action3.StateWeight = idleWeight;
+				idleAction.StateWeight = idleWeight;
 			}
 		}
 		if ((bool)ReadyIdle)
@@ -306,8 +305,7 @@ public class PausableAnimation : PausableBehaviour
 			if (action.StateWeight > 0f)
 			{
 				action.State.enabled = true;
-				float num = action.Speed * base.deltaTime;
-				action.State.time += num;
+				action.State.time += action.Speed * base.deltaTime;
 				// A finished non-looping clip stops being current only if it is not Forever and
 				// its ability, if any, is continuous or has finished casting.
 				if (action.State.wrapMode != WrapMode.Loop && !action.Forever && action.State.time > action.StateLength && current != null && current == action && (current.Ability == null || current.Ability.Continuous || current.Ability.FinishedCast))
@@ -342,8 +340,7 @@ public class PausableAnimation : PausableBehaviour
 
 	public Action Play(string clip, float speed = 1f, bool forever = false, float normalizedTime = 0f)
 	{
-		AnimationClip clip2 = GetClip(clip);
-		return Play(clip2, speed, forever, normalizedTime);
+		return Play(GetClip(clip), speed, forever, normalizedTime);
 	}
 
 	public Action Play(AnimationClip clip, float speed = 1f, bool forever = false, float normalizedTime = 0f)

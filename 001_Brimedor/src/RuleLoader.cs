@@ -85,8 +85,7 @@ public class RuleLoader<TRule> where TRule : class, IRule, new()
     {
         try
         {
-            TRule tRule = Rules;
-            tRule.PostProcessRules();
+            Rules.PostProcessRules();
         }
         catch(ArgumentException e)
         {
@@ -120,8 +119,7 @@ public class RuleLoader<TRule> where TRule : class, IRule, new()
             if(bundle == null)
                 return null;
 
-            var asset = bundle.LoadAsset<TextAsset>(ruleName);
-            return asset;
+            return bundle.LoadAsset<TextAsset>(ruleName);
         }
         catch(Exception e)
         {

@@ -315,8 +315,7 @@ public class Stage : PausableSingleton<Stage> {
     /// </summary>
     public Vector2 AlignAndClampToGridCell(Vector2 inputVector, bool horizontal, bool vertical) {
         var clamped = inputVector.Clamp(GridRect);
-        var aligned = horizontal || vertical ? AlignToGrid(clamped, horizontal, vertical) : clamped;
-        return aligned;
+        return horizontal || vertical ? AlignToGrid(clamped, horizontal, vertical) : clamped;
     }
 
     public Vector2 AlignToGrid(Vector2 inputPosition, bool horizontal = true, bool vertical = true) {

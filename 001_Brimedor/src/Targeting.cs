@@ -253,15 +253,14 @@ public static class Targeting
                 worldPosition = PausableSingleton<Stage>.Instance.AlignAndClampToGridCell(worldPosition, true, true);
 
                 var gridPosition = worldPosition.ToGrid();
-                var normalized = gridPosition;
 
                 if (targeting.CheckReserved && PausableSingleton<Stage>.Instance.Registry.IsReserved(gridPosition))
                 {
                     continue;
                 }
 
-                gridCells[index].x = normalized.x;
-                gridCells[index].y = normalized.y;
+                gridCells[index].x = gridPosition.x;
+                gridCells[index].y = gridPosition.y;
                 index++;
             }
         }
@@ -307,9 +306,7 @@ public static class Targeting
         var randomWorldPositionNormalized = PausableSingleton<Stage>.Instance.AlignAndClampToGridCell(
             randomWorldPosition, targeting.ColumnLock, targeting.RowLock);
 
-        var normalized = randomWorldPositionNormalized;
-
-        return new PositionEffectTarget(normalized);
+        return new PositionEffectTarget(randomWorldPositionNormalized);
     }
 
     /// <summary>

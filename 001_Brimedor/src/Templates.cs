@@ -245,8 +245,8 @@ public class Templates : Singleton<Templates> {
         var enemyLists = CreateEnemyLists(template, powerCurve, out milestones, out totalDuration);
         var units = CreatePreSpawnedUnits(template);
         var objectives = FindObjectives(template.ObjectiveNames);
-        var level = new GeneratedLevel(levelRule, template.Background, enemyLists, milestones,
-                                       units, objectives, template.Lane, template.Army, levelRule.Type)
+        return new GeneratedLevel(levelRule, template.Background, enemyLists, milestones,
+                                  units, objectives, template.Lane, template.Army, levelRule.Type)
         {
             MojoAtStart = template.Resource.MojoAtLevelStart + Singleton<BuildingService>.Instance.MojoAtLevelStart,   // Add the starting mojo for the hometown
             MojoPerSecond = template.Resource.MojoPerSecond,
@@ -261,17 +261,13 @@ public class Templates : Singleton<Templates> {
             AmbienceSound = template.AmbienceSound,
             MusicPlaylist = template.MusicPlaylist,
         };
-
-        return level;
     }
 
     private List<ObjectiveRule> FindObjectives(IEnumerable<string> objectiveNames)
     {
         List<ObjectiveRule> objectives = new List<ObjectiveRule>();
-        string name = null;
-        foreach (string item in objectiveNames)
+        foreach (string name in objectiveNames)
         {
-            name = item;
             ObjectiveRule objective = Rules.Objectives.TryGetValue(name);
             if (objective != null)
             {
@@ -776,7 +772,7 @@ public class Templates : Singleton<Templates> {
 
         // These are the baseline values that templates overwrite. Width 9 and Height 5 stay unless
         // a template gives a positive value.
-        Template template = new Template()
+        return new Template()
         {
             Name = levelRule.Name,
             PowerLevel = powerLevel,
@@ -795,8 +791,6 @@ public class Templates : Singleton<Templates> {
                     "Stage Ambience", "Stage Music",
             }
         };
-
-        return template;
     }
 
     private class Template

@@ -119,8 +119,7 @@ public class TiledTextureAnimator : PausableCoroutineBehaviour
 			Vector2 size = new Vector2(1f / (float)TileX, 1f / (float)TileY);
 			int column = frame % TileX;
 			int row = TileY - 1 - frame / TileX;
-			Vector2 mainTextureOffset = new Vector2((float)column * size.x, (float)row * size.y);
-			_material.mainTextureOffset = mainTextureOffset;
+			_material.mainTextureOffset = new Vector2((float)column * size.x, (float)row * size.y);
 			time += sign * Time.deltaTime;
 			yield return null;
 		}

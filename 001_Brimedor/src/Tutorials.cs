@@ -102,9 +102,7 @@ public class Tutorials : Singleton<Tutorials>
 		// Sorting before the search makes SortOrder the priority: e.g. two matching rules with
 		// SortOrder 3 and 7, the 3 wins.
 		tutorials.Sort(CompareTutorialRule);
-		TutorialRule tutorial = tutorials.FindFirstOrDefault(CheckTutorialConditions);
-
-		return tutorial;
+		return tutorials.FindFirstOrDefault(CheckTutorialConditions);
 	}
 
 	private static int CompareTutorialRule(TutorialRule x, TutorialRule y) {
@@ -393,8 +391,7 @@ public class Tutorials : Singleton<Tutorials>
 		}
 
 		return conditions.All(conditionRule => {
-			var result = CheckCondition(conditionRule);
-			return result;
+			return CheckCondition(conditionRule);
 		});
 	}
 

@@ -50,13 +50,11 @@ public class UIGenerateLevelPanel : MonoBehaviour
         int.TryParse(powerlevelInputField.text, out powerlevel);
         powerlevel = Mathf.Clamp(powerlevel, 1, 100);
 
-        LevelRule level = new LevelRule
+        return new LevelRule
         {
             Name = "GeneratedLevel",
             PowerLevel = powerlevel,
             Templates = templatePanel.SelectedTemplates
         };
-
-        return level;
     }
 }

@@ -719,8 +719,7 @@ public class Upgrades : Singleton<Upgrades> {
         // rule instead of null, and level 0 maps to the first rule. With 3 level rules, level 3 is
         // clamped to index 2.
         var levelIndex = Mathf.Clamp(level, 0, upgradeRule.Levels.Count - 1);
-        var next = upgradeRule.Levels[levelIndex];
-        return next;
+        return upgradeRule.Levels[levelIndex];
     }
 
     public static UpgradeRule UpgradeRule(Upgrade upgrade) {
@@ -736,8 +735,7 @@ public class Upgrades : Singleton<Upgrades> {
                 Log.ErrorNullRef("Upgrade", "upgradeName");
             return null;
         }
-        var upgradeRule = Rules.Upgrades.TryGetValue(upgradeName);
-        return upgradeRule;
+        return Rules.Upgrades.TryGetValue(upgradeName);
     }
 
     public float UpgradeSeconds(Upgrade upgrade) {

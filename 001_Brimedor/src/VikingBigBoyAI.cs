@@ -119,10 +119,8 @@ public class VikingBigBoyAI : VikingAI {
         break;
       case AIState.RamPause:
         int target = FindClosestLaneWithFriends();
-        float k = target;
-        Vector2 f = Unit.Grid;
         // Moves only when the target lane differs from the current row.
-        if (k != f.y) {
+        if (target != Unit.Grid.y) {
           // Recasting only on a new target keeps a running move from being restarted each tick.
           if (target != targetLane) {
             targetLane = target;

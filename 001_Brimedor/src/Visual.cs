@@ -41,8 +41,7 @@ public class Visual : PausableCoroutineBehaviour
                 effect.Play();
                 break;
             case PlayEffectMode.InTargetGrid:
-                var pos = args.Grid;
-                effect.Play(pos);
+                effect.Play(args.Grid);
                 break;
         }
     }
