@@ -14,7 +14,6 @@ public class MoveVisual : Visual
     private float cachedScale;
     private float previousNormalizedTime = -1;
 
-	//temp fix to revert change "EnabledWhenRequired" in [RequireComponent(typeof(PausableAnimation))]
 	public PausableAnimation PausableAnimation
 	{
         get { return pausableAnimation; }
