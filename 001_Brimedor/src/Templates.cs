@@ -44,9 +44,9 @@ public class Templates : Singleton<Templates> {
                 Log.Error("CreateLevel", ErrorCode.CreateLevelError, "TileMap '" + levelTemplateRule.TileMap + "' in template " + template.Name
                                                                      + " not found when generating level " + levelRule.Name + ".");
             }
-        } else if ((object)levelTemplateRule.TileMapWeights != null && levelTemplateRule.TileMapWeights.Count > 0) {
+        } else if (levelTemplateRule.TileMapWeights != null && levelTemplateRule.TileMapWeights.Count > 0) {
             TileMapRule tileMapRule = this.SelectTileMap(template, levelTemplateRule);
-            if ((object)tileMapRule != null) {
+            if (tileMapRule != null) {
                 template.TileMap = tileMapRule;
             } else {
                 Log.Error("CreateLevel", ErrorCode.TileMapRuleMissing, "selecting tileMap based on weights failed in " + template.Name
@@ -156,13 +156,13 @@ public class Templates : Singleton<Templates> {
                 // If every weight is zero or negative, sum is 0. Random.Range(0, 0) then returns
                 // 0, and no entry can exceed it, so tileMapName stays empty.
                 int random = Random.Range(0, sum);
-                int volidSum = 0;
+                int runningSum = 0;
 
                 foreach (var pair in weightRules)
                 {
                     if (pair.Value == 0) continue;
-                    volidSum += pair.Value;
-                    if (volidSum > random)
+                    runningSum += pair.Value;
+                    if (runningSum > random)
                     {
                         tileMapName = pair.Key;
                         break;
@@ -245,8 +245,8 @@ public class Templates : Singleton<Templates> {
         var enemyLists = CreateEnemyLists(template, powerCurve, out milestones, out totalDuration);
         var units = CreatePreSpawnedUnits(template);
         var objectives = FindObjectives(template.ObjectiveNames);
-        var level = new GeneratedLevel(levelRule, template.Background, enemyLists, milestones,
-                                       units, objectives, template.Lane, template.Army, levelRule.Type)
+        return new GeneratedLevel(levelRule, template.Background, enemyLists, milestones,
+                                  units, objectives, template.Lane, template.Army, levelRule.Type)
         {
             MojoAtStart = template.Resource.MojoAtLevelStart + Singleton<BuildingService>.Instance.MojoAtLevelStart,   // Add the starting mojo for the hometown
             MojoPerSecond = template.Resource.MojoPerSecond,
@@ -261,17 +261,13 @@ public class Templates : Singleton<Templates> {
             AmbienceSound = template.AmbienceSound,
             MusicPlaylist = template.MusicPlaylist,
         };
-
-        return level;
     }
 
     private List<ObjectiveRule> FindObjectives(IEnumerable<string> objectiveNames)
     {
         List<ObjectiveRule> objectives = new List<ObjectiveRule>();
-        string name = null;
-        foreach (string item in objectiveNames)
+        foreach (string name in objectiveNames)
         {
-            name = item;
             ObjectiveRule objective = Rules.Objectives.TryGetValue(name);
             if (objective != null)
             {
@@ -776,7 +772,7 @@ public class Templates : Singleton<Templates> {
 
         // These are the baseline values that templates overwrite. Width 9 and Height 5 stay unless
         // a template gives a positive value.
-        Template template = new Template()
+        return new Template()
         {
             Name = levelRule.Name,
             PowerLevel = powerLevel,
@@ -795,8 +791,6 @@ public class Templates : Singleton<Templates> {
                     "Stage Ambience", "Stage Music",
             }
         };
-
-        return template;
     }
 
     private class Template

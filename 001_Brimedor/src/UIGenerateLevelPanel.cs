@@ -15,7 +15,7 @@ public class UIGenerateLevelPanel : MonoBehaviour
     void Start()
     {
         templatePanel.OnSelectedTemplateChanged.AddListener(OnValuesChanged);
-        powerlevelInputField.onEndEdit.AddListener(arg0 => OnValuesChanged());
+        powerlevelInputField.onEndEdit.AddListener(text => OnValuesChanged());
     }
 
     void OnValuesChanged()
@@ -50,13 +50,11 @@ public class UIGenerateLevelPanel : MonoBehaviour
         int.TryParse(powerlevelInputField.text, out powerlevel);
         powerlevel = Mathf.Clamp(powerlevel, 1, 100);
 
-        LevelRule level = new LevelRule
+        return new LevelRule
         {
             Name = "GeneratedLevel",
             PowerLevel = powerlevel,
             Templates = templatePanel.SelectedTemplates
         };
-
-        return level;
     }
 }

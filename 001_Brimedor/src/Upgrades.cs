@@ -47,7 +47,7 @@ public class Upgrades : Singleton<Upgrades> {
 
     #endregion
 
-    List<Upgrade> startedUpgrades = new List<Upgrade>();
+    List<Upgrade> foundCompletedUpgrades = new List<Upgrade>();
     List<Upgrade> completedUpgrades = new List<Upgrade>();
 
     #region Methods
@@ -224,12 +224,12 @@ public class Upgrades : Singleton<Upgrades> {
 
     IEnumerator CheckForCompletedUpgradesLoop() {
         while (true) {
-            // FindCompleted fills startedUpgrades with the completed items, which is the list that
-            // the loop below scans.
-            FindCompleted(startedUpgrades);
+            // FindCompleted fills foundCompletedUpgrades with the completed items, which is the list
+            // that the loop below scans.
+            FindCompleted(foundCompletedUpgrades);
 
-            for (int i = 0; i < startedUpgrades.Count; i++) {
-                var upgrade = startedUpgrades[i];
+            for (int i = 0; i < foundCompletedUpgrades.Count; i++) {
+                var upgrade = foundCompletedUpgrades[i];
                 // completedUpgrades is never cleared in this class, so each upgrade instance
                 // raises completion from this loop at most once.
                 if (completedUpgrades.Exists((x) => x.Equals(upgrade))) {
@@ -368,11 +368,11 @@ public class Upgrades : Singleton<Upgrades> {
         return upgrade.Level;
     }
 
-    public static UpgradeLevelRule FindNextUpgradeLevelRule(Upgrade currentUpgradeLevel) {
-        if (currentUpgradeLevel == null) {
+    public static UpgradeLevelRule FindNextUpgradeLevelRule(Upgrade upgrade) {
+        if (upgrade == null) {
             return null;
         }
-        return FindNextUpgradeLevelRule(currentUpgradeLevel.UpgradeName, currentUpgradeLevel.Level);
+        return FindNextUpgradeLevelRule(upgrade.UpgradeName, upgrade.Level);
     }
 
     public static UpgradeLevelRule FindNextUpgradeLevelRule(string upgradeName, int level) {
@@ -644,8 +644,8 @@ public class Upgrades : Singleton<Upgrades> {
     /// <param name="upgrade"></param>
     /// <param name="success"></param>
     public void SpeedupUpgrade(Upgrade upgrade, Action success = null) {
-        var canUpgrade = CanAffordToSpeedUp(upgrade);
-        if (!canUpgrade) {
+        var canAfford = CanAffordToSpeedUp(upgrade);
+        if (!canAfford) {
             return;
         }
         // A speedup is done by collecting early. The server decides whether the collection counts
@@ -719,8 +719,7 @@ public class Upgrades : Singleton<Upgrades> {
         // rule instead of null, and level 0 maps to the first rule. With 3 level rules, level 3 is
         // clamped to index 2.
         var levelIndex = Mathf.Clamp(level, 0, upgradeRule.Levels.Count - 1);
-        var next = upgradeRule.Levels[levelIndex];
-        return next;
+        return upgradeRule.Levels[levelIndex];
     }
 
     public static UpgradeRule UpgradeRule(Upgrade upgrade) {
@@ -736,8 +735,7 @@ public class Upgrades : Singleton<Upgrades> {
                 Log.ErrorNullRef("Upgrade", "upgradeName");
             return null;
         }
-        var upgradeRule = Rules.Upgrades.TryGetValue(upgradeName);
-        return upgradeRule;
+        return Rules.Upgrades.TryGetValue(upgradeName);
     }
 
     public float UpgradeSeconds(Upgrade upgrade) {

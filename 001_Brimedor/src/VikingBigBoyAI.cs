@@ -119,10 +119,8 @@ public class VikingBigBoyAI : VikingAI {
         break;
       case AIState.RamPause:
         int target = FindClosestLaneWithFriends();
-        float k = target;
-        Vector2 f = Unit.Grid;
         // Moves only when the target lane differs from the current row.
-        if (k != f.y) {
+        if (target != Unit.Grid.y) {
           // Recasting only on a new target keeps a running move from being restarted each tick.
           if (target != targetLane) {
             targetLane = target;
@@ -143,13 +141,13 @@ public class VikingBigBoyAI : VikingAI {
       // Starts at int.MaxValue so the first other viking always wins. This unit is skipped.
       int bestLane = int.MaxValue;
       for (int i = 0; i < friends.Count; ++i) {
-        Viking f = friends[i];
-        if (object.ReferenceEquals(f, Unit)) {
+        Viking friend = friends[i];
+        if (object.ReferenceEquals(friend, Unit)) {
           continue;
         }
-        if (Mathf.Abs(f.Grid.y - Unit.Grid.y) < Mathf.Abs(bestLane - Unit.Grid.y)) {
+        if (Mathf.Abs(friend.Grid.y - Unit.Grid.y) < Mathf.Abs(bestLane - Unit.Grid.y)) {
           // Floored to a lane index, e.g. y 2.7 gives lane 2.
-          bestLane = Mathf.FloorToInt(f.Grid.y);
+          bestLane = Mathf.FloorToInt(friend.Grid.y);
         }
       }
       if (bestLane == int.MaxValue) {
