@@ -43,11 +43,9 @@ public class HealParticle : BehaviourExt {
 	}
 
 	/// <summary>
-	/// timer grows every frame while playTime stays fixed, so the end check compares against a
-	/// moving limit.
+	/// The effect goes back to the pool timer seconds after it last played.
 	/// </summary>
 	public void LateUpdate() {
-		timer += Time.deltaTime;
 		if (Time.time >= playTime + timer) {
 			Done();
 		}
