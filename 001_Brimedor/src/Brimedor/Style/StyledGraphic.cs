@@ -11,7 +11,8 @@ namespace Brimedor.Style
     using Object = UnityEngine.Object;
 
     /// <summary>
-    /// Base for components that keep a UI Graphic styled. They register with StyleManager on Start.
+    /// Base for components that keep a UI Graphic styled. They register with StyleManager on Start
+    /// and leave it when destroyed.
     /// </summary>
     public abstract class StyledGraphic<T> : BehaviourExt, IStyled where T : Graphic
     {
@@ -69,6 +70,12 @@ namespace Brimedor.Style
         {
             // Registers with StyleManager and applies the current style at once.
             StyleManager.AddOnStyleChangedEvent(this);
+        }
+
+        [UsedImplicitly]
+        public void OnDestroy()
+        {
+            StyleManager.StyleChanged.RemoveListener(OnStyleChanged);
         }
 
         public abstract void OnStyleChanged();
