@@ -124,6 +124,13 @@ public class VillageEntityGizmo : BehaviourExt {
 		leagueButton.SetListener(OnLeague);
 	}
 
+	[UsedImplicitly]
+	public void OnDestroy() {
+		Upgrades.UpgradeStarted -= UpgradeStarted;
+		Upgrades.UpgradeCompleted -= UpgradeCompleted;
+		Upgrades.UpgradeCollected -= UpgradeCollected;
+	}
+
 	public void OnSpawn() {
 		// GizmoSize is read before the null check below, so VillageEntity and its settings must
 		// already be set when spawning.
