@@ -89,6 +89,12 @@ public class VillageButtonMarker : BehaviourExt
 		Achievements.Collected -= AchievementCollected;
 	}
 
+	[UsedImplicitly]
+	public void OnDestroy()
+	{
+		FSMService.StateChanged -= OnStateChanged;
+	}
+
 	private void OnStateChanged(FSMDesc fsm, StateDesc state)
 	{
 		// Entering the achievement or upgrades scene hides its badge until the next change event.

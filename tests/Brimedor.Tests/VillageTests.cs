@@ -215,6 +215,65 @@ namespace Brimedor.Tests
 			Assert.Equal(LocationType.WizardTower, list.Location);
 		}
 
+		/// <summary>
+		/// Whether the object is among a static event's listeners.
+		/// </summary>
+		private static bool Listens(object listener, Type type, string eventName)
+		{
+			var handlers = (Delegate)type.GetField(eventName, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+			return handlers != null && Array.Exists(handlers.GetInvocationList(), handler => ReferenceEquals(handler.Target, listener));
+		}
+
+		[Fact]
+		public void WhatGoesWithTheVillageSceneNoLongerAnswersTheGamesEvents()
+		{
+			// An opened gizmo, a button badge and a styled label of the village scene.
+			VillageEntityPanel panel = Village();
+			VillageEntity tower = panel.VillageEntities.Find(entity => entity.Name == "WizardTower");
+			tower.Settings.Button.onClick.Invoke();
+			VillageEntityGizmo gizmo = tower.Gizmo;
+			var badges = new GameObject("Badges");
+			badges.SetActive(false);
+			var marker = Add<VillageButtonMarker>(badges, "achievementMarker", new GameObject("Badge"), "achievementScene", Resources.Load<SceneState>("SceneStates/Achievement"),
+				"upgradeMarker", new GameObject("Badge"), "currentUpgradesScene", Resources.Load<SceneState>("SceneStates/Collect"));
+			badges.SetActive(true);
+			var style = new Style.TextStyleSetting { FontSetting = new Style.FontSetting { Size = 20 } };
+			SetSerialized(style, "shadowSetting", new Style.ShadowSetting(), "outlineSetting", new Style.ShadowSetting());
+			var label = new GameObject("Label").AddComponent<Text>();
+			Add<Style.StyledText>(label.gameObject, "graphic", label, "textStyleSetting", style);
+			global::Player.Boot.Run(0.2, () => false);
+			Assert.True(Listens(gizmo, typeof(Upgrades), "UpgradeStarted"));
+			Assert.True(Listens(marker, typeof(FSMService), "StateChanged"));
+			Assert.Equal(20, label.fontSize);
+
+			Object.Destroy(panel.gameObject);
+			Object.Destroy(badges);
+			Object.Destroy(label.gameObject);
+			EngineHost.RunFrame();
+			style.FontSetting.Size = 30;
+			Style.StyleManager.InvokeOnStyleChanged();
+
+			foreach (string upgradeEvent in new[] { "UpgradeStarted", "UpgradeCompleted", "UpgradeCollected" })
+				Assert.False(Listens(gizmo, typeof(Upgrades), upgradeEvent));
+			Assert.False(Listens(marker, typeof(FSMService), "StateChanged"));
+			Assert.Equal(20, label.fontSize);
+		}
+
+		[Fact]
+		public void AScreenLoadWaitsForTheOneUnderWayEvenAfterAnOpenScreenIsShownAgain()
+		{
+			var behaviour = new GameObject("Loader").AddComponent<BehaviourExt>();
+			GameScene league = SceneService.FindScene("Assets/Scenes/League.unity"), supplyShop = SceneService.FindScene("Assets/Scenes/SupplyShop.unity");
+
+			SceneService.LoadLeague(behaviour);
+			SceneService.LoadVillage(behaviour);
+			SceneService.LoadSupplyShop(behaviour);
+
+			Assert.True(RunUntil(() => supplyShop.IsStarted, 10));
+			Assert.True(league.IsDone);
+			Assert.True(RunUntil(() => Showing("SupplyShop"), 10));
+		}
+
 		[Fact]
 		public void ATrollPreviewShowsTheTroll()
 		{
