@@ -92,6 +92,10 @@ public class GameScene
 		}
 
 		FinalizeLoad(context,pre,post);
+
+		// Cleared last, after both callbacks, so the next queued load starts only when this one is
+		// fully finished.
+		isLoading = false;
     }
 
 	private void FinalizeLoad(object context = null, System.Action pre = null, System.Action post = null)
@@ -114,10 +118,6 @@ public class GameScene
 
 		if (post != null)
 			post();
-
-		// Cleared last, after both callbacks, so the next queued load starts only when this one is
-		// fully finished.
-		isLoading = false;
 	}
 
 	public IEnumerator Load(Stopwatch watch)
