@@ -28,10 +28,11 @@ public class OdinThrowSpearAbility : Ability
 	}
 
 	/// <summary>
-	/// Waits for the ability's duration and never reports the action as finished.
+	/// Waits for the ability's duration, then reports the action as finished.
 	/// </summary>
 	IEnumerator Action()
 	{
 		yield return WaitForSeconds(Duration);
+		OnFinishedAction();
 	}
 }
