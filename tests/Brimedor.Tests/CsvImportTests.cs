@@ -86,6 +86,8 @@ namespace Brimedor.Tests
 				Assert.Equal(new List<int> { 10, 20 }, curve.PowerLevelBudgets[0].Budgets[BudgetType.Normal]);
 				Assert.Equal(new List<string> { "Forest_2" }, Rules.Levels["Forest_1"].NextLevels);
 				Assert.Equal("Forest", Rules.Levels["Forest_2"].GroupName);
+				// A tile map is a level's template override even without enemies or power curves.
+				Assert.Equal("Bridge", Rules.Levels["Forest_1"].TemplateOverride.TileMap);
 				Assert.Equal(new List<string> { "Forest_1", "Forest_2" }, Rules.Campaigns["Forest"].Chapters[0].LevelNames);
 				Assert.Equal(UpgradeType.Building, Rules.Upgrades["Barracks"].Type);
 				Assert.Equal(200, Rules.Upgrades["Barracks"].Levels[1].GoldCost);

@@ -109,8 +109,7 @@ namespace Brimedor.CSV.CSVLoaders
         }
 
         /// <summary>
-        /// Returns true only when enemies or power curves are set. A TileMap on its own is written
-        /// into the override but does not make it count.
+        /// Returns true when enemies, power curves or a tile map are set.
         /// </summary>
         protected virtual bool HasSetupTemplateOverride(LevelRule level, int levelIndex, ICSVTable table, out LevelTemplateRule templateOverride)
         {
@@ -137,6 +136,7 @@ namespace Brimedor.CSV.CSVLoaders
             if (!string.IsNullOrEmpty(tileMap) && tileMap != "NULL")
             {
                 templateOverride.TileMap = tileMap;
+                hasOverride = true;
             }
 
             return hasOverride;
