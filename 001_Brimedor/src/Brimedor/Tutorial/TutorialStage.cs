@@ -28,8 +28,7 @@ namespace Brimedor.Tutorial {
     protected bool Running { get; set; }
 
     /// <summary>
-    /// Subscribes to static Stage events and never unsubscribes, so the handlers live as long as
-    /// the event sources do.
+    /// Subscribes to static Stage events, and unsubscribes when destroyed.
     /// </summary>
     public override void Awake() {
       base.Awake();
@@ -37,7 +36,17 @@ namespace Brimedor.Tutorial {
       Stage.LevelStartedEvent += OnLevelStartedEvent;
       // Gameplay end stops the tutorial whatever the level, but StopTutorial returns at once
       // unless this stage set Running when the level started.
-      Stage.LevelGameplayEndedEvent += (rule, type) => StopTutorial();
+      Stage.LevelGameplayEndedEvent += OnLevelGameplayEndedEvent;
+    }
+
+    public void OnDestroy() {
+      Stage.LevelSetupEvent -= OnLevelSetupEvent;
+      Stage.LevelStartedEvent -= OnLevelStartedEvent;
+      Stage.LevelGameplayEndedEvent -= OnLevelGameplayEndedEvent;
+    }
+
+    private void OnLevelGameplayEndedEvent(LevelRule rule, LevelEndType type) {
+      StopTutorial();
     }
 
     private void OnLevelSetupEvent(LevelRule levelRule) {
