@@ -564,10 +564,12 @@ public class MainGuiConnect : PausableSingleton<MainGuiConnect>
     {
         spellSlotPanel.SelectedButton = null;
         ultimateSlotPanel.SelectedButton = null;
+        // A spell without targeting was cast on press, so only a spell being targeted is cast here.
+        var targeting = gridFSM.CurrentState == targetSpell;
         // Going to normal before casting means a failed position check still cancels targeting.
         FSMService.Go(gridFSM, normal);
 
-        if (IsSpellValidAtPosition())
+        if (targeting && IsSpellValidAtPosition())
         {
             var gridPos = Singleton<Layout>.Instance.MouseToWorld();
             PausableSingleton<Stage>.Instance.UseSpell(gridPos, rule);

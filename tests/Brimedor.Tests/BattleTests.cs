@@ -202,6 +202,22 @@ namespace Brimedor.Tests
 			global::Player.Boot.Run(10, () => Currencies.Get(Currency.Gems) != gems);
 
 			Assert.Equal(gems - SpellService.GetCost(spell), Currencies.Get(Currency.Gems));
+
+			// A spell without targeting or recharge casts on press; its release over the field (the
+			// pointer, at the screen's corner, lies on cell 8, 1) casts nothing more.
+			SpellLevelRule level = SpellService.GetCurrentSpellLevelRule(spell.UpgradedEntityName);
+			level.Targeting = null;
+			level.RechargeTime = 0;
+			global::GameState.SetRechargeTime(spell, 0);
+			Camera.main.transform.position = new Vector3(8 + Camera.main.orthographicSize * Screen.width / Screen.height, 1 + Camera.main.orthographicSize, 0);
+			Assert.True(gui.GetComponent<MainGuiConnect>().IsSpellValidAtPosition());
+			gems = Currencies.Get(Currency.Gems);
+
+			spells.EntityPressed(spell);
+			spells.EntityReleased(spell);
+			global::Player.Boot.Run(1, () => false);
+
+			Assert.Equal(gems - SpellService.GetCost(spell), Currencies.Get(Currency.Gems));
 		}
 
 		[Fact]
@@ -260,6 +276,33 @@ namespace Brimedor.Tests
 			Play("Forest1_1");
 			Stage.LevelStartedEvent -= started;
 			Assert.NotNull(viking);
+		}
+
+		[Fact]
+		public void ADestroyedTutorialStageLeavesTheNextLevelAlone()
+		{
+			var tutorial = new GameObject("Tutorial");
+			tutorial.AddComponent<Tutorial.SpellTutorialStage>();
+			UnityEngine.Object.Destroy(tutorial);
+			EngineHost.RunFrame();
+			float volume = Sound.Instance.SfxVolume;
+
+			Play("Tutorial1_1");
+
+			Assert.Equal(volume, Sound.Instance.SfxVolume);
+		}
+
+		[Fact]
+		public void AHealEffectGoesBackToThePoolOnceItsTimeIsUp()
+		{
+			var prefab = new GameObject("Heal");
+			prefab.SetActive(false);
+			Add<HealParticle>(prefab, "systems", new List<ParticleSystem>(), "timer", 1f);
+			var heal = PoolService.Get<HealParticle>(prefab);
+			heal.Prefab = prefab;
+
+			Assert.True(EngineHost.RunUntil(() => !heal.gameObject.activeSelf, 60));
+			Assert.Same(heal.gameObject, PoolService.Get(prefab, null));
 		}
 
 		[Fact]
